@@ -1,0 +1,273 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using DND5E.Core.Controllers;
+using DND5E.Core.Services;
+using DND5E.Core.ViewModels.Combat;
+using MvvmCross.Core.ViewModels;
+using MvvmCross.Platform;
+using SQLite.Net.Attributes;
+
+namespace DND5E.Core.Models
+{
+    /// <summary>
+    /// A piece of equipment stored in SQLite; weapons can also be turned into attack actions.
+    /// </summary>
+    public class Item
+    {
+        [AutoIncrement, PrimaryKey]
+        public int Id { get; set; }
+        public static readonly string COIN = "Coin";
+        public static readonly string ARMOR = "Armor";
+        public static readonly string SHIELD = "Shield";
+        public static readonly string WEAPON = "Weapon";
+        public static readonly string GEAR = "Gear";
+
+        public string Name { get; set; }
+        public string Type { get; set; }
+        public string AttackType { get; set; }
+        public string AttackBonus { get; set; }
+        public string Cost { get; set; }
+        public string Damage { get; set; }
+        public string DamageType { get; set; }
+        public string Properties { get; set; }
+        public string Weight { get; set; }
+        public string Proficiencies { get; set; }
+        public int Quantity { get; set; }
+        public int ArmorClass { get; set; }
+        public int BonusArmorClass { get; set; }
+        public int MaxDex { get; set; }
+        public bool Equiped { get; set; }
+        public string Range { get; set; }
+        private IMvxCommand _addActionCommand;
+        public bool IsMagic;
+        public IMvxCommand AddActionCommand => _addActionCommand ?? (_addActionCommand = new MvxCommand(addActionCommand));
+
+        private void addActionCommand()
+        {
+            // Only the current player's actions are used when one is set; otherwise the current
+            // monster's.
+            var combatant = PlayerController.GetInstance().CurrentPlayer ?? MonsterController.GetInstance().CurrentMonster as Combatant;
+            if (combatant == null)
+            {
+                return;
+            }
+
+            combatant.Actions.Add(buildAttackFromItem(combatant));
+            var alertService = Mvx.Resolve<IAlertService>();
+            alertService.ShowToast($"Action {Name} added to {combatant.Name}!");
+        }
+
+        public Item(string name, string type, int qty)
+        {
+            Name = name;
+            Type = type;
+            Quantity = qty;
+            Properties = "";
+            // AttackBonus defaults to "0" because buildAttackFromItem parses it as an integer.
+            AttackBonus = "0";
+            Range = "0";
+        }
+
+        public Item()
+        {
+            AttackBonus = "0";
+            Range = "0";
+        }
+
+        /// <summary>
+        /// Copies the item as one unequipped unit; BonusArmorClass, DamageType and Cost...
+        /// DamageType and BonusArmorClass are not copied.
+        /// </summary>
+        public Item Clone()
+        {
+            var clone = new Item(this.Name, this.Type, 1)
+            {
+                Id = this.Id,
+                Name = this.Name,
+                Type = this.Type,
+                AttackType = this.AttackType,
+                Cost = this.Cost,
+                Damage = this.Damage,
+                Properties = this.Properties,
+                Weight = this.Weight,
+                Proficiencies = this.Proficiencies,
+                Quantity = 1,
+                ArmorClass = this.ArmorClass,
+                MaxDex = this.MaxDex,
+                Equiped = false,
+                AttackBonus = this.AttackBonus,
+                Range = this.Range,
+                IsMagic = this.IsMagic
+            };
+
+            return clone;
+        }
+
+        /// <summary>
+        /// Makes one action per attack type, plus a two-handed action for each "Versatile"
+        /// property. Only the exact string "Melee,Ranged" is split.
+        /// </summary>
+        public List<Action> BuildActions(Combatant c)
+        {
+            var actions = new List<Action>();
+            if (AttackType == "Melee,Ranged")
+            {
+                string[] AttackTypes = AttackType.Split(',');
+                string origAttackType = AttackType;
+                foreach (var att in AttackTypes)
+                {
+                    // buildAttackFromItem reads AttackType, so it is changed for each call and
+                    // then restored.
+                    AttackType = att;
+                    actions.Add(buildAttackFromItem(c));
+                }
+                AttackType = origAttackType;
+            } else 
+            {
+                actions.Add(buildAttackFromItem(c));
+            }
+
+            if (string.IsNullOrEmpty(Properties))
+            {
+                return actions;
+            }
+
+            var properties = Properties.Split(',');
+            // Matches "Versatile" exactly, while buildAttackFromItem reads the damage after a '|'
+            // in that same property, so the versatile damage is taken from the fixed string
+            // "Versatile".
+            actions.AddRange(from prop in properties
+                             where prop == "Versatile"
+                             select buildAttackFromItem(c, true));
+            return actions;
+        }
+
+        /// <summary>
+        /// Builds an attack whose to-hit is the larger of the two bonuses plus AttackBonus. Every
+        /// path ends up using the Strength modifier for damage.
+        /// </summary>
+        private Action buildAttackFromItem(Combatant c, bool isVersatile = false)
+        {
+            var action = new Action(c.Id)
+            {
+                Title = Name,
+                Charged = true,
+                DamageType = DamageType,
+                Target = "one target",
+                SubTitle = AttackType,
+                Range = "5",
+                IsMagic = this.IsMagic
+            };
+
+            var props = string.IsNullOrEmpty(Properties) ? new string[0] : Properties.Split(',');
+
+
+            var yourBonus = 0;
+            var monBonus = 0;
+            var modifer = 0;
+
+            // For ranged attacks, Dexterity plus proficiency is compared with Strength plus
+            // proficiency for thrown weapons.
+            if (AttackType == "Ranged")
+            {
+                action.Range = Range;
+                yourBonus = AbilityScore.GetBonusForScore(c.Dexterity) + c.ProficiencyBonus;
+                modifer = AbilityScore.GetBonusForScore(c.Dexterity);
+                foreach (string prop in props)
+                {
+                    if (prop.ToLower() == "thrown")
+                    {
+                        monBonus = AbilityScore.GetBonusForScore(c.Strength) + c.ProficiencyBonus;
+                    }
+                }
+            }
+            else
+            {
+                // Any melee property other than finesse counts toward the Strength bonus.
+                foreach (string prop in props)
+                {
+                    if (prop.ToLower() == "finesse")
+                    {
+                        yourBonus = AbilityScore.GetBonusForScore(c.Strength) + c.ProficiencyBonus;
+                    }
+                    else
+                    {
+                        monBonus = AbilityScore.GetBonusForScore(c.Strength) + c.ProficiencyBonus;
+                    }
+                }
+
+                if (props.Length == 0)
+                {
+                    monBonus = AbilityScore.GetBonusForScore(c.Strength) + c.ProficiencyBonus;
+                    modifer = AbilityScore.GetBonusForScore(c.Strength);
+                }
+            }
+
+            if (yourBonus > monBonus)
+            {
+                action.ToHit = yourBonus;
+                modifer = AbilityScore.GetBonusForScore(c.Strength);
+            }
+            else
+            {
+                action.ToHit = monBonus;
+                modifer = AbilityScore.GetBonusForScore(c.Strength);
+            }
+
+            if (isVersatile)
+            {
+                string versatile = "";
+                foreach (string prop in props)
+                {
+                    if (prop == "Versatile")
+                    {
+                        versatile = prop;
+
+                    }
+                }
+                action.SubTitle += ", Two Handed";
+                action.Damage = $"{versatile.Split('|')[1]}+{modifer}";
+            }
+            else
+            {
+                action.Damage = $"{Damage}+{modifer}";
+            }
+
+            // Monk unarmed damage rises by class level: 1d4 up to 4, 1d6 up to 10, 1d8 up to 16,
+            // 1d10 up to 20. This writes to the item's own Damage, so the change stays on the
+            // item.
+            if (action.Title == "Fist")
+            {
+                foreach (var item in c.Classes)
+                {
+                    if (item.Name == Class.MONK)
+                    {
+                        if (item.Level <= 4)
+                        {
+                            Damage = "1d4";
+                        }
+                        if (item.Level >= 5 && item.Level <= 10)
+                        {
+                            Damage = "1d6";
+                        }
+                        if (item.Level >= 11 && item.Level <= 16)
+                        {
+                            Damage = "1d8";
+                        }
+                        if (item.Level >= 17 && item.Level <= 20)
+                        {
+                            Damage = "1d10";
+                        }
+                    }
+                }
+                action.Damage = $"{Damage}+{modifer}";
+            }
+            AttackBonus = AttackBonus ?? "0";
+            // int.Parse throws on a non-numeric AttackBonus.
+            action.ToHit += int.Parse(AttackBonus);
+            action.FullDescription = $"+{action.ToHit},range {action.Range} ft., {action.Target}. Hit: {action.Damage} {action.DamageType} damage.";
+            return action;
+        }
+    }
+}

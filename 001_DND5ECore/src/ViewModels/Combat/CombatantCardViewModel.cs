@@ -1,0 +1,67 @@
+using System;
+using System.Linq;
+using DND5E.Core.Models;
+using MvvmCross.Core.ViewModels;
+using System.Windows.Input;
+using DND5E.Core.Controllers;
+
+namespace DND5E.Core.ViewModels.Combat
+{
+    /// <summary>
+    /// Shows one combatant's card, found by id among the party first and then the adventure's
+    /// monsters.
+    /// </summary>
+    public class CombatantCardViewModel : ViewModelBase
+    {
+        private Combatant _combatant;
+
+		public ICommand Close
+		{
+			get
+			{
+				return new MvxCommand(() => base.Close(this));
+			}
+			
+		}
+
+        public CombatantCardViewModel() {}
+
+        public CombatantCardViewModel(Guid id)
+        {
+            Init(id);
+        }
+
+        public void Init(Guid id)
+        {
+            AdventureController _control = DND5E.Core.Controllers.AdventureController.GetInstance();
+            Combatant combatant = _control.CurrentAdventure.Players.FirstOrDefault(x => x.Id == id) ?? _control.CurrentAdventure.Monsters.FirstOrDefault(x => x.Id == id);
+
+            // When no combatant matches, the view is asked to close, but the property below is
+            // still set to null, so Title would then throw.
+            if (combatant == null)
+            {
+                base.Close(this);
+            }
+
+            Combatant = combatant;
+        }
+
+        public string Title
+        {
+            get
+            {
+                return Combatant.Name;
+            }
+        }
+
+        public Combatant Combatant
+        {
+            get { return _combatant; }
+            set
+            {
+                _combatant = value;
+                RaisePropertyChanged(() => Combatant);
+            }
+        }
+    }
+}

@@ -1,0 +1,34 @@
+using System;
+using Android.Content;
+using Android.App;
+
+namespace DND5E.Droid.Services
+{
+	public static class ApplicationSettings
+	{
+		#region app
+
+		/// <summary>
+		/// Commit writes synchronously; a null value stores a null string under the key.
+		/// </summary>
+		public static void SaveAppSettingsFile (string putString, string putValue)
+		{
+			ISharedPreferences prefs = Application.Context.GetSharedPreferences ("DM5E", FileCreationMode.Private);
+			ISharedPreferencesEditor edit = prefs.Edit ();
+
+			edit.PutString (putString, putValue);
+			edit.Commit ();
+		}
+
+		public static String GetAppSettingsFile (string putString)
+		{
+			ISharedPreferences prefs = Application.Context.GetSharedPreferences ("DM5E", FileCreationMode.Private);
+
+			// Returns null when the key has never been saved.
+			return prefs.GetString (putString, null);
+		}
+
+
+		#endregion
+	}
+}

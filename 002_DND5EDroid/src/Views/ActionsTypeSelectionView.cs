@@ -1,0 +1,40 @@
+using System;
+using Android.App;
+using Android.Content.PM;
+using Android.OS;
+using Android.Views;
+using DND5E.Core.Services;
+using DND5E.Droid.Services;
+using MvvmCross.Droid.Views;
+using MvvmCross.Platform;
+
+namespace DND5E.Droid.Views
+{
+    /// <summary>
+    /// Action type selection screen. Alerts show over this activity, and setup errors are reported
+    /// through the alert service.
+    /// </summary>
+    [Activity(Label = "Action Type", ScreenOrientation = ScreenOrientation.Portrait)]
+    class ActionsTypeSelectionView : MvxActivity
+    {
+        private IAlertService _alertService;
+
+        protected override void OnCreate(Bundle bundle)
+        {
+            try
+            {
+                RequestWindowFeature(WindowFeatures.NoTitle);
+                base.OnCreate(bundle);
+
+                SetContentView(Resource.Layout.ActionsTypeSelectionView);
+
+                _alertService = Mvx.Resolve<IAlertService>();
+                AlertService.CurrentContext = this;
+            }
+            catch (Exception ex)
+            {
+                _alertService.ReportError(ex.Message, ex.StackTrace);
+            }
+        }
+    }
+}

@@ -1,0 +1,39 @@
+using System;
+using Android.App;
+using Android.Content.PM;
+using Android.OS;
+using Android.Views;
+using DND5E.Core.Services;
+using DND5E.Droid.Services;
+using MvvmCross.Droid.Views;
+using MvvmCross.Platform;
+
+namespace DND5E.Droid.Views
+{
+    /// <summary>
+    /// Dice roller screen. Alerts show over this activity, and setup errors are reported through
+    /// the alert service.
+    /// </summary>
+    [Activity(Label = "View for DiceRoller", ScreenOrientation = ScreenOrientation.Portrait)]
+    class DiceRollerView : MvxActivity
+    {
+        private IAlertService _alertService;
+
+        protected override void OnCreate(Bundle bundle)
+        {
+            try
+            {
+                base.OnCreate(bundle);
+                RequestWindowFeature(WindowFeatures.NoTitle);
+                SetContentView(Resource.Layout.DiceRollerView);
+                _alertService = Mvx.Resolve<IAlertService>();
+                AlertService.CurrentContext = this;
+            }
+            catch (Exception ex)
+            {
+                _alertService.ReportError(ex.Message, ex.StackTrace);
+            }
+        }
+
+    }
+}

@@ -1,0 +1,40 @@
+using System;
+using Android.App;
+using Android.Content.PM;
+using Android.OS;
+using MvvmCross.Binding.Droid.BindingContext;
+using MvvmCross.Droid.Views;
+using MvvmCross.Platform;
+using DND5E.Core.Services;
+using DND5E.Droid.Services;
+
+namespace DND5E.Droid.Views
+{
+
+    /// <summary>
+    /// Lists monsters available to an encounter; behaviour is in its layout and view model.
+    /// </summary>
+    [Activity(Label = "Available Monsters", ScreenOrientation = ScreenOrientation.Portrait)]
+    internal class EncounterMonstersView : MvxActivity
+    {
+        IAlertService _alertService;
+        protected override void OnCreate(Bundle bundle)
+        {
+            try
+            {
+                base.OnCreate(bundle);
+
+                RequestWindowFeature(Android.Views.WindowFeatures.NoTitle);
+                this.SetContentView(Resource.Layout.EncounterMonstersView);
+
+                _alertService = Mvx.Resolve<IAlertService>();
+                AlertService.CurrentContext = this;
+            }
+            catch (Exception ex)
+            {
+                // If the failure happens before Resolve, _alertService is still null here.
+                _alertService.ReportError(ex.Message, ex.StackTrace);
+            }
+        }
+    }
+}
