@@ -8,7 +8,7 @@ using System.Windows.Input;
 using System.Collections.ObjectModel;
 using DND5E.Core.Controllers;
 using DND5E.Core.Services;
-using SQLite.Net.Attributes;
+using SQLite;
 
 namespace DND5E.Core.Data
 {

@@ -7,8 +7,8 @@ namespace DND5E.Core.Data
     /// </summary>
     public class MonsterTrait
     {
-        [SQLite.Net.Attributes.AutoIncrement]
-        [SQLite.Net.Attributes.PrimaryKey]
+        [SQLite.AutoIncrement]
+        [SQLite.PrimaryKey]
         public int Id { get; set; }
 
         public string Name { get; set; }

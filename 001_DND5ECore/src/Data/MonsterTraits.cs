@@ -8,8 +8,8 @@ namespace DND5E.Core.Data
         /// <summary>
         /// MonsterId is the auto-increment primary key, so each monster can hold only one row here.
         /// </summary>
-        [SQLite.Net.Attributes.AutoIncrement]
-        [SQLite.Net.Attributes.PrimaryKey]
+        [SQLite.AutoIncrement]
+        [SQLite.PrimaryKey]
         public int MonsterId { get; set; }
 
         public int TraitId { get; set; }

@@ -5,8 +5,8 @@ namespace DND5E.Core.Data
     /// </summary>
     public class TreasureArt
     {
-        [SQLite.Net.Attributes.PrimaryKey]
-        [SQLite.Net.Attributes.AutoIncrement]
+        [SQLite.PrimaryKey]
+        [SQLite.AutoIncrement]
         public int Id { get; set; }
 
         public int Worth { get; set; }

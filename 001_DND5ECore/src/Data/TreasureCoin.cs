@@ -6,8 +6,8 @@ namespace DND5E.Core.Data
     /// </summary>
     public class TreasureCoin
     {
-        [SQLite.Net.Attributes.PrimaryKey]
-        [SQLite.Net.Attributes.AutoIncrement]
+        [SQLite.PrimaryKey]
+        [SQLite.AutoIncrement]
         public int Id { get; set; }
 
         public int Challenge { get; set; }

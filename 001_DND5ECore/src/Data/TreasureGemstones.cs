@@ -6,8 +6,8 @@ namespace DND5E.Core.Data
     /// </summary>
     public class TreasureGemstones
     {
-        [SQLite.Net.Attributes.AutoIncrement]
-        [SQLite.Net.Attributes.PrimaryKey]
+        [SQLite.AutoIncrement]
+        [SQLite.PrimaryKey]
         public int Id { get; set; }
 
         public int Worth { get; set; }

@@ -9,8 +9,8 @@ namespace DND5E.Core.Data
     /// </summary>
     public class TreasureHoard
     {
-        [SQLite.Net.Attributes.AutoIncrement]
-        [SQLite.Net.Attributes.PrimaryKey]
+        [SQLite.AutoIncrement]
+        [SQLite.PrimaryKey]
         public int Id { get; set; }
 
         public int Challenge { get; set; }

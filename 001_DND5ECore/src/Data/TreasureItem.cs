@@ -6,8 +6,8 @@ namespace DND5E.Core.Data
     /// </summary>
     public class TreasureItem
     {
-        [SQLite.Net.Attributes.PrimaryKey]
-        [SQLite.Net.Attributes.AutoIncrement]
+        [SQLite.PrimaryKey]
+        [SQLite.AutoIncrement]
         public int Id { get; set; }
 
         public string Table { get; set; }

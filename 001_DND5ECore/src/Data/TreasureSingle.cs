@@ -1,7 +1,6 @@
 using System.Text;
 
-using SQLite.Net;
-using SQLite.Net.Attributes;
+using SQLite;
 
 namespace DND5E.Core.Data
 {

@@ -312,7 +312,7 @@ namespace DND5E.Core.Models
     }
 
     public class SpellAction {
-        [SQLite.Net.Attributes.PrimaryKey, SQLite.Net.Attributes.AutoIncrement]
+        [SQLite.PrimaryKey, SQLite.AutoIncrement]
     	public int Id { get; set; }
     	public int SpellId { get; set; }
     	public string Title { get; set; }
@@ -333,7 +333,7 @@ namespace DND5E.Core.Models
 
     public class MonsterAction
 	{
-	    [SQLite.Net.Attributes.PrimaryKey, SQLite.Net.Attributes.AutoIncrement]
+	    [SQLite.PrimaryKey, SQLite.AutoIncrement]
 		public int Id { get; set; }
 		public int MonsterId { get; set; }
 		public string Title { get; set; }

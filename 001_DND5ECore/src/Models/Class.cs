@@ -66,7 +66,7 @@ namespace DND5E.Core.Models
         public string SpellAttribute;
         public string SneakAttackDice;
 
-        [SQLite.Net.Attributes.AutoIncrement, SQLite.Net.Attributes.PrimaryKey]
+        [SQLite.AutoIncrement, SQLite.PrimaryKey]
         public int Id { get; set; }
         public string Name { get; set; }
         public string HitDie { get; set; }

@@ -6,7 +6,7 @@ using DND5E.Core.Services;
 using DND5E.Core.ViewModels.Combat;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Platform;
-using SQLite.Net.Attributes;
+using SQLite;
 
 namespace DND5E.Core.Models
 {

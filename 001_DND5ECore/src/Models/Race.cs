@@ -3,7 +3,7 @@ using static System.String;
 using MvvmCross.Core.ViewModels;
 using System.Collections.Generic;
 using System.Linq;
-using SQLite.Net.Attributes;
+using SQLite;
 
 namespace DND5E.Core.Models
 {

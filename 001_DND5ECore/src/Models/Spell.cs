@@ -1,4 +1,4 @@
-using SQLite.Net.Attributes;
+using SQLite;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Platform;
 using DND5E.Core.Services;

@@ -1,4 +1,4 @@
-using SQLite.Net.Attributes;
+using SQLite;
 using DND5E.Core.ViewModels;
 using System.Collections.Generic;
 using System.Linq;

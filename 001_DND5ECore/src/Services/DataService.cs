@@ -4,8 +4,7 @@ using System.Linq;
 using DND5E.Core.Models;
 using DND5E.Core.Data;
 using MvvmCross.Plugins.Sqlite;
-using SQLite.Net;
-using SQLite.Net.Attributes;
+using SQLite;
 
 namespace DND5E.Core.Services
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using System.Windows.Input;
-using SQLite.Net;
+using SQLite;
 using MvvmCross.Core.ViewModels;
 using DND5E.Core.ViewModels.Actions.Commands;
 using DND5E.Core.Models;

@@ -1,5 +1,5 @@
 using MvvmCross.Core.ViewModels;
-using SQLite.Net;
+using SQLite;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Input;

@@ -1,7 +1,7 @@
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Input;
-using SQLite.Net;
+using SQLite;
 using MvvmCross.Core.ViewModels;
 using System.Collections.Generic;
 using MvvmCross.Plugins.Messenger;
