@@ -19,7 +19,6 @@ using DND5E.Core.ViewModels.Players;
 using DND5E.Core.ViewModels.Players.Commands;
 using DND5E.Core.ViewModels.Tools;
 using DND5E.Core.ViewModels.Actions.Commands;
-using DND5E.Core.ViewModels.Combat.Commands;
 
 namespace DND5E.Core
 {

@@ -3,6 +3,7 @@ using DND5E.Core.Controllers;
 using DND5E.Core.ViewModels.Monsters;
 using DND5E.Core.ViewModels.Players;
 using MvvmCross.Core.ViewModels;
+using DND5E.Core.ViewModels;
 
 namespace DND5E.Core.Models
 {

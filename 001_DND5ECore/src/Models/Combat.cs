@@ -196,7 +196,7 @@ namespace DND5E.Core.Models
                         if (this.Battle != null)
                             this.Battle.LogMessage($"{combatant.NameWithCombatLabel} is now dead.");
                     }
-                    if (combatant.Type == Combatant.CombatantType.Character)
+                    if (combatant.Type == Combatant.CombatantType.Player)
                     {
                         // Massive damage kills a character when the overflow below zero exceeds
                         // max hp. With max 20 and 5 hp, 26 damage leaves -21, and 21 > 20 means

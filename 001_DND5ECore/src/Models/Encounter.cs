@@ -5,7 +5,6 @@ using System.Linq;
 using DND5E.Core.Controllers;
 using DND5E.Core.Services;
 using DND5E.Core.ViewModels;
-using DND5E.Core.ViewModels.Character;
 using DND5E.Core.ViewModels.Combat;
 using DND5E.Core.ViewModels.Encounters;
 using MvvmCross.Core.ViewModels;

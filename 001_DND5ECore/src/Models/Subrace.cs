@@ -2,9 +2,6 @@ using SQLite;
 using DND5E.Core.ViewModels;
 using System.Collections.Generic;
 using System.Linq;
-using MvvmCross.Plugins.Messenger;
-using DND5E.Core.RootObjects;
-using DND5E.Core.Messages;
 using DND5E.Core.Controllers;
 
 namespace DND5E.Core.Models

@@ -208,7 +208,7 @@ namespace DND5E.Core.ViewModels
 		    ToolsViewModel = new ToolsViewModel();;
 			// The zero check only matters if the id was already set; a dice roll of 100 gives a
 			// value from 1 to 100, never zero.
-			if(_id==0) _id = Dice.Roll(100).Roll;
+			if(_id==0) _id = Dice.Roll(100, 1).Roll;
             // Registering last means the controller only ever sees a main view model whose tabs
             // are all assigned.
             AdventureController.GetInstance().MainViewModel = this;

@@ -4,11 +4,9 @@ using System.Windows.Input;
 using SQLite;
 using MvvmCross.Core.ViewModels;
 using System.Collections.Generic;
-using MvvmCross.Plugins.Messenger;
 using MvvmCross.Plugins.Sqlite;
 using DND5E.Core.Controllers;
 using Action = DND5E.Core.Models.Action;
-using DND5E.Core.Messages;
 using DND5E.Core.Models;
 #pragma warning disable 618
 
@@ -74,7 +72,7 @@ namespace DND5E.Core.ViewModels.Actions
 			_actions = Combatant.Actions;
 
 			// Records the owner so SaveActionCommand knows which combatant to add new actions to.
-			if (combatant.Type == CombatantType.Player)
+			if (combatant.Type == Combatant.CombatantType.Player)
 			{
 				PlayerController.GetInstance().CurrentPlayer = combatant;
 			}

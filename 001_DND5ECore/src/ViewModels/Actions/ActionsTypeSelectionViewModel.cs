@@ -1,8 +1,6 @@
 using DND5E.Core.Controllers;
 using MvvmCross.Core.ViewModels;
-using MvvmCross.Plugins.Messenger;
 using MvvmCross.Plugins.Sqlite;
-using DND5E.Core.Messages;
 using DND5E.Core.Models;
 using System.Windows.Input;
 

@@ -1,18 +1,12 @@
 using System.Windows.Input;
 using MvvmCross.Core.ViewModels;
 using DND5E.Core.Controllers;
-using DND5E.Core.Extensions;
 using DND5E.Core.Models;
 using DND5E.Core.Services;
-using DND5E.Core.ViewModels.Attributes;
 using DND5E.Core.ViewModels.Combat;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using DND5E.Core.ViewModels.Story;
-using DND5E.Core.ViewModels.Maps;
-using DND5E.Core.ViewModels.Settings;
-using DND5E.Core.ViewModels.Console;
 
 namespace DND5E.Core.ViewModels.Adventures
 {

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows.Input;
 using DND5E.Core.Controllers;
 using DND5E.Core.Models;
-using DND5E.Core.ViewModels.Dialogs;
 using MvvmCross.Core.ViewModels;
 using Action = DND5E.Core.Models.Action;
 
@@ -614,7 +613,7 @@ namespace DND5E.Core.ViewModels.Combat
 						{
 							combatAction.DealDamage(combatant, damage.RollTotalValue, 
 								adventureController.CurrentAdventure.ActiveBattle.AttackingCombatant, 
-								_action, damage.SelectedDamageType, _ignoreImmunities, _ignoreResistances, critical: false);
+								_action, damage.SelectedDamageType, _ignoreImmunities, _ignoreResistances, saved: false);
 
 							if (!string.IsNullOrEmpty(_action.Script))
 							{
@@ -648,7 +647,7 @@ namespace DND5E.Core.ViewModels.Combat
 						{
 							combatAction.DealDamage(combatant, damage.RollTotalValue, 
 								adventureController.CurrentAdventure.ActiveBattle.AttackingCombatant, 
-								_action, _action.DamageType, _ignoreImmunities, _ignoreResistances, critical:false);
+								_action, _action.DamageType, _ignoreImmunities, _ignoreResistances, saved:false);
 							hit = true;
 						}
 						else if (combatant.ArmorClass > _actionPanel.ToHitValue)
@@ -713,7 +712,7 @@ namespace DND5E.Core.ViewModels.Combat
 		{
 			if (combatant.IsSelectedForDamage)
 			{
-				combatant.HitStatus = _actionPanel.ToHitValue >= combatant.AC ? "Hit" : "Miss";
+				combatant.HitStatus = _actionPanel.ToHitValue >= combatant.ArmorClass ? "Hit" : "Miss";
 			}
 			else
 			{

@@ -367,7 +367,7 @@ namespace DND5E.Core.ViewModels.Combat
                 var dict = new System.Collections.Generic.Dictionary<string, int>();
                 foreach (var c in combatants)
                 {
-                    if (c.Type == Combatant.CombatantType.Pc)
+                    if (c.Type == Combatant.CombatantType.Player)
                     {
                         c.RollInitiative.Execute(null);
                     }

@@ -5,8 +5,6 @@ using System.Linq;
 using DND5E.Core.Controllers;
 using DND5E.Core.Models;
 using DND5E.Core.Services;
-using DND5E.Core.Services.Monsters;
-using DND5E.Core.Services.Parsers;
 using MvvmCross.Core.ViewModels;
 
 namespace DND5E.Core.ViewModels.Combat

@@ -4,7 +4,6 @@ using System.Windows.Input;
 using DND5E.Core.Controllers;
 using DND5E.Core.Models;
 using DND5E.Core.Services;
-using DND5E.Core.Services.Parsers;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Plugins.File;
 

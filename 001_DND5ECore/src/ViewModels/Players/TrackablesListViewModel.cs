@@ -62,7 +62,7 @@ namespace DND5E.Core.ViewModels.Players
             _trackers = Combatant.Trackers;
             // Only one slot is set here, so the maintenance screen's player-first lookup relies on
             // the other slot having been cleared on close.
-            if (combatant.Type == CombatantType.PLAYER)
+            if (combatant.Type == Combatant.CombatantType.Player)
             {
                 PlayerController.GetInstance().CurrentPlayer = combatant;
             }

@@ -42,7 +42,7 @@ namespace DND5E.Core.ViewModels.Notes.Commands
                 };
                 controller.AddNote(theNote);
                 // Only new notes show a toast; edits save silently.
-                Services.AlertService.ShowToast(string.Format("Note {0} Saved!", Model.NoteTitle));
+                AlertService.ShowToast(string.Format("Note {0} Saved!", Model.NoteTitle));
             }
             // Saving happens for both new and edited notes, before the screen closes.
             Controllers.AdventureController.GetInstance().SaveCurrentAdventure();
@@ -53,7 +53,7 @@ namespace DND5E.Core.ViewModels.Notes.Commands
         {
             if (string.IsNullOrWhiteSpace(Model.NoteTitle))
             {
-                Services.AlertService.ShowToast("ERROR: Note Title cannot be empty.");
+                AlertService.ShowToast("ERROR: Note Title cannot be empty.");
                 return false;
             }
             return true;

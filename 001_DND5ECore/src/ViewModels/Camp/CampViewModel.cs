@@ -1,0 +1,6 @@
+namespace DND5E.Core.ViewModels.Camp
+{
+    public class CampViewModel : ViewModelBase
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace DND5E.Core.ViewModels.Players.Commands
+{
+    public class SavePlayerCommand
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace DND5E.Core.ViewModels.Players
+{
+    public class PlayerMaintenanceViewModel : ViewModelBase
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace DND5E.Core.ViewModels.Tools
+{
+    public class ToolsViewModel : ViewModelBase
+    {
+    }
+}
