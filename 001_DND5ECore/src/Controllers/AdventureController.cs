@@ -91,11 +91,12 @@ namespace DND5E.Core.Controllers {
             if (adventure == null) return;
 
             _adventuresViewModel.Adventures.Remove(adventure);
+            // The open adventure is closed too, or the next autosave writes it back.
+            if (CurrentAdventure != null && string.Equals(CurrentAdventure.Title, name, StringComparison.OrdinalIgnoreCase))
+                CurrentAdventure = null;
 
-            // The name is built from the title exactly as listed, without upper-casing. Because
-            // Save writes upper-cased names, this path only matches the stored file where the file
-            // store treats names case-insensitively.
-            var fileName = adventure.Title + ".5EA";
+            // Upper-cased as Save writes the file name.
+            var fileName = adventure.Title.ToUpperInvariant() + ".5EA";
             var path = _fileStore.PathCombine("Adventures", fileName);
             _fileStore.DeleteFile(path);
         }
@@ -301,11 +302,9 @@ namespace DND5E.Core.Controllers {
             toSave = toSave + "<Notes>\r\n";
             foreach (var note in adventureInfo.Notes) {
                 toSave += "<Note>";
-                // Note fields are written without ToXmlSafe. A '<' or '&' in a note body produces
-                // a file that XDocument cannot parse, which sends Load into the file-fixer path.
-                toSave = toSave + "<Title>" + note.Title + "</Title>";
-                toSave = toSave + "<Type>" + note.Type + "</Type>";
-                toSave = toSave + "<Body>" + note.Body + "</Body>";
+                toSave = toSave + "<Title>" + note.Title.ToXmlSafe() + "</Title>";
+                toSave = toSave + "<Type>" + note.Type.ToXmlSafe() + "</Type>";
+                toSave = toSave + "<Body>" + note.Body.ToXmlSafe() + "</Body>";
                 toSave += "</Note>\r\n";
             }
             toSave = toSave + "</Notes>\r\n";
@@ -1145,13 +1144,12 @@ namespace DND5E.Core.Controllers {
         #endregion
 
         /// <summary>
-        /// The check is exact and case-sensitive. List titles come from upper-cased file names, so
-        /// "my quest" passes here even when MY QUEST.5EA exists, and Save then overwrites that
-        /// file.
+        /// The check ignores case, because list titles come from upper-cased file names and Save
+        /// writes "my quest" to MY QUEST.5EA.
         /// </summary>
         public bool CanCreate(string adventureName) {
             foreach (var adventure in GetAdventures()) {
-                if (adventure.Title == adventureName)
+                if (string.Equals(adventure.Title, adventureName, StringComparison.OrdinalIgnoreCase))
                     return false;
             }
             return true;

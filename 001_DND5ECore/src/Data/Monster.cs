@@ -115,8 +115,7 @@ namespace DND5E.Core.Data
 
         /// <summary>
         /// The Combatant gets the same Actions and Traits collection instances as this monster, so
-        /// a later change to one shows up in the other. Languages is split without a null check, so
-        /// a null Languages throws here.
+        /// a later change to one shows up in the other.
         /// </summary>
         public Combatant ToCombatant()
         {
@@ -139,7 +138,7 @@ namespace DND5E.Core.Data
             combatant.Wisdom = this.Wisdom;
             combatant.Charisma = this.Charisma;
             combatant.Alignment = this.Alignment;
-            combatant.Languages = this.Languages.Split(',').ToList();
+            combatant.Languages = this.Languages != null ? this.Languages.Split(',').ToList() : new List<string>();
             combatant.Xp = this.Xp;
             combatant.SpellDc = this.SpellDc;
             combatant.SpellAttribute = this.SpellAttribute;

@@ -63,7 +63,7 @@ namespace DND5E.Core.Models
             {
                 return new MvxCommand(() => ShowViewModel<ActionMaintenanceViewModel>(new
                 {
-                    actionId = UniqueId
+                    id = UniqueId
                 }));
             }
         }

@@ -44,7 +44,7 @@ namespace DND5E.Core.Models
             {
                 return new MvxCommand(() => ShowViewModel<TraitMaintenanceViewModel>(new
                 {
-                    traitId = UniqueId
+                    id = UniqueId
                 }));
             }
         }
@@ -69,7 +69,7 @@ namespace DND5E.Core.Models
             {
                 return new MvxCommand(() => ShowViewModel<TrackablesMaintenanceViewModel>(new
                 {
-                    trackerId = UniqueId
+                    id = UniqueId
                 }));
             }
         }
@@ -80,12 +80,11 @@ namespace DND5E.Core.Models
         }
 
         /// <summary>
-        /// Only touches the current player's trackers. There is no fallback to the current monster
-        /// here.
+        /// The owner is the current player, or the current monster when there is no current player.
         /// </summary>
         private void deleteTracker()
         {
-            var currentChar = PlayerController.GetInstance().CurrentPlayer;
+            var currentChar = PlayerController.GetInstance().CurrentPlayer ?? (Combatant)MonsterController.GetInstance().CurrentMonster;
             currentChar.Trackers.Remove(this);
         }
 

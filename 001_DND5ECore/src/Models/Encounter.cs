@@ -129,8 +129,7 @@ namespace DND5E.Core.Models
         }
 
         /// <summary>
-        /// Highest numeric level among monsters. Scanning stops at the first non-integer level, so
-        /// later monsters are not counted.
+        /// Highest numeric level among monsters. Non-integer levels such as "1/2" are skipped.
         /// </summary>
         public int MaxMonsterLevel
         {
@@ -143,7 +142,7 @@ namespace DND5E.Core.Models
                     var isInt = int.TryParse(monster.Level, out int level);
                     if (isInt == false)
                     {
-                        break;
+                        continue;
                     }
 
                     if (max < level)

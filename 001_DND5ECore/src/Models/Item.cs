@@ -144,8 +144,8 @@ namespace DND5E.Core.Models
         }
 
         /// <summary>
-        /// Builds an attack whose to-hit is the larger of the two bonuses plus AttackBonus. Every
-        /// path ends up using the Strength modifier for damage.
+        /// Builds an attack whose to-hit is the larger of the two bonuses plus AttackBonus. Damage
+        /// adds the modifier of the ability that won: Dexterity for finesse and ranged weapons.
         /// </summary>
         private Action buildAttackFromItem(Combatant c, bool isVersatile = false)
         {
@@ -189,7 +189,7 @@ namespace DND5E.Core.Models
                 {
                     if (prop.ToLower() == "finesse")
                     {
-                        yourBonus = AbilityScore.GetBonusForScore(c.Strength) + c.ProficiencyBonus;
+                        yourBonus = AbilityScore.GetBonusForScore(c.Dexterity) + c.ProficiencyBonus;
                     }
                     else
                     {
@@ -207,7 +207,7 @@ namespace DND5E.Core.Models
             if (yourBonus > monBonus)
             {
                 action.ToHit = yourBonus;
-                modifer = AbilityScore.GetBonusForScore(c.Strength);
+                modifer = AbilityScore.GetBonusForScore(c.Dexterity);
             }
             else
             {

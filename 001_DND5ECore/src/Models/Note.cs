@@ -65,9 +65,9 @@ namespace DND5E.Core.Models
             {
                 return new MvxCommand(() =>
                 {
-                    // ActionType 1 is passed to the maintenance view model together with the
+                    // isEditing 1 is passed to the maintenance view model together with the
                     // current field values.
-                    ShowViewModel<NoteMaintenanceViewModel>(new { Id = this.Id, Title = this.Title, Body = this.Body, Type = this.Type, ActionType = 1 });
+                    ShowViewModel<NoteMaintenanceViewModel>(new { id = this.Id, title = this.Title, body = this.Body, type = this.Type, isEditing = 1 });
                 });
             }
         }

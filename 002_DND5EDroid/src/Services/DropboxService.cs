@@ -86,8 +86,9 @@ namespace DND5E.Droid.Services
 		{
 			try {
 				Dropbox.Session.Unlink ();
-				// Only the in-memory token is cleared here.
+				// The token is forgotten in memory and in the settings, so the next start does not link again.
 				DropboxData.ACCESS_TOKEN = string.Empty;
+				ApplicationSettings.SaveAppSettingsFile ("dropboxAccessToken", string.Empty);
 				return true;
 			} catch {
 				return false;

@@ -105,8 +105,8 @@ namespace DND5E.Core.ViewModels.Adventures
 
         private void handleDropboxLink()
         {
-            // On WPF this command opens the login view when linked; on other platforms it always
-            // logs out.
+            // On WPF this command opens the login view when linked; on other platforms it logs in
+            // when not linked and logs out when linked.
             if (App.IsWpf)
             {
                 if (_dropboxService.IsLinked())
@@ -117,6 +117,10 @@ namespace DND5E.Core.ViewModels.Adventures
                 {
                     _dropboxService.Login();
                 }
+            }
+            else if (!_dropboxService.IsLinked())
+            {
+                _dropboxService.Login();
             }
             else
             {

@@ -19,8 +19,8 @@ namespace DND5E.Core.ViewModels.Monsters
         public ICommand Close { get { return new MvxCommand(onClose); } }
         void onClose()
         {
-            // Clearing the current monster stops later screens from acting on it; the current
-            // player is left as it is.
+            // Clearing the current player and monster stops later screens from acting on them.
+            PlayerController.GetInstance().CurrentPlayer = null;
             MonsterController.GetInstance().CurrentMonster = null;
             Close(this);
         }

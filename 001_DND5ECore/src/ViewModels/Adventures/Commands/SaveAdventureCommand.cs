@@ -27,9 +27,9 @@ namespace DND5E.Core.ViewModels.Adventures.Commands
             {
                 return;
             }
-            // Saves under this list item's title, not the current adventure's title.
-            controller.Save(Model.Title);
-            _alertService.ShowToast($"Adventure {Model.Title} Saved!");
+            // Saves the open adventure under its own title, whichever row was tapped.
+            controller.SaveCurrentAdventure();
+            _alertService.ShowToast($"Adventure {controller.CurrentAdventure.Title} Saved!");
         }
     }
 }
