@@ -166,37 +166,32 @@ namespace DND5E.Core.ViewModels.Combat
                             {
                                 foreach (var damageRoll in _damageRolls)
                                 {
-                                    // Every roll passes the action's whole DamageType string, not
-                                    // the row's SelectedDamageType, so a row's chosen type has no
-                                    // effect on the damage dealt.
+                                    // Each roll deals the damage type chosen on its row.
                                     combatAction.DealDamage(
                                         combatant,
                                         damageRoll.RollTotalValue,
-                                        adventureController.CurrentAdventure.ActiveBattle.CurrentCombatant, _action,
-                                        _action.DamageType,
+                                        adventureController.CurrentAdventure.ActiveBattle.AttackingCombatant, _action,
+                                        damageRoll.SelectedDamageType,
                                         _ignoreImmunities,
                                         _ignoreResistances,
                                         false);
-                                    // This sits inside the damage loop, so with two damage
-                                    // expressions the script's conditions are added, and logged,
-                                    // twice per combatant.
-                                    if (!string.IsNullOrEmpty(_action.Script))
+                                }
+                                // The script's conditions are added, and logged, once per combatant.
+                                if (!string.IsNullOrEmpty(_action.Script))
+                                {
+                                    var condition = combatant.AddConditionsFromScript(_action.Script);
+                                    // The condition is only logged while a battle is running;
+                                    // it is still added to the combatant either way.
+                                    if (condition != null && adventureController.CurrentAdventure.BattleRunning)
                                     {
-                                        var condition = combatant.AddConditionsFromScript(_action.Script);
-                                        // The condition is only logged while a battle is running;
-                                        // it is still added to the combatant either way.
-                                        if (adventureController.CurrentAdventure.BattleRunning)
-                                        {
-                                            adventureController.CurrentAdventure.ActiveBattle.LogMessage(
-                                                combatant.Name + " has the following condition: " + condition.Name);
-                                        }
-                                        // A recharging action is spent only when it has a script;
-                                        // one without a script stays charged after use.
-                                        if (_action.Recharge > 0)
-                                        {
-                                            _action.Charged = false;
-                                        }
+                                        adventureController.CurrentAdventure.ActiveBattle.LogMessage(
+                                            combatant.Name + " has the following condition: " + condition.Name);
                                     }
+                                }
+                                // A recharging action is spent once it is used.
+                                if (_action.Recharge > 0)
+                                {
+                                    _action.Charged = false;
                                 }
                             }
                         }

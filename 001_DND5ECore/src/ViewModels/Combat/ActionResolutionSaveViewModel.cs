@@ -190,7 +190,7 @@ namespace DND5E.Core.ViewModels.Combat
                                     if (cbt.LastSaveRoll < _action.SaveDc)
                                     {
                                         combatAction.DealDamage(cbt, dmgRoll.RollTotalValue,
-                                            adventureController.CurrentAdventure.ActiveBattle.CurrentCombatant,
+                                            adventureController.CurrentAdventure.ActiveBattle.AttackingCombatant,
                                             _action,
                                             dmgRoll.SelectedDamageType, _ignoreImmunities, _ignoreResistances, false);
                                         damaged = true;
@@ -200,7 +200,7 @@ namespace DND5E.Core.ViewModels.Combat
                                         if (_action.SaveSuccess.ToUpperInvariant() == "HALF")
                                         {
                                             combatAction.DealDamage(cbt, dmgRoll.RollTotalValue/2,
-                                                adventureController.CurrentAdventure.ActiveBattle.CurrentCombatant,
+                                                adventureController.CurrentAdventure.ActiveBattle.AttackingCombatant,
                                                 _action,
                                                 dmgRoll.SelectedDamageType, _ignoreImmunities, _ignoreResistances, true);
                                         }
@@ -208,7 +208,7 @@ namespace DND5E.Core.ViewModels.Combat
                                                  _action.SaveSuccess.ToUpperInvariant() != "HALF")
                                         {
                                             combatAction.Miss(cbt,
-                                                adventureController.CurrentAdventure.ActiveBattle.CurrentCombatant,
+                                                adventureController.CurrentAdventure.ActiveBattle.AttackingCombatant,
                                                 _action);
                                         }
 

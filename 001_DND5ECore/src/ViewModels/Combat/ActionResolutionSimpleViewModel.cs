@@ -100,7 +100,7 @@ namespace DND5E.Core.ViewModels.Combat
                         // For a script like "heal:1d4+MOD" this yields "1d4".
                         var diceExpression = type.Split('+')[0];
                         int mod = 0;
-                        var modSetting = ac.CurrentAdventure.ActiveBattle.CurrentCombatant.SpellAttribute;
+                        var modSetting = ac.CurrentAdventure.ActiveBattle.AttackingCombatant.SpellAttribute;
                         // Checks the whole script for '+', so a script with no '+' keeps mod at 0.
                         bool hasMod = _action.Script.IndexOf('+') != -1;
                         if (hasMod)
@@ -117,7 +117,7 @@ namespace DND5E.Core.ViewModels.Combat
                             {
                                 // The bonus comes from the acting combatant's spell attribute, not
                                 // from the target's.
-                                mod = ac.CurrentAdventure.ActiveBattle.CurrentCombatant.GetBonusForAttribute(modSetting);
+                                mod = ac.CurrentAdventure.ActiveBattle.AttackingCombatant.GetBonusForAttribute(modSetting);
                             }
                         }
                         // The dice are rolled again for each target, so two targets can heal

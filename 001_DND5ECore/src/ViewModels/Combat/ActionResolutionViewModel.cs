@@ -221,9 +221,9 @@ namespace DND5E.Core.ViewModels.Combat
 				ToHitValue = (!string.IsNullOrEmpty(RollValue)) ? int.Parse(RollValue) : 0;
 				clearExtraText();
 				var combatant = AdventureController.GetInstance().CurrentAdventure.ActiveBattle.AttackingCombatant;
-				// The manual total including the bonus is compared with CriticalDice. With
-				// CriticalDice at 0, every manual entry of 0 or more adds critical rolls.
-				if (ToHitValue >= combatant.CriticalDice)
+				// The manual total including the bonus is compared with CriticalDice, 20 when it
+				// is 0 as in Roll.
+				if (ToHitValue >= (combatant.CriticalDice > 0 ? combatant.CriticalDice : 20))
 				{
 					_mainVm.addCriticalRoll();
 				}
@@ -250,7 +250,8 @@ namespace DND5E.Core.ViewModels.Combat
 				var combatant = AdventureController.GetInstance().CurrentAdventure.ActiveBattle.AttackingCombatant;
 				// resetCriticals is called before addCriticalRoll so a second advantage roll does
 				// not stack another set of critical dice.
-				if (ToHitRoll >= combatant.CriticalDice || result1.Total >= combatant.CriticalDice)
+				var crit = combatant.CriticalDice > 0 ? combatant.CriticalDice : 20;
+				if (ToHitRoll >= crit || result1.Total >= crit)
 				{
 					_mainVm.resetCriticals();
 					_mainVm.addCriticalRoll();
@@ -275,7 +276,7 @@ namespace DND5E.Core.ViewModels.Combat
 				var combatant = AdventureController.GetInstance().CurrentAdventure.ActiveBattle.AttackingCombatant;
 				// Under disadvantage only the new die is tested for a critical, and ToHitRoll from
 				// the first roll is not checked.
-				if (result1.Total >= combatant.CriticalDice)
+				if (result1.Total >= (combatant.CriticalDice > 0 ? combatant.CriticalDice : 20))
 				{
 					_mainVm.resetCriticals();
 					_mainVm.addCriticalRoll();
@@ -647,7 +648,7 @@ namespace DND5E.Core.ViewModels.Combat
 						{
 							combatAction.DealDamage(combatant, damage.RollTotalValue, 
 								adventureController.CurrentAdventure.ActiveBattle.AttackingCombatant, 
-								_action, _action.DamageType, _ignoreImmunities, _ignoreResistances, saved:false);
+								_action, damage.SelectedDamageType, _ignoreImmunities, _ignoreResistances, saved:false);
 							hit = true;
 						}
 						else if (combatant.ArmorClass > _actionPanel.ToHitValue)

@@ -429,7 +429,7 @@ namespace DND5E.Core.ViewModels.Combat
             }
         }
 
-        private void resolveEndOfTurnConditionsForCombatant(Combatant currentCombatant)
+        private async void resolveEndOfTurnConditionsForCombatant(Combatant currentCombatant)
         {
             try
             {
@@ -447,11 +447,11 @@ namespace DND5E.Core.ViewModels.Combat
                             conditionsRemoved.Add(c);
                         if (c.DurationInRounds > 0 && c.TriggerSave)
                         {
-                            conditionsRemoved.AddRange(showConditionSaveDialog(c, currentCombatant).Result);
+                            conditionsRemoved.AddRange(await showConditionSaveDialog(c, currentCombatant));
                         }
                         else if (c.TriggerSave)
                         {
-                            conditionsRemoved.AddRange(showConditionSaveDialog(c, currentCombatant).Result);
+                            conditionsRemoved.AddRange(await showConditionSaveDialog(c, currentCombatant));
                         }
                         if (c.DurationInRounds > 0)
                             c.DurationInRounds--;
@@ -648,6 +648,7 @@ namespace DND5E.Core.ViewModels.Combat
                 adventureController.CurrentAdventure.ActiveBattle.EncounterUsed = null;
                 adventureController.CurrentAdventure.ActiveBattle.LogMessage("Combat Ended");
                 adventureController.CurrentAdventure.ActiveBattle = null;
+                adventureController.CurrentAdventure.BattleRunning = false;
 
                 _adventureController.UpdateWebSession();
 

@@ -35,10 +35,8 @@ namespace DND5E.Core.ViewModels.Combat
             // ToList takes a snapshot, so monsters added to the adventure later do not appear in
             // this list.
             this._monsters = _controller.CurrentAdventure.Monsters.ToList();
-            // Sets the field rather than the property, so BattleController's
-            // SendNewMonsterToProjector is not updated here and keeps its value until the user
-            // toggles the option.
-            _sendToGameSync = true;
+            // Set through the property, so BattleController's SendNewMonsterToProjector follows it.
+            SendToGameSync = true;
           
         }
 

@@ -8,8 +8,8 @@ using DND5E.Core.Controllers;
 namespace DND5E.Core.ViewModels.Combat
 {
     /// <summary>
-    /// Shows one combatant's card, found by id among the party first and then the adventure's
-    /// monsters.
+    /// Shows one combatant's card, found by id among the party first, then the adventure's
+    /// monsters, then the running battle.
     /// </summary>
     public class CombatantCardViewModel : ViewModelBase
     {
@@ -34,13 +34,14 @@ namespace DND5E.Core.ViewModels.Combat
         public void Init(Guid id)
         {
             AdventureController _control = DND5E.Core.Controllers.AdventureController.GetInstance();
-            Combatant combatant = _control.CurrentAdventure.Players.FirstOrDefault(x => x.Id == id) ?? _control.CurrentAdventure.Monsters.FirstOrDefault(x => x.Id == id);
+            Combatant combatant = _control.CurrentAdventure.Players.FirstOrDefault(x => x.Id == id) ?? _control.CurrentAdventure.Monsters.FirstOrDefault(x => x.Id == id)
+                ?? _control.CurrentAdventure.ActiveBattle?.Combatants.FirstOrDefault(x => x.Id == id);
 
-            // When no combatant matches, the view is asked to close, but the property below is
-            // still set to null, so Title would then throw.
+            // When no combatant matches, the view is asked to close.
             if (combatant == null)
             {
                 base.Close(this);
+                return;
             }
 
             Combatant = combatant;
