@@ -12,7 +12,8 @@ namespace DND5E.Core.Helpers
     /// </summary>
     class WebViewHelper
     {
-        private const string BASE_URL = "http://www.sessionsync.example/";
+        // A setting, so runs can point it at a server on this machine.
+        private static readonly string BASE_URL = Environment.GetEnvironmentVariable("SESSION_SYNC_URL") ?? "http://www.sessionsync.example/";
 
         public async Task<WebViewHelperResult> CreateSession(string sessionName)
         {
@@ -65,9 +66,7 @@ namespace DND5E.Core.Helpers
         {
             try
             {
-                // The address is written out in full here rather than built from BASE_URL, so
-                // changing BASE_URL does not affect updates.
-                string url = "http://www.sessionsync.example/Data/Update";
+                string url = BASE_URL + "Data/Update";
 
                 using (var webSessionUpdateClient = new HttpClient())
                 {

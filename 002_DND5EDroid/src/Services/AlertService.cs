@@ -121,8 +121,9 @@ namespace DND5E.Droid.Services
 			mail.Body = string.Format ("ERROR: {0}\r\n\r\n{1}", lastError, Logger.GetLog ());
 
 			SmtpClient client = new SmtpClient ();
-			client.Host = "smtp.reports.example";
-			client.Port = 25;
+			// Settings, so runs can point the report at a mail server on this machine.
+			client.Host = Environment.GetEnvironmentVariable ("SMTP_HOST") ?? "smtp.reports.example";
+			client.Port = int.Parse (Environment.GetEnvironmentVariable ("SMTP_PORT") ?? "25");
 			client.Credentials = new NetworkCredential ("reporter@reports.example", "YOUR_SMTP_PASSWORD");
 			client.Send (mail);
 		}

@@ -37,5 +37,15 @@ namespace DND5E.Droid.Views
                 _alertService.ReportError(ex.Message, ex.StackTrace);
             }
         }
+
+        /// <summary>
+        /// Shows the open adventure's options each time the screen returns to the front.
+        /// </summary>
+        protected override void OnResume()
+        {
+            base.OnResume();
+            AlertService.CurrentContext = this;
+            ((DND5E.Core.ViewModels.Options.OptionsViewModel)ViewModel).EnsureDataIsCurrent();
+        }
     }
 }
