@@ -48,10 +48,15 @@ namespace MvvmCross.Platform.IoC
             return IoCConstruct(type);
         }
 
-        /// <summary>Builds the type through its widest public constructor, resolving each parameter.</summary>
+        /// <summary>
+        /// Builds the type through its widest public constructor whose parameters are all services
+        /// (interfaces or classes, not values such as an id), resolving each parameter.
+        /// </summary>
         public object IoCConstruct(Type type)
         {
-            var constructor = type.GetConstructors().OrderByDescending(c => c.GetParameters().Length).FirstOrDefault();
+            var constructor = type.GetConstructors()
+                .Where(c => c.GetParameters().All(p => p.ParameterType.IsClass && p.ParameterType != typeof(string) || p.ParameterType.IsInterface))
+                .OrderByDescending(c => c.GetParameters().Length).FirstOrDefault();
             if (constructor == null)
                 throw new InvalidOperationException("No public constructor on " + type.FullName);
             var arguments = constructor.GetParameters().Select(p => Resolve(p.ParameterType)).ToArray();

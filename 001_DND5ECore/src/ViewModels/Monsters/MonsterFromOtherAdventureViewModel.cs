@@ -18,9 +18,9 @@ namespace DND5E.Core.ViewModels.Monsters
         public MonsterFromOtherAdventureViewModel()
         {
             _controller = AdventureController.GetInstance();
-            // Adventures are excluded by title, so any other adventure sharing the current title
-            // is hidden as well. Needs a current adventure.
-            Adventures = new ObservableCollection<AdventureListItem>(_controller.GetAdventures().Where(x => x.Title != _controller.CurrentAdventure.Title));
+            // List titles are upper-cased file names, so the open adventure is left out ignoring
+            // case. Needs a current adventure.
+            Adventures = new ObservableCollection<AdventureListItem>(_controller.GetAdventures().Where(x => !string.Equals(x.Title, _controller.CurrentAdventure.Title, System.StringComparison.OrdinalIgnoreCase)));
         }
 
         /// <summary>
