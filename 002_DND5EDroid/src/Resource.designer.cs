@@ -96,6 +96,9 @@ namespace DND5E.Droid
 			{
 			}
 			
+			// aapt resource value: 0x7f02003f
+			public const int AccessoryIcon366x328 = 2130837567;
+			
 			// aapt resource value: 0x7f020000
 			public const int Advantage_HD = 2130837504;
 			
@@ -120,11 +123,17 @@ namespace DND5E.Droid
 			// aapt resource value: 0x7f020007
 			public const int Blinded_HD = 2130837511;
 			
+			// aapt resource value: 0x7f020040
+			public const int BlindIcon = 2130837568;
+			
 			// aapt resource value: 0x7f020008
 			public const int Camp_Icon_HD = 2130837512;
 			
 			// aapt resource value: 0x7f020009
 			public const int Charmed_HD = 2130837513;
+			
+			// aapt resource value: 0x7f020041
+			public const int CharmIcon = 2130837569;
 			
 			// aapt resource value: 0x7f02000a
 			public const int D20_HD = 2130837514;
@@ -132,8 +141,14 @@ namespace DND5E.Droid
 			// aapt resource value: 0x7f02000b
 			public const int Dead_HD = 2130837515;
 			
+			// aapt resource value: 0x7f020042
+			public const int DeadIcon = 2130837570;
+			
 			// aapt resource value: 0x7f02000c
 			public const int Deafened_HD = 2130837516;
+			
+			// aapt resource value: 0x7f020043
+			public const int DeafIcon = 2130837571;
 			
 			// aapt resource value: 0x7f02000d
 			public const int Disadvantage_HD = 2130837517;
@@ -153,8 +168,14 @@ namespace DND5E.Droid
 			// aapt resource value: 0x7f020012
 			public const int Frightened_HD = 2130837522;
 			
+			// aapt resource value: 0x7f020044
+			public const int FrightenedIcon = 2130837572;
+			
 			// aapt resource value: 0x7f020013
 			public const int Grappled_HD = 2130837523;
+			
+			// aapt resource value: 0x7f020045
+			public const int GrappledIcon = 2130837573;
 			
 			// aapt resource value: 0x7f020014
 			public const int icon = 2130837524;
@@ -222,6 +243,9 @@ namespace DND5E.Droid
 			// aapt resource value: 0x7f020029
 			public const int Incapacitated_HD = 2130837545;
 			
+			// aapt resource value: 0x7f020046
+			public const int IncapacitatedIcon = 2130837574;
+			
 			// aapt resource value: 0x7f02002a
 			public const int indicator_darkblue = 2130837546;
 			
@@ -243,6 +267,9 @@ namespace DND5E.Droid
 			// aapt resource value: 0x7f020030
 			public const int Invisible_HD = 2130837552;
 			
+			// aapt resource value: 0x7f020047
+			public const int InvisibleIcon = 2130837575;
+			
 			// aapt resource value: 0x7f020031
 			public const int Monster_Icon_HD = 2130837553;
 			
@@ -255,8 +282,14 @@ namespace DND5E.Droid
 			// aapt resource value: 0x7f020034
 			public const int Paralyzed_HD = 2130837556;
 			
+			// aapt resource value: 0x7f020048
+			public const int ParalyzedIcon = 2130837576;
+			
 			// aapt resource value: 0x7f020035
 			public const int Petrified_HD = 2130837557;
+			
+			// aapt resource value: 0x7f020049
+			public const int PetrifiedIcon = 2130837577;
 			
 			// aapt resource value: 0x7f020036
 			public const int Player_Icon_HD = 2130837558;
@@ -264,14 +297,26 @@ namespace DND5E.Droid
 			// aapt resource value: 0x7f020037
 			public const int Poison_HD = 2130837559;
 			
+			// aapt resource value: 0x7f02004a
+			public const int PoisonIcon = 2130837578;
+			
 			// aapt resource value: 0x7f020038
 			public const int Prone_HD = 2130837560;
+			
+			// aapt resource value: 0x7f02004b
+			public const int ProneIcon = 2130837579;
 			
 			// aapt resource value: 0x7f020039
 			public const int Restrained_HD = 2130837561;
 			
+			// aapt resource value: 0x7f02004c
+			public const int RestrainedIcon = 2130837580;
+			
 			// aapt resource value: 0x7f02003a
 			public const int Slowed_HD = 2130837562;
+			
+			// aapt resource value: 0x7f02004d
+			public const int SlowedIcon = 2130837581;
 			
 			// aapt resource value: 0x7f02003b
 			public const int Spell_HD = 2130837563;
@@ -279,11 +324,17 @@ namespace DND5E.Droid
 			// aapt resource value: 0x7f02003c
 			public const int Stunned_HD = 2130837564;
 			
+			// aapt resource value: 0x7f02004e
+			public const int StunnedIcon = 2130837582;
+			
 			// aapt resource value: 0x7f02003d
 			public const int Tools_Icon_HD = 2130837565;
 			
 			// aapt resource value: 0x7f02003e
 			public const int Unconscious_HD = 2130837566;
+			
+			// aapt resource value: 0x7f02004f
+			public const int UnconsciousIcon = 2130837583;
 		}
 		
 		public class Id
@@ -304,17 +355,29 @@ namespace DND5E.Droid
 			// aapt resource value: 0x7f050016
 			public const int ActionsList = 2131034134;
 			
+			// aapt resource value: 0x7f050041
+			public const int CombatConditionsViewConditionList = 2131034177;
+			
+			// aapt resource value: 0x7f050042
+			public const int CombatantCombatView = 2131034178;
+			
 			// aapt resource value: 0x7f050020
 			public const int CurrentActionList = 2131034144;
 			
 			// aapt resource value: 0x7f05001f
 			public const int CurrentCombatantActionSelection = 2131034143;
 			
+			// aapt resource value: 0x7f050043
+			public const int MainCombatListView = 2131034179;
+			
 			// aapt resource value: 0x7f050000
 			public const int MvvmCrossTagId = 2131034112;
 			
 			// aapt resource value: 0x7f050001
 			public const int MvxBindingTagUnique = 2131034113;
+			
+			// aapt resource value: 0x7f050044
+			public const int NoteDetailsImageButtonSpace = 2131034180;
 			
 			// aapt resource value: 0x7f050025
 			public const int SelectedActionList = 2131034149;
@@ -325,11 +388,20 @@ namespace DND5E.Droid
 			// aapt resource value: 0x7f05000a
 			public const int actionResolutionCombatantList = 2131034122;
 			
+			// aapt resource value: 0x7f050045
+			public const int actionSelectionListForCurrentCombatant = 2131034181;
+			
+			// aapt resource value: 0x7f050046
+			public const int actionSelectionListForSelectedCombatant = 2131034182;
+			
 			// aapt resource value: 0x7f05000f
 			public const int adventureName = 2131034127;
 			
 			// aapt resource value: 0x7f050010
 			public const int adventuresList = 2131034128;
+			
+			// aapt resource value: 0x7f050047
+			public const int adventuresViewLoginButton = 2131034183;
 			
 			// aapt resource value: 0x7f05001a
 			public const int backButton = 2131034138;
@@ -367,6 +439,9 @@ namespace DND5E.Droid
 			// aapt resource value: 0x7f050036
 			public const int combatant_photo = 2131034166;
 			
+			// aapt resource value: 0x7f050048
+			public const int combatants = 2131034184;
+			
 			// aapt resource value: 0x7f050017
 			public const int conditionList = 2131034135;
 			
@@ -384,6 +459,12 @@ namespace DND5E.Droid
 			
 			// aapt resource value: 0x7f05001d
 			public const int currentCombatantCardHeader = 2131034141;
+			
+			// aapt resource value: 0x7f050049
+			public const int currentCombatantConditions = 2131034185;
+			
+			// aapt resource value: 0x7f05004a
+			public const int currentCombatantViewActionList = 2131034186;
 			
 			// aapt resource value: 0x7f05001e
 			public const int currentCombatant_conditions = 2131034142;
@@ -411,6 +492,9 @@ namespace DND5E.Droid
 			
 			// aapt resource value: 0x7f050006
 			public const int endButton = 2131034118;
+			
+			// aapt resource value: 0x7f05004b
+			public const int frame = 2131034187;
 			
 			// aapt resource value: 0x7f05000e
 			public const int headerAdventureName = 2131034126;
@@ -442,11 +526,23 @@ namespace DND5E.Droid
 			// aapt resource value: 0x7f05002f
 			public const int intercept_suggestion_id = 2131034159;
 			
+			// aapt resource value: 0x7f05004c
+			public const int line1 = 2131034188;
+			
+			// aapt resource value: 0x7f05004d
+			public const int line2 = 2131034189;
+			
 			// aapt resource value: 0x7f050027
 			public const int linearLayout1 = 2131034151;
 			
+			// aapt resource value: 0x7f05004e
+			public const int list = 2131034190;
+			
 			// aapt resource value: 0x7f050005
 			public const int listWrapper = 2131034117;
+			
+			// aapt resource value: 0x7f05004f
+			public const int logs = 2131034191;
 			
 			// aapt resource value: 0x7f050026
 			public const int logsList = 2131034150;
@@ -472,6 +568,9 @@ namespace DND5E.Droid
 			// aapt resource value: 0x7f05000c
 			public const int previewLayout = 2131034124;
 			
+			// aapt resource value: 0x7f050050
+			public const int rollEntry = 2131034192;
+			
 			// aapt resource value: 0x7f050029
 			public const int rollResults = 2131034153;
 			
@@ -483,6 +582,12 @@ namespace DND5E.Droid
 			
 			// aapt resource value: 0x7f050022
 			public const int selectedCombatantCardHeader = 2131034146;
+			
+			// aapt resource value: 0x7f050051
+			public const int selectedCombatantConditions = 2131034193;
+			
+			// aapt resource value: 0x7f050052
+			public const int selectedCombatantViewActionList = 2131034194;
 			
 			// aapt resource value: 0x7f050023
 			public const int selectedCombatant_conditions = 2131034147;
@@ -527,6 +632,9 @@ namespace DND5E.Droid
 			// aapt resource value: 0x7f030006
 			public const int ActionResolutionSimpleView = 2130903046;
 			
+			// aapt resource value: 0x7f030058
+			public const int ActionResolutionStandardView = 2130903128;
+			
 			// aapt resource value: 0x7f030007
 			public const int ActionResolutionView = 2130903047;
 			
@@ -545,6 +653,9 @@ namespace DND5E.Droid
 			// aapt resource value: 0x7f03000c
 			public const int AdventuresView = 2130903052;
 			
+			// aapt resource value: 0x7f030059
+			public const int BattleView = 2130903129;
+			
 			// aapt resource value: 0x7f03000d
 			public const int CampView = 2130903053;
 			
@@ -557,14 +668,23 @@ namespace DND5E.Droid
 			// aapt resource value: 0x7f030010
 			public const int CombatantCardViewCopy = 2130903056;
 			
+			// aapt resource value: 0x7f03005a
+			public const int CombatConditionsView = 2130903130;
+			
 			// aapt resource value: 0x7f030011
 			public const int CombatConditionView = 2130903057;
 			
 			// aapt resource value: 0x7f030012
 			public const int CombatConfigureCombatants = 2130903058;
 			
+			// aapt resource value: 0x7f03005b
+			public const int CombatConfigureCombatantsView = 2130903131;
+			
 			// aapt resource value: 0x7f030013
 			public const int CombatDamageHealingView = 2130903059;
+			
+			// aapt resource value: 0x7f03005c
+			public const int CombatOptionsList = 2130903132;
 			
 			// aapt resource value: 0x7f030014
 			public const int CombatOptionsListView = 2130903060;
@@ -575,8 +695,14 @@ namespace DND5E.Droid
 			// aapt resource value: 0x7f030016
 			public const int CombatViewAlt = 2130903062;
 			
+			// aapt resource value: 0x7f03005d
+			public const int Confirmation = 2130903133;
+			
 			// aapt resource value: 0x7f030017
 			public const int ConfirmationView = 2130903063;
+			
+			// aapt resource value: 0x7f03005e
+			public const int CreateAdventureView = 2130903134;
 			
 			// aapt resource value: 0x7f030018
 			public const int DiceRollerView = 2130903064;
@@ -655,6 +781,9 @@ namespace DND5E.Droid
 			
 			// aapt resource value: 0x7f030031
 			public const int item_condition_normal = 2130903089;
+			
+			// aapt resource value: 0x7f03005f
+			public const int item_condition_target = 2130903135;
 			
 			// aapt resource value: 0x7f030032
 			public const int item_damage_roll = 2130903090;
@@ -754,6 +883,9 @@ namespace DND5E.Droid
 			
 			// aapt resource value: 0x7f030052
 			public const int SplashScreen = 2130903122;
+			
+			// aapt resource value: 0x7f030060
+			public const int TabsView = 2130903136;
 			
 			// aapt resource value: 0x7f030053
 			public const int ToolsView = 2130903123;

@@ -179,6 +179,7 @@ namespace DND5E.Core.Models
                     {
                         diceResults.Total -= result.Roll;
                         result.Operand = "-";
+                        result.IndividualResults.ForEach(x => x.Operand = "-");
                     }
                     else
                     {
