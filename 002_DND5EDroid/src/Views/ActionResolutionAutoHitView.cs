@@ -2,6 +2,7 @@ using System;
 using Android.App;
 using Android.Content.PM;
 using Android.OS;
+using Android.Views;
 using DND5E.Core;
 using DND5E.Core.Services;
 using DND5E.Core.ViewModels.Combat;
