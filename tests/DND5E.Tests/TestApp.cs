@@ -1,0 +1,81 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Input;
+using Android.App;
+using MvvmCross.Core.ViewModels;
+using MvvmCross.Droid.Views;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace DND5E.Tests
+{
+    /// <summary>
+    /// Boots the app as the start command does (HOME at a scratch folder, the Android stand-in
+    /// launching the launcher activity), then acts as the user: tabs, typing, taps and dialog
+    /// answers, each followed by the UI work the app posts.
+    /// </summary>
+    public sealed class TestApp : IDisposable
+    {
+        public string Home { get; } = Directory.CreateTempSubdirectory("app-test-").FullName;
+
+        public TestApp()
+        {
+            Environment.SetEnvironmentVariable("HOME", Home);
+            Environment.SetEnvironmentVariable("DROPBOX_STANDIN_DIR", Path.Combine(Home, "cloud"));
+            Device.Launch(Assembly.Load("DND5E.Droid"));
+        }
+
+        /// <summary>The view model of the screen the user sees (the current tab's on the main screen).</summary>
+        public T Screen<T>() where T : class
+        {
+            var screen = (Device.ForegroundScreen as MvxActivity)?.ViewModel ?? (Device.ForegroundScreen as MvxTabActivity)?.ViewModel;
+            return screen as T ?? throw new InvalidOperationException($"The screen shows {screen?.GetType().Name ?? Device.ForegroundScreen?.GetType().Name}, not {typeof(T).Name}");
+        }
+
+        public T Tab<T>(string name) where T : class
+        {
+            Device.TapTab(name);
+            Run();
+            return Screen<T>();
+        }
+
+        public void Tap(ICommand command)
+        {
+            Assert.NotNull(command);
+            command.Execute(null);
+            Run();
+        }
+
+        public void Answer(string button)
+        {
+            Device.Answer(button);
+            Run();
+        }
+
+        public void Back()
+        {
+            Device.Back();
+            Run();
+        }
+
+        public string LastToast => Device.Toasts.LastOrDefault();
+
+        public string File(string name) => System.IO.File.ReadAllText(Path.Combine(Home, "Adventures", name));
+
+        /// <summary>Runs the posted UI work; an error the app reports (its Error dialog) fails the test.</summary>
+        private static void Run()
+        {
+            Device.RunPending();
+            var dialog = Device.OpenDialog;
+            Assert.False(dialog != null && dialog.Title == "Error", dialog?.Message);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(Home, true);
+        }
+    }
+}
