@@ -1,0 +1,207 @@
+using System.IO;
+using System.Linq;
+using Android.App;
+using DND5E.Core.Controllers;
+using DND5E.Core.Models;
+using DND5E.Core.Services;
+using DND5E.Core.ViewModels.Adventures;
+using DND5E.Core.ViewModels.Monsters;
+using DND5E.Core.ViewModels.Notes;
+using DND5E.Core.ViewModels.Players;
+using DND5E.Droid.Services;
+using MvvmCross.Platform;
+using Xunit;
+
+namespace DND5E.Tests
+{
+    public class AdventuresTests
+    {
+        public static AdventuresViewModel Create(TestApp app, string name)
+        {
+            var adventures = app.Tab<AdventuresViewModel>("Adventures");
+            app.Tap(adventures.ShowAdventureAddCommand);
+            var create = app.Screen<CreateAdventureViewModel>();
+            create.AdventureName = name;
+            app.Tap(create.CreateCommand);
+            return adventures;
+        }
+
+        [Fact]
+        public void CreatingAnAdventureWritesItsFileListsItAndShowsTheTabs()
+        {
+            using (var app = new TestApp())
+            {
+                var adventures = Create(app, "Keep");
+                Assert.Equal("Adventure Keep Created!", app.LastToast);
+                Assert.Contains("<Name><![CDATA[Keep]]></Name>", app.File("KEEP.5EA"));
+                Assert.Contains(adventures.Adventures, a => a.Title == "KEEP");
+                Assert.All(Device.Tabs, t => Assert.True(t.Item2));
+            }
+        }
+
+        [Theory]
+        [InlineData(null, "ERROR: Adventure name cannot be empty.")]
+        [InlineData("   ", "ERROR: Adventure name cannot be empty.")]
+        [InlineData("keep", "ERROR: Adventure with the name already exists.")]
+        public void CreateRefusesAnEmptyNameAndOneThatExistsInAnyCase(string name, string toast)
+        {
+            using (var app = new TestApp())
+            {
+                Create(app, "Keep");
+                AdventureController.GetInstance().CurrentAdventure.AddNote(new Note(Mvx.Resolve<NotesViewModel>()) { Title = "Gate", Body = "", Type = Note.TEXT });
+                Create(app, name);
+                Assert.Equal(toast, app.LastToast);
+                Assert.Contains("<Name><![CDATA[Keep]]></Name>", app.File("KEEP.5EA"));
+                Assert.Contains("Gate", app.File("KEEP.5EA"));
+                Assert.Single(Directory.GetFiles(Path.Combine(app.Home, "Adventures")));
+            }
+        }
+
+        /// <summary>
+        /// The file round trip: notes, a player and a monster with actions, traits and conditions,
+        /// an encounter and the options come back when the adventure is loaded again.
+        /// </summary>
+        [Fact]
+        public void LoadingAnAdventureBringsBackWhatWasSaved()
+        {
+            using (var app = new TestApp())
+            {
+                Create(app, "Keep");
+                var controller = AdventureController.GetInstance();
+                var adventure = controller.CurrentAdventure;
+                adventure.AddNote(new Note(Mvx.Resolve<NotesViewModel>()) { Title = "Gate", Body = "locked", Type = Note.TEXT });
+                var player = new Combatant(Mvx.Resolve<PlayersViewModel>()) { Name = "Ana", PlayerName = "Bo", Race = new Race { Name = "Elf" }, Dexterity = 16, MaxHitPoints = 12 };
+                player.Actions.Add(new Action(player.Id) { Title = "Rapier", ToHit = 5, Damage = "1d8+3" });
+                player.Traits.Add(new BasicInformation { Name = "Darkvision", Description = "60 ft" });
+                player.Trackers.Add(new BasicInformation(true) { Name = "Arrows", Description = "20" });
+                player.Conditions.Add(new Condition("Prone", "down"));
+                controller.AddPlayer(player);
+                var monster = Mvx.Resolve<IDataService>().GetMonsters().First(m => m.Name == "Dire Wolf");
+                app.Tab<MonstersViewModel>("Monsters");
+                app.Tap(monster.AddMonsterFromDatabaseCommand);
+                adventure.LabelAZ = true;
+                Create(app, "Cave");
+
+                var adventures = app.Tab<AdventuresViewModel>("Adventures");
+                app.Tap(adventures.Adventures.First(a => a.Title == "KEEP").LoadCommand);
+
+                adventure = controller.CurrentAdventure;
+                Assert.Equal("Keep", adventure.Title);
+                Assert.True(adventure.LabelAZ);
+                Assert.Equal("locked", adventure.Notes.Single().Body);
+                var ana = adventure.Players.Single();
+                Assert.Equal(new object[] { "Ana", "Bo", "Elf", 16, 12 }, new object[] { ana.Name, ana.PlayerName, ana.Race.Name, ana.Dexterity, ana.MaxHitPoints });
+                Assert.Equal("1d8+3", ana.Actions.Single().Damage);
+                Assert.Equal(ana.Id, ana.Actions.Single().CombatantId);
+                Assert.Equal("Darkvision", ana.Traits.Single().Name);
+                Assert.Equal("Arrows", ana.Trackers.Single().Name);
+                var wolf = adventure.Monsters.Single();
+                Assert.Equal(new[] { "Bite" }, wolf.Actions.Select(a => a.Title));
+                Assert.Equal("Pack Tactics", wolf.Traits.Single().Name);
+                Assert.Contains("<Name><![CDATA[Prone]]></Name>", app.File("KEEP.5EA"));
+            }
+        }
+
+        [Fact]
+        public void AFileWithCharactersXmlRejectsIsFixedWhenLoaded()
+        {
+            using (var app = new TestApp())
+            {
+                var adventures = Create(app, "Keep");
+                var file = Path.Combine(app.Home, "Adventures", "OLD.5EA");
+                File.WriteAllText(file, app.File("KEEP.5EA").Replace("<Name><![CDATA[Keep]]></Name>", "<Name>Old</Name>")
+                    .Replace("<Notes>\r\n", "<Notes>\r\n<Note><Title>Salt & pepper</Title><Type>Text</Type><Body>a < b</Body></Note>\r\n"));
+                adventures.LoadAdventures();
+
+                app.Tap(adventures.Adventures.First(a => a.Title == "OLD").LoadCommand);
+
+                var note = AdventureController.GetInstance().CurrentAdventure.Notes.Single();
+                Assert.Equal(new[] { "Salt & pepper", "a < b" }, new[] { note.Title, note.Body });
+            }
+        }
+
+        [Fact]
+        public void SavingFromAnyRowWritesTheOpenAdventureUnderItsOwnName()
+        {
+            using (var app = new TestApp())
+            {
+                Create(app, "Dragon");
+                var adventures = Create(app, "Keep");
+                var dragon = app.File("DRAGON.5EA");
+                AdventureController.GetInstance().CurrentAdventure.AddNote(new Note(Mvx.Resolve<NotesViewModel>()) { Title = "Gate", Body = "", Type = Note.TEXT });
+
+                app.Tap(adventures.Adventures.First(a => a.Title == "DRAGON").SaveCommand);
+
+                Assert.Equal("Adventure Keep Saved!", app.LastToast);
+                Assert.Equal(dragon, app.File("DRAGON.5EA"));
+                Assert.Contains("Gate", app.File("KEEP.5EA"));
+            }
+        }
+
+        [Fact]
+        public void DeletingAsksFirstAndClosesTheOpenAdventure()
+        {
+            using (var app = new TestApp())
+            {
+                var adventures = Create(app, "Keep");
+                var keep = adventures.Adventures.Single();
+
+                app.Tap(keep.DeleteCommand);
+                app.Answer("No");
+                Assert.True(File.Exists(Path.Combine(app.Home, "Adventures", "KEEP.5EA")));
+
+                app.Tap(keep.DeleteCommand);
+                app.Answer("Yes");
+                app.Tap(adventures.ShowAdventureAddCommand);
+
+                Assert.Empty(adventures.Adventures);
+                Assert.Null(AdventureController.GetInstance().CurrentAdventure);
+                Assert.False(File.Exists(Path.Combine(app.Home, "Adventures", "KEEP.5EA")));
+            }
+        }
+
+        [Fact]
+        public void LeavingTheMainScreenSavesTheOpenAdventure()
+        {
+            using (var app = new TestApp())
+            {
+                var adventures = Create(app, "Keep");
+                AdventureController.GetInstance().CurrentAdventure.RollInitiativeEachRound = true;
+
+                app.Tap(adventures.ShowAdventureAddCommand);
+
+                Assert.Contains("<RollInitiativeEachRound>True</RollInitiativeEachRound>", app.File("KEEP.5EA"));
+            }
+        }
+
+        [Fact]
+        public void TheCloudLogsInUploadsListsDownloadsAndForgetsTheTokenOnLogout()
+        {
+            using (var app = new TestApp())
+            {
+                var adventures = Create(app, "Keep");
+                app.Tap(adventures.DropboxLogin);
+                Assert.Equal("LOGOUT", adventures.DropboxAuthenticationButtonText);
+                Assert.False(string.IsNullOrEmpty(ApplicationSettings.GetAppSettingsFile("dropboxAccessToken")));
+                app.Tap(adventures.Adventures.Single().UploadCommand);
+                File.Delete(Path.Combine(app.Home, "Adventures", "KEEP.5EA"));
+
+                app.Tap(adventures.ShowAdventureDownloadCommand);
+                var download = app.Screen<AdventureDownloadViewModel>();
+                download.SelectedFile = download.Files.Single(f => f.Filename == "KEEP.5EA");
+                app.Tap(download.Download);
+                Assert.Equal("Adventure Downloaded Successfully!", app.LastToast);
+                download.SelectedFile = new DropboxFile { Filename = "GONE.5EA", DropboxFilePath = "/DMMinion/GONE.5EA" };
+                app.Tap(download.Download);
+                Assert.Equal("ERROR: Dropbox File Failed to Download.", app.LastToast);
+                app.Tap(download.Close);
+
+                Assert.Contains("Keep", app.File("KEEP.5EA"));
+                Assert.Contains(adventures.Adventures, a => a.Title == "KEEP");
+                app.Tap(adventures.DropboxLogin);
+                Assert.Equal("LOGIN", adventures.DropboxAuthenticationButtonText);
+                Assert.True(string.IsNullOrEmpty(ApplicationSettings.GetAppSettingsFile("dropboxAccessToken")));
+            }
+        }
+    }
+}
