@@ -31,6 +31,7 @@ namespace DND5E.Core.ViewModels.Monsters.Commands
             var monster = Model.IsEditing
                 ? controller.CurrentAdventure.Monsters.First(x => x.Id == Model.Id)
                 : new Combatant(Mvx.Resolve<MonstersViewModel>());
+            var oldName = monster.Name;
 
             monster.Type = Combatant.CombatantType.Monster;
             monster.Name = Model.Name;
@@ -75,9 +76,9 @@ namespace DND5E.Core.ViewModels.Monsters.Commands
                 {
                     foreach (var enMon in encounter.Monsters)
                     {
-                        // Matching uses the name after the save, so a renamed monster's existing
-                        // encounter copies are not matched.
-                        if (enMon.Name != monster.Name)
+                        // Matching uses the name before the save, so a renamed monster's copies
+                        // are renamed too.
+                        if (enMon.Name != oldName)
                             continue;
                         var newMon = monster.CloneMonster(false);
                         newMon.Qty = enMon.Qty;
