@@ -563,6 +563,11 @@ namespace DND5E.Core.Controllers {
             toSave = toSave + BuildConditionXml(m.Conditions);
             toSave = toSave + "</Conditions>\r\n";
 
+            //Trackers
+            toSave = toSave + "<Trackers>\r\n";
+            toSave = toSave + BuildTrackers(m.Trackers);
+            toSave = toSave + "</Trackers>\r\n";
+
             toSave = toSave + "</Combatant>\r\n";
 
             return toSave;
@@ -921,6 +926,7 @@ namespace DND5E.Core.Controllers {
                 monster.Languages = extractStringArray(xml.Element("Languages"));
                 // Qty is missing from older files and then reads as 0.
                 monster.Qty = tryGetXmlIntValue(xml.Element("Qty"));
+                monster.Trackers = extraxtTrackers(xml.Element("Trackers"));
 
                 monsters.Add(monster);
             }

@@ -463,7 +463,9 @@ namespace DND5E.Core.Models
                     if (monster.MaxHitPoints == 0)
                         monster.MaxHitPoints = 1;
                     monster.CurrentHp = monster.MaxHitPoints;
-                    monster.Initiative = Dice.Roll(20, 1).Roll + AbilityScore.GetBonusForScore(monster.Dexterity);
+                    // With one initiative per group, a monster whose group is in the battle takes its roll.
+                    var group = adventure.RollSingleInitForMonster ? battle.Combatants.FirstOrDefault(x => x.Type == CombatantType.Monster && x.Name == monster.Name) : null;
+                    monster.Initiative = group?.Initiative ?? Dice.Roll(20, 1).Roll + AbilityScore.GetBonusForScore(monster.Dexterity);
 
                     var label = battle.Combatants.Count(x => x.Type == CombatantType.Monster) + 1;
                     if (adventure.LabelAZ)
@@ -641,7 +643,7 @@ namespace DND5E.Core.Models
             action.Script = spellAction.Script;
             if (spellAction.HitType == "attack")
                 action.ToHit = ProficiencyBonus + bonus;
-            if (!string.IsNullOrEmpty(spellAction.SaveAttribute))
+            if (!string.IsNullOrEmpty(spellAction.SaveAttribute) && spellAction.SaveAttribute != "None")
                 action.SaveDc = SpellDc > 0 ? SpellDc : 8 + ProficiencyBonus + bonus;
             return action;
         }

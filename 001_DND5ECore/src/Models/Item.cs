@@ -227,11 +227,11 @@ namespace DND5E.Core.Models
                     }
                 }
                 action.SubTitle += ", Two Handed";
-                action.Damage = $"{versatile.Split('|')[1]}+{modifer}";
+                action.Damage = $"{versatile.Split('|')[1]}{modifer:+0;-0}";
             }
             else
             {
-                action.Damage = $"{Damage}+{modifer}";
+                action.Damage = $"{Damage}{modifer:+0;-0}";
             }
 
             // Monk unarmed damage rises by class level: 1d4 up to 4, 1d6 up to 10, 1d8 up to 16,
@@ -261,7 +261,7 @@ namespace DND5E.Core.Models
                         }
                     }
                 }
-                action.Damage = $"{Damage}+{modifer}";
+                action.Damage = $"{Damage}{modifer:+0;-0}";
             }
             AttackBonus = AttackBonus ?? "0";
             // int.Parse throws on a non-numeric AttackBonus.

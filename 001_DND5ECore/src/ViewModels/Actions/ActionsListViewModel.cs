@@ -72,6 +72,8 @@ namespace DND5E.Core.ViewModels.Actions
 			_actions = Combatant.Actions;
 
 			// Records the owner so SaveActionCommand knows which combatant to add new actions to.
+			// The player is cleared first: the back key leaves a list without Close.
+			PlayerController.GetInstance().CurrentPlayer = null;
 			if (combatant.Type == Combatant.CombatantType.Player)
 			{
 				PlayerController.GetInstance().CurrentPlayer = combatant;

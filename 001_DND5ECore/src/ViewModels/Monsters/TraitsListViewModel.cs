@@ -45,9 +45,11 @@ namespace DND5E.Core.ViewModels.Monsters
         public void Init(Guid id)
         {
             var controller = AdventureController.GetInstance();
-            // Players are searched before monsters, so a player wins if both share an id.
+            // Players are searched before monsters, so a player wins if both share an id; a
+            // monster's copy in the running battle (the battle card) is found last.
             Combatant c = controller.CurrentAdventure.Players.FirstOrDefault(x => x.Id == id) ??
-                controller.CurrentAdventure.Monsters.FirstOrDefault(x => x.Id == id);
+                controller.CurrentAdventure.Monsters.FirstOrDefault(x => x.Id == id) ??
+                controller.CurrentAdventure.ActiveBattle?.Combatants.FirstOrDefault(x => x.Id == id);
             // With an unknown id the combatant stays null, and reading Title then throws.
             if (c == null)
                 return;
@@ -56,6 +58,8 @@ namespace DND5E.Core.ViewModels.Monsters
             // The field holds the combatant's own collection, so additions made through the
             // combatant show up here.
             _traits = Combatant.Traits;
+            // The player is cleared first: the back key leaves a list without Close.
+            PlayerController.GetInstance().CurrentPlayer = null;
             if (c.Type == Combatant.CombatantType.Player)
                 PlayerController.GetInstance().CurrentPlayer = c;
             else

@@ -60,8 +60,9 @@ namespace DND5E.Core.ViewModels.Players
             // The list shares the combatant's own collection, so trackers added by the maintenance
             // screen show up at once.
             _trackers = Combatant.Trackers;
-            // Only one slot is set here, so the maintenance screen's player-first lookup relies on
-            // the other slot having been cleared on close.
+            // The player is cleared first, since the maintenance screen looks at the player before
+            // the monster and the back key leaves a list without Close.
+            PlayerController.GetInstance().CurrentPlayer = null;
             if (combatant.Type == Combatant.CombatantType.Player)
             {
                 PlayerController.GetInstance().CurrentPlayer = combatant;
