@@ -120,10 +120,10 @@ namespace DND5E.Core.Models
                 var opAPS = getOperandFromExpression(exp);
                 foreach (var roll in individualRolls)
                 {
-                    // A "0" term is dropped before signs are matched, so the signs after it shift
-                    // onto the wrong terms.
+                    // A "0" term shows no die but keeps its place, so each sign stays on its own term.
                     if (roll == "0")
                     {
+                        results.Add(new DiceResult() { Expression = roll });
                         continue;
                     }
 
