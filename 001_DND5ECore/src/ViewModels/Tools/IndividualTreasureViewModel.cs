@@ -16,7 +16,7 @@ namespace DND5E.Core.ViewModels.Tools
             SelectedChallenge = Challenges[0];
         }
 
-        public string Title => "Individual Treasure";
+        public virtual string Title => "Individual Treasure";
 
         public ICommand Close => new MvxCommand(() => Close(this));
 
@@ -56,7 +56,12 @@ namespace DND5E.Core.ViewModels.Tools
                 return;
             }
             var challengeLevel = int.Parse(SelectedChallenge.TrimEnd('+').Split('-')[0]);
-            Result = Mvx.Resolve<IDataService>().GetSingleTreasure(challengeLevel, SelectedChallenge).ToString();
+            Result = rollTreasure(challengeLevel, SelectedChallenge);
         });
+
+        protected virtual string rollTreasure(int challengeLevel, string cr)
+        {
+            return Mvx.Resolve<IDataService>().GetSingleTreasure(challengeLevel, cr).ToString();
+        }
     }
 }
