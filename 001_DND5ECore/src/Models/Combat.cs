@@ -90,7 +90,7 @@ namespace DND5E.Core.Models
             if (combatant.CurrentTempHp > value)
             {
                 if (this.Battle != null)
-                    this.Battle.LogMessage($"{combatant.NameWithCombatLabel} has {value} temp hit points!");
+                    this.Battle.LogMessage($"{combatant.NameWithCombatLabel} has {combatant.CurrentTempHp} temp hit points!");
                 return;
             }
 
@@ -198,10 +198,10 @@ namespace DND5E.Core.Models
                     }
                     if (combatant.Type == Combatant.CombatantType.Player)
                     {
-                        // Massive damage kills a character when the overflow below zero exceeds
-                        // max hp. With max 20 and 5 hp, 26 damage leaves -21, and 21 > 20 means
-                        // death.
-                        if (Math.Abs(combatant.CurrentHp) > combatant.MaxHitPoints)
+                        // Massive damage kills a character when the overflow below zero equals or
+                        // exceeds max hp. With max 20 and 5 hp, 25 damage leaves -20, and 20 >= 20
+                        // means death.
+                        if (Math.Abs(combatant.CurrentHp) >= combatant.MaxHitPoints)
                         {
                             combatant.CurrentHp = 0;
                             combatant.RemoveCondition("Unconscious", false);

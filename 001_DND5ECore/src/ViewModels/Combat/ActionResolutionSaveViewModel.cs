@@ -217,21 +217,18 @@ namespace DND5E.Core.ViewModels.Combat
                                     // dealt, and this happens for each roll and each combatant.
                                     if (_action.Recharge > 0) _action.Charged = false;
                                 }
-                            }
 
-                            // With no damage rolls, every selected combatant counts as damaged, so
-                            // the script step below still runs for them.
-                            if (_damageRolls.Count == 0) damaged = true;
+                                // With no damage rolls (and no fail text, handled above), every
+                                // selected combatant counts as damaged, so the script step below
+                                // still runs for them.
+                                if (_damageRolls.Count == 0) damaged = true;
+                            }
 
                             if (!string.IsNullOrEmpty(_action.Script))
                             {
-                                if (damaged)
+                                // Combatants who saved skip the condition step.
+                                if (damaged && cbt.LastSaveRoll < _action.SaveDc)
                                 {
-                                    // Combatants who saved skip the condition step, and this
-                                    // continue also skips clearing IsSelectedForDamage and
-                                    // HitStatus below, so they stay selected.
-                                    if (cbt.LastSaveRoll >= _action.SaveDc)
-                                        continue;
                                     condition = cbt.AddConditionsFromScript(_action.Script);
                                     if (condition != null && adventureController.CurrentAdventure.BattleRunning)
                                         adventureController.CurrentAdventure.ActiveBattle.LogMessage(cbt.NameWithCombatLabel +

@@ -124,7 +124,7 @@ namespace DND5E.Core.ViewModels.Combat
                         // different amounts.
                         var healAmount = Dice.RollDiceExpression(diceExpression).Total;
                         int healPlusModification = healAmount + mod;
-                        combatAction.HealDamage(combatant, healPlusModification, null, _action);
+                        combatAction.HealDamage(combatant, healPlusModification, ac.CurrentAdventure.ActiveBattle.AttackingCombatant, _action);
                     }
 
                     if (_action.ActionResolutionType.ToUpperInvariant() == "BUFF")

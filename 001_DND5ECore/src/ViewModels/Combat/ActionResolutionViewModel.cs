@@ -221,10 +221,13 @@ namespace DND5E.Core.ViewModels.Combat
 				ToHitValue = (!string.IsNullOrEmpty(RollValue)) ? int.Parse(RollValue) : 0;
 				clearExtraText();
 				var combatant = AdventureController.GetInstance().CurrentAdventure.ActiveBattle.AttackingCombatant;
-				// The manual total including the bonus is compared with CriticalDice, 20 when it
-				// is 0 as in Roll.
-				if (ToHitValue >= (combatant.CriticalDice > 0 ? combatant.CriticalDice : 20))
+				// The natural die is the typed total less the bonus; it is compared with
+				// CriticalDice, 20 when it is 0 as in Roll. Criticals are reset first so each edit
+				// leaves at most one set of critical rolls.
+				ToHitRoll = ToHitValue - _action.ToHit;
+				if (ToHitRoll >= (combatant.CriticalDice > 0 ? combatant.CriticalDice : 20))
 				{
+					_mainVm.resetCriticals();
 					_mainVm.addCriticalRoll();
 				}
 				else
@@ -274,9 +277,8 @@ namespace DND5E.Core.ViewModels.Combat
 				ToHitValue = Math.Min(total, int.Parse(RollValue));
 				
 				var combatant = AdventureController.GetInstance().CurrentAdventure.ActiveBattle.AttackingCombatant;
-				// Under disadvantage only the new die is tested for a critical, and ToHitRoll from
-				// the first roll is not checked.
-				if (result1.Total >= (combatant.CriticalDice > 0 ? combatant.CriticalDice : 20))
+				// Under disadvantage the lower die decides, so both dice must reach the threshold.
+				if (Math.Min(ToHitRoll, result1.Total) >= (combatant.CriticalDice > 0 ? combatant.CriticalDice : 20))
 				{
 					_mainVm.resetCriticals();
 					_mainVm.addCriticalRoll();
@@ -600,9 +602,9 @@ namespace DND5E.Core.ViewModels.Combat
 				{
 					continue;
 				}
-				// For NORMAL, each damage roll is applied on its own, so a hit runs the condition
-				// script and a miss logs Miss once per damage roll. Recharge is then cleared for
-				// each one.
+				// For NORMAL, each damage roll is applied on its own; the condition script runs, and
+				// a miss is logged, only with the first roll, so once per target. Recharge is then
+				// cleared for each one.
 				if (_action.ActionResolutionType.ToUpperInvariant() == "NORMAL")
 				{
 					foreach (var damage in _damageRolls)
@@ -616,7 +618,7 @@ namespace DND5E.Core.ViewModels.Combat
 								adventureController.CurrentAdventure.ActiveBattle.AttackingCombatant, 
 								_action, damage.SelectedDamageType, _ignoreImmunities, _ignoreResistances, saved: false);
 
-							if (!string.IsNullOrEmpty(_action.Script))
+							if (!string.IsNullOrEmpty(_action.Script) && damage == _damageRolls[0])
 							{
 								var condition = combatant.AddConditionsFromScript(_action.Script);
 								if (condition != null && adventureController.CurrentAdventure.BattleRunning)
@@ -626,7 +628,7 @@ namespace DND5E.Core.ViewModels.Combat
 								}
 							}
 						}
-						else if (combatant.ArmorClass > _actionPanel.ToHitValue)
+						else if (combatant.ArmorClass > _actionPanel.ToHitValue && damage == _damageRolls[0])
 						{
 							combatAction.Miss(combatant,
 								adventureController.CurrentAdventure.ActiveBattle.AttackingCombatant,
@@ -651,7 +653,7 @@ namespace DND5E.Core.ViewModels.Combat
 								_action, damage.SelectedDamageType, _ignoreImmunities, _ignoreResistances, saved:false);
 							hit = true;
 						}
-						else if (combatant.ArmorClass > _actionPanel.ToHitValue)
+						else if (combatant.ArmorClass > _actionPanel.ToHitValue && damage == _damageRolls[0])
 						{
 							combatAction.Miss(combatant,
 								adventureController.CurrentAdventure.ActiveBattle.AttackingCombatant,

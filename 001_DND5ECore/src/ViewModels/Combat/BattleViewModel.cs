@@ -272,6 +272,7 @@ namespace DND5E.Core.ViewModels.Combat
                 if (nextCombatant == null)
                 {
                     Round = Round + 1;
+                    currentCombatant.IsTurnToGo = true;
                     return;
                 }
 
@@ -373,7 +374,7 @@ namespace DND5E.Core.ViewModels.Combat
                     }
                     else
                     {
-                        if (dict.ContainsKey(c.Name))
+                        if (_adventureController.CurrentAdventure.RollSingleInitForMonster && dict.ContainsKey(c.Name))
                         {
                             var i = 0;
                             dict.TryGetValue(c.Name, out i);
@@ -382,7 +383,7 @@ namespace DND5E.Core.ViewModels.Combat
                         else
                         {
                             c.RollInitiative.Execute(null);
-                            dict.Add(c.Name, c.Initiative);
+                            dict[c.Name] = c.Initiative;
                         }
                     }
                 }
@@ -525,7 +526,7 @@ namespace DND5E.Core.ViewModels.Combat
                 var prevCombatant = GetPreviousLivingCombatantBeforeIndex(currentIndex);
                 var prevIndex = Battle.Combatants.IndexOf(prevCombatant);
 
-                if (prevIndex == Battle.Combatants.Count - 1 && Battle.Round > 1)
+                if (prevIndex > currentIndex && Battle.Round > 1)
                 {
                     Round = Round - 1;
                 }

@@ -54,7 +54,9 @@ namespace DND5E.Core.ViewModels.Combat
 				    _target.AddCondition(condition);
 			    }
 				// The log and the toast are only reached if AddCondition did not throw; a failure
-				// is reported and nothing is logged.
+				// is reported and nothing is logged. A target that already has the condition, or is
+				// immune to it, is left as it was, and nothing is logged either.
+				if (!_target.Conditions.Contains(condition)) return;
 				_battle.LogMessage($"{_target.NameWithCombatLabel} now has the {condition.Name} condition.");
 				AlertService.ShowToast($"{_target.NameWithCombatLabel} now has the {condition.Name} condition.");
 

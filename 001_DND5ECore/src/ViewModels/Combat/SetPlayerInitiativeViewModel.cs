@@ -132,9 +132,9 @@ namespace DND5E.Core.ViewModels.Combat
                             combatant.Initiative = Dice.Roll(20, 1).Roll + AbilityScore.GetBonusForScore(combatant.Dexterity);
                             foreach (var combatant1 in _battle.Combatants)
                             {
-                                // Every combatant with the same name gets the roll, because the
-                                // check is on the outer combatant's type.
-                                if (combatant.Type == Combatant.CombatantType.Monster && combatant1.Name == combatant.Name)
+                                // Every monster with the same name gets the roll; a player of that
+                                // name keeps its own initiative.
+                                if (combatant1.Type == Combatant.CombatantType.Monster && combatant1.Name == combatant.Name)
                                 {
                                     combatant1.Initiative = combatant.Initiative;    
                                 }
@@ -289,7 +289,7 @@ namespace DND5E.Core.ViewModels.Combat
                 _battle.CurrentCombatant = cTurn;
                 _battle.CurrentActor = cTurn;
                 _battle.LogMessage("Combat Started");
-                _battle.LogMessage("Start of " + cTurn.Name + "s Turn.");
+                _battle.LogMessage("Start of " + cTurn.NameWithCombatLabel + "s Turn.");
                 _adventureController.UpdateWebSession();
 
                 // On WPF the host manages the screens itself, so this view model neither closes
