@@ -26,7 +26,7 @@ namespace DND5E.Tests
             Environment.SetEnvironmentVariable("HOME", Home);
             Environment.SetEnvironmentVariable("DROPBOX_STANDIN_DIR", Path.Combine(Home, "cloud"));
             // Work the app hands to other threads (dialogs, the cloud) may be busy a while on a loaded machine.
-            Device.QuietPeriod = TimeSpan.FromMilliseconds(200);
+            Device.QuietPeriod = TimeSpan.FromMilliseconds(100);
             Device.Launch(Assembly.Load("DND5E.Droid"));
         }
 
