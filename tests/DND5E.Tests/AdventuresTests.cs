@@ -16,22 +16,12 @@ namespace DND5E.Tests
 {
     public class AdventuresTests
     {
-        public static AdventuresViewModel Create(TestApp app, string name)
-        {
-            var adventures = app.Tab<AdventuresViewModel>("Adventures");
-            app.Tap(adventures.ShowAdventureAddCommand);
-            var create = app.Screen<CreateAdventureViewModel>();
-            create.AdventureName = name;
-            app.Tap(create.CreateCommand);
-            return adventures;
-        }
-
         [Fact]
         public void CreatingAnAdventureWritesItsFileListsItAndShowsTheTabs()
         {
             using (var app = new TestApp())
             {
-                var adventures = Create(app, "Keep");
+                var adventures = app.CreateAdventure("Keep");
                 Assert.Equal("Adventure Keep Created!", app.LastToast);
                 Assert.Contains("<Name><![CDATA[Keep]]></Name>", app.File("KEEP.5EA"));
                 Assert.Contains(adventures.Adventures, a => a.Title == "KEEP");
@@ -47,9 +37,9 @@ namespace DND5E.Tests
         {
             using (var app = new TestApp())
             {
-                Create(app, "Keep");
+                app.CreateAdventure("Keep");
                 AdventureController.GetInstance().CurrentAdventure.AddNote(new Note(Mvx.Resolve<NotesViewModel>()) { Title = "Gate", Body = "", Type = Note.TEXT });
-                Create(app, name);
+                app.CreateAdventure(name);
                 Assert.Equal(toast, app.LastToast);
                 Assert.Contains("<Name><![CDATA[Keep]]></Name>", app.File("KEEP.5EA"));
                 Assert.Contains("Gate", app.File("KEEP.5EA"));
@@ -66,7 +56,7 @@ namespace DND5E.Tests
         {
             using (var app = new TestApp())
             {
-                Create(app, "Keep");
+                app.CreateAdventure("Keep");
                 var controller = AdventureController.GetInstance();
                 var adventure = controller.CurrentAdventure;
                 adventure.AddNote(new Note(Mvx.Resolve<NotesViewModel>()) { Title = "Gate", Body = "locked", Type = Note.TEXT });
@@ -76,11 +66,9 @@ namespace DND5E.Tests
                 player.Trackers.Add(new BasicInformation(true) { Name = "Arrows", Description = "20" });
                 player.Conditions.Add(new Condition("Prone", "down"));
                 controller.AddPlayer(player);
-                var monster = Mvx.Resolve<IDataService>().GetMonsters().First(m => m.Name == "Dire Wolf");
-                app.Tab<MonstersViewModel>("Monsters");
-                app.Tap(monster.AddMonsterFromDatabaseCommand);
+                app.AddMonsters("Dire Wolf");
                 adventure.LabelAZ = true;
-                Create(app, "Cave");
+                app.CreateAdventure("Cave");
 
                 var adventures = app.Tab<AdventuresViewModel>("Adventures");
                 app.Tap(adventures.Adventures.First(a => a.Title == "KEEP").LoadCommand);
@@ -107,7 +95,7 @@ namespace DND5E.Tests
         {
             using (var app = new TestApp())
             {
-                var adventures = Create(app, "Keep");
+                var adventures = app.CreateAdventure("Keep");
                 var file = Path.Combine(app.Home, "Adventures", "OLD.5EA");
                 File.WriteAllText(file, app.File("KEEP.5EA").Replace("<Name><![CDATA[Keep]]></Name>", "<Name>Old</Name>")
                     .Replace("<Notes>\r\n", "<Notes>\r\n<Note><Title>Salt & pepper</Title><Type>Text</Type><Body>a < b</Body></Note>\r\n"));
@@ -125,8 +113,8 @@ namespace DND5E.Tests
         {
             using (var app = new TestApp())
             {
-                Create(app, "Dragon");
-                var adventures = Create(app, "Keep");
+                app.CreateAdventure("Dragon");
+                var adventures = app.CreateAdventure("Keep");
                 var dragon = app.File("DRAGON.5EA");
                 AdventureController.GetInstance().CurrentAdventure.AddNote(new Note(Mvx.Resolve<NotesViewModel>()) { Title = "Gate", Body = "", Type = Note.TEXT });
 
@@ -143,7 +131,7 @@ namespace DND5E.Tests
         {
             using (var app = new TestApp())
             {
-                var adventures = Create(app, "Keep");
+                var adventures = app.CreateAdventure("Keep");
                 var keep = adventures.Adventures.Single();
 
                 app.Tap(keep.DeleteCommand);
@@ -165,7 +153,7 @@ namespace DND5E.Tests
         {
             using (var app = new TestApp())
             {
-                var adventures = Create(app, "Keep");
+                var adventures = app.CreateAdventure("Keep");
                 AdventureController.GetInstance().CurrentAdventure.RollInitiativeEachRound = true;
 
                 app.Tap(adventures.ShowAdventureAddCommand);
@@ -179,7 +167,7 @@ namespace DND5E.Tests
         {
             using (var app = new TestApp())
             {
-                var adventures = Create(app, "Keep");
+                var adventures = app.CreateAdventure("Keep");
                 app.Tap(adventures.DropboxLogin);
                 Assert.Equal("LOGOUT", adventures.DropboxAuthenticationButtonText);
                 Assert.False(string.IsNullOrEmpty(ApplicationSettings.GetAppSettingsFile("dropboxAccessToken")));

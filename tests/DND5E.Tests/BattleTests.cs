@@ -23,15 +23,12 @@ namespace DND5E.Tests
         /// </summary>
         private static BattleViewModel start(TestApp app, Action<TestApp> prepare, params string[] monsters)
         {
-            app.Tap(app.Tab<AdventuresViewModel>("Adventures").ShowAdventureAddCommand);
-            app.Screen<CreateAdventureViewModel>().AdventureName = "Keep";
-            app.Tap(app.Screen<CreateAdventureViewModel>().CreateCommand);
+            app.CreateAdventure("Keep");
             app.Tap(app.Tab<PlayersViewModel>("Players").AddPlayerCommand);
             var player = app.Screen<PlayerMaintenanceViewModel>();
             (player.Name, player.MaxHitPoints, player.ArmorClass) = ("Ayla", 20, 15);
             app.Tap(player.SaveCommand);
-            foreach (var name in monsters.Distinct())
-                fromDatabase(app, name);
+            app.AddMonsters(monsters.Distinct().ToArray());
             prepare?.Invoke(app);
             var encounters = app.Tab<EncountersViewModel>("Encounters");
             app.Tap(encounters.AddEncounterCommand);
@@ -49,14 +46,6 @@ namespace DND5E.Tests
             initiative.Combatants[0].Initiative = 30;
             app.Tap(initiative.StartCombatCommand);
             return app.Screen<BattleViewModel>();
-        }
-
-        private static void fromDatabase(TestApp app, string name)
-        {
-            app.Tap(app.Tab<MonstersViewModel>("Monsters").FromDatabaseCommand);
-            app.Screen<MonsterDatabaseViewModel>().SearchText = name;
-            app.Tap(app.Screen<MonsterDatabaseViewModel>().FilteredMonsters.Single().AddMonsterFromDatabaseCommand);
-            app.Back();
         }
 
         private static OptionsViewModel options(TestApp app) => app.Tab<OptionsViewModel>("Options");
@@ -372,7 +361,7 @@ namespace DND5E.Tests
                 var battle = start(app, a =>
                 {
                     options(a).LabelByAlpha = true;
-                    fromDatabase(a, "Winter Wolf");
+                    a.AddMonsters("Winter Wolf");
                     a.Tap(a.Tab<MonstersViewModel>("Monsters").Monsters.Single(m => m.Name == "Winter Wolf").EditCommand);
                     a.Screen<MonsterMaintenanceViewModel>().Level = "5";
                     a.Tap(a.Screen<MonsterMaintenanceViewModel>().SaveCommand);

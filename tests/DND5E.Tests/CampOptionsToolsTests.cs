@@ -51,13 +51,6 @@ namespace DND5E.Tests
             Assert.True(condition());
         }
 
-        private static void create(TestApp app, string adventure)
-        {
-            app.Tap(app.Tab<AdventuresViewModel>("Adventures").ShowAdventureAddCommand);
-            app.Screen<CreateAdventureViewModel>().AdventureName = adventure;
-            app.Tap(app.Screen<CreateAdventureViewModel>().CreateCommand);
-        }
-
         private static void addPlayer(TestApp app, string name)
         {
             app.Tap(app.Tab<PlayersViewModel>("Players").AddPlayerCommand);
@@ -71,7 +64,7 @@ namespace DND5E.Tests
         {
             using (var app = new TestApp())
             {
-                create(app, "Keep");
+                app.CreateAdventure("Keep");
                 addPlayer(app, "Ana");
                 addPlayer(app, "Bo");
                 var camp = app.Tab<CampViewModel>("Camp");
@@ -94,7 +87,7 @@ namespace DND5E.Tests
         {
             using (var app = new TestApp())
             {
-                create(app, "Keep");
+                app.CreateAdventure("Keep");
                 var options = app.Tab<OptionsViewModel>("Options");
                 options.LabelByNumber = true;
                 options.LabelByNumberByGroup = true;
@@ -102,7 +95,7 @@ namespace DND5E.Tests
                 options.UseAverageHitPointsForMonsters = true;
                 options.RollInitiativeEachRound = true;
                 options.ShowImagesOnMainCombatList = true;
-                create(app, "Cave");
+                app.CreateAdventure("Cave");
                 Assert.False(app.Tab<OptionsViewModel>("Options").LabelByNumber);
                 options.LabelByAlpha = true;
 
@@ -128,7 +121,7 @@ namespace DND5E.Tests
             var server = sessionServerLog.Value;
             using (var app = new TestApp())
             {
-                create(app, "Keep");
+                app.CreateAdventure("Keep");
                 addPlayer(app, "Ana");
                 var monsters = app.Tab<MonstersViewModel>("Monsters");
                 app.Tap(monsters.FromDatabaseCommand);

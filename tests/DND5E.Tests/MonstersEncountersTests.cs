@@ -13,20 +13,8 @@ namespace DND5E.Tests
     {
         private static MonstersViewModel adventureWith(TestApp app, string name, params string[] monsters)
         {
-            var adventures = app.Tab<AdventuresViewModel>("Adventures");
-            app.Tap(adventures.ShowAdventureAddCommand);
-            app.Screen<CreateAdventureViewModel>().AdventureName = name;
-            app.Tap(app.Screen<CreateAdventureViewModel>().CreateCommand);
-            var tab = app.Tab<MonstersViewModel>("Monsters");
-            app.Tap(tab.FromDatabaseCommand);
-            var database = app.Screen<MonsterDatabaseViewModel>();
-            foreach (var monster in monsters)
-            {
-                database.SearchText = monster;
-                app.Tap(database.FilteredMonsters.Single(m => m.Name == monster).AddMonsterFromDatabaseCommand);
-            }
-            app.Back();
-            return tab;
+            app.CreateAdventure(name);
+            return app.AddMonsters(monsters);
         }
 
         /// <summary>Types a new Level (and Name) on the monster's edit screen and saves.</summary>

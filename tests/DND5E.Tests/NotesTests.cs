@@ -25,7 +25,7 @@ namespace DND5E.Tests
         {
             using (var app = new TestApp())
             {
-                AdventuresTests.Create(app, "Keep");
+                app.CreateAdventure("Keep");
                 addNote(app, " ", "nothing");
                 Assert.Equal("ERROR: Note Title cannot be empty.", app.LastToast);
                 app.Back();
@@ -44,7 +44,7 @@ namespace DND5E.Tests
         {
             using (var app = new TestApp())
             {
-                AdventuresTests.Create(app, "Keep");
+                app.CreateAdventure("Keep");
                 var notes = addNote(app, "Map", "http://example.invalid/map.png", 1);
 
                 app.Tap(notes.Notes[0].ShowDetailsCommand);
@@ -59,7 +59,7 @@ namespace DND5E.Tests
         {
             using (var app = new TestApp())
             {
-                AdventuresTests.Create(app, "Keep");
+                app.CreateAdventure("Keep");
                 var notes = addNote(app, "Gate", "locked");
 
                 app.Tap(notes.Notes[0].EditCommand);
@@ -77,7 +77,7 @@ namespace DND5E.Tests
         {
             using (var app = new TestApp())
             {
-                AdventuresTests.Create(app, "Keep");
+                app.CreateAdventure("Keep");
                 var notes = addNote(app, "Gate", "locked");
 
                 app.Tap(notes.Notes[0].RequestDeleteCommand);
@@ -96,9 +96,9 @@ namespace DND5E.Tests
         {
             using (var app = new TestApp())
             {
-                AdventuresTests.Create(app, "Keep");
+                app.CreateAdventure("Keep");
                 addNote(app, "Salt & <pepper>", "a > b & c");
-                var adventures = AdventuresTests.Create(app, "Cave");
+                var adventures = app.CreateAdventure("Cave");
 
                 app.Tap(adventures.Adventures.First(a => a.Title == "KEEP").LoadCommand);
 

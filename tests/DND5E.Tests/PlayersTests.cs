@@ -11,17 +11,10 @@ namespace DND5E.Tests
 {
     public class PlayersTests
     {
-        private static void create(TestApp app, string adventure)
-        {
-            app.Tap(app.Tab<AdventuresViewModel>("Adventures").ShowAdventureAddCommand);
-            app.Screen<CreateAdventureViewModel>().AdventureName = adventure;
-            app.Tap(app.Screen<CreateAdventureViewModel>().CreateCommand);
-        }
-
         /// <summary>Opens an adventure and adds a player (Strength 8, Dexterity 16) on the Players tab.</summary>
         private static PlayersViewModel adventureWithPlayer(TestApp app, string adventure = "Keep", string player = "Aria")
         {
-            create(app, adventure);
+            app.CreateAdventure(adventure);
             var tab = app.Tab<PlayersViewModel>("Players");
             app.Tap(tab.AddPlayerCommand);
             var maintenance = app.Screen<PlayerMaintenanceViewModel>();
@@ -32,16 +25,6 @@ namespace DND5E.Tests
             maintenance.SelectedSpellStat = "Intelligence";
             app.Tap(maintenance.SaveCommand);
             return tab;
-        }
-
-        private static Combatant orc(TestApp app)
-        {
-            var tab = app.Tab<MonstersViewModel>("Monsters");
-            app.Tap(tab.FromDatabaseCommand);
-            app.Screen<MonsterDatabaseViewModel>().SearchText = "Orc";
-            app.Tap(app.Screen<MonsterDatabaseViewModel>().FilteredMonsters.Single().AddMonsterFromDatabaseCommand);
-            app.Back();
-            return tab.Monsters.Single();
         }
 
         private static void addTrait(TestApp app, string name)
@@ -75,7 +58,7 @@ namespace DND5E.Tests
         {
             using (var app = new TestApp())
             {
-                create(app, "Keep");
+                app.CreateAdventure("Keep");
                 var tab = app.Tab<PlayersViewModel>("Players");
                 Assert.Empty(tab.Players);
                 app.Tap(tab.AddPlayerCommand);
@@ -129,7 +112,7 @@ namespace DND5E.Tests
             using (var app = new TestApp())
             {
                 adventureWithPlayer(app);
-                create(app, "Tower");
+                app.CreateAdventure("Tower");
                 app.Tap(app.Tab<PlayersViewModel>("Players").AddPlayerFromAdventureCommand);
                 var other = app.Screen<PlayerFromOtherAdventureViewModel>();
                 Assert.Equal(new[] { "KEEP" }, other.Adventures.Select(a => a.Title));
@@ -222,8 +205,8 @@ namespace DND5E.Tests
         {
             using (var app = new TestApp())
             {
-                create(app, "Keep");
-                var monster = orc(app);
+                app.CreateAdventure("Keep");
+                var monster = app.AddMonsters("Orc").Monsters.Single();
                 app.Tap(monster.ShowTrackersCommand);
                 var list = app.Screen<TrackablesListViewModel>();
                 addTracker(app, "Rage", "3");
@@ -252,7 +235,7 @@ namespace DND5E.Tests
                     app.Back();
                 else
                     app.Tap(app.Screen<TraitsListViewModel>().Close);
-                var monster = orc(app);
+                var monster = app.AddMonsters("Orc").Monsters.Single();
                 app.Tap(monster.ShowTraitsCommand);
                 addTrait(app, "Brutal");
                 Assert.Equal("Trait Brutal added to Orc!", app.LastToast);
@@ -275,11 +258,11 @@ namespace DND5E.Tests
                 app.Tap(aria.ShowTrackersCommand);
                 addTracker(app, "Ki", "3");
                 app.Tap(app.Screen<TrackablesListViewModel>().Close);
-                app.Tap(orc(app).ShowTrackersCommand);
+                app.Tap(app.AddMonsters("Orc").Monsters.Single().ShowTrackersCommand);
                 addTracker(app, "Rounds", "5");
                 app.Tap(app.Screen<TrackablesListViewModel>().Close);
 
-                create(app, "Tower");
+                app.CreateAdventure("Tower");
                 app.Tap(app.Tab<AdventuresViewModel>("Adventures").Adventures.Single(a => a.Title == "KEEP").LoadCommand);
                 var player = app.Tab<PlayersViewModel>("Players").Players.Single();
                 Assert.Equal(("Rapier", 5, "1d8+3"), (player.Actions.Single().Title, player.Actions.Single().ToHit, player.Actions.Single().Damage));

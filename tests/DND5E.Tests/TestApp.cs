@@ -4,6 +4,8 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Input;
 using Android.App;
+using DND5E.Core.ViewModels.Adventures;
+using DND5E.Core.ViewModels.Monsters;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Droid.Views;
 using Xunit;
@@ -64,6 +66,32 @@ namespace DND5E.Tests
         }
 
         public string LastToast => Device.Toasts.LastOrDefault();
+
+        /// <summary>Creates an adventure on the Adventures tab, which opens it.</summary>
+        public AdventuresViewModel CreateAdventure(string name)
+        {
+            var adventures = Tab<AdventuresViewModel>("Adventures");
+            Tap(adventures.ShowAdventureAddCommand);
+            var create = Screen<CreateAdventureViewModel>();
+            create.AdventureName = name;
+            Tap(create.CreateCommand);
+            return adventures;
+        }
+
+        /// <summary>Adds each monster from the database on the Monsters tab.</summary>
+        public MonstersViewModel AddMonsters(params string[] names)
+        {
+            var monsters = Tab<MonstersViewModel>("Monsters");
+            Tap(monsters.FromDatabaseCommand);
+            var database = Screen<MonsterDatabaseViewModel>();
+            foreach (var name in names)
+            {
+                database.SearchText = name;
+                Tap(database.FilteredMonsters.Single(m => m.Name == name).AddMonsterFromDatabaseCommand);
+            }
+            Back();
+            return monsters;
+        }
 
         public string File(string name) => System.IO.File.ReadAllText(Path.Combine(Home, "Adventures", name));
 
