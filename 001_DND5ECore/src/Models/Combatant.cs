@@ -603,7 +603,7 @@ namespace DND5E.Core.Models
                 var source = known.FirstOrDefault(x => string.Equals(x.Name, name, StringComparison.OrdinalIgnoreCase));
                 var condition = source == null
                     ? new Condition(name, string.Empty)
-                    : new Condition(source.Name, source.Description, source.Value, source.Special, source.LastsUntil, source.DurationInRounds);
+                    : source.Copy();
                 AddCondition(condition);
                 if (HasCondition(name))
                     added = condition;
@@ -693,7 +693,7 @@ namespace DND5E.Core.Models
             clone.DamageVulnerabilities = DamageVulnerabilities.ToList();
             clone.Languages = Languages.ToList();
             if (copyConditions)
-                clone.Conditions = new ObservableCollection<Condition>(Conditions.Select(x => new Condition(x.Name, x.Description, x.Value, x.Special, x.LastsUntil, x.DurationInRounds) { TriggerSave = x.TriggerSave, CanApply = x.CanApply }));
+                clone.Conditions = new ObservableCollection<Condition>(Conditions.Select(x => x.Copy()));
             return clone;
         }
 

@@ -46,5 +46,13 @@ namespace DND5E.Core.Models
         public bool TriggerSave { get; set; }
 
         public string LastsUntil { get; set; }
+
+        /// <summary>
+        /// A copy of its own, so durations and saves are not shared between combatants.
+        /// </summary>
+        public Condition Copy()
+        {
+            return (Condition)MemberwiseClone();
+        }
     }
 }

@@ -40,7 +40,7 @@ namespace DND5E.Core.ViewModels.Combat
 		    try
 		    {
 			    // Each target gets its own copy, so durations and saves are not shared.
-			    condition = new Condition(condition.Name, condition.Description, condition.Value, condition.Special, condition.LastsUntil, condition.DurationInRounds) { TriggerSave = condition.TriggerSave };
+			    condition = condition.Copy();
 			    // When the condition ends manually, its TriggerSave and DurationInRounds are left
 			    // as they came, so the current Duration and SaveAtEnd are not applied.
 			    if (_endManually)
