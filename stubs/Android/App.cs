@@ -664,6 +664,12 @@ namespace Android.App
                 throw new AggregateException(errors);
         }
 
+        /// <summary>Waits until work is posted to the UI thread, at most for the timeout; true if some was.</summary>
+        public static bool WaitForPosted(TimeSpan timeout)
+        {
+            return Looper != null && Looper.WaitForWork(timeout);
+        }
+
         /// <summary>The back key: closes a cancelable dialog, else goes to the foreground activity.</summary>
         public static void Back()
         {

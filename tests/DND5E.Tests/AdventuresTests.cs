@@ -172,16 +172,18 @@ namespace DND5E.Tests
                 Assert.Equal("LOGOUT", adventures.DropboxAuthenticationButtonText);
                 Assert.False(string.IsNullOrEmpty(ApplicationSettings.GetAppSettingsFile("dropboxAccessToken")));
                 app.Tap(adventures.Adventures.Single().UploadCommand);
+                TestApp.WaitFor(() => app.LastToast == "Adventure uploaded to dropbox!");
                 File.Delete(Path.Combine(app.Home, "Adventures", "KEEP.5EA"));
 
                 app.Tap(adventures.ShowAdventureDownloadCommand);
                 var download = app.Screen<AdventureDownloadViewModel>();
+                TestApp.WaitFor(() => download.Files?.Count > 0);
                 download.SelectedFile = download.Files.Single(f => f.Filename == "KEEP.5EA");
                 app.Tap(download.Download);
-                Assert.Equal("Adventure Downloaded Successfully!", app.LastToast);
+                TestApp.WaitFor(() => app.LastToast == "Adventure Downloaded Successfully!");
                 download.SelectedFile = new DropboxFile { Filename = "GONE.5EA", DropboxFilePath = "/DMMinion/GONE.5EA" };
                 app.Tap(download.Download);
-                Assert.Equal("ERROR: Dropbox File Failed to Download.", app.LastToast);
+                TestApp.WaitFor(() => app.LastToast == "ERROR: Dropbox File Failed to Download.");
                 app.Tap(download.Close);
 
                 Assert.Contains("Keep", app.File("KEEP.5EA"));

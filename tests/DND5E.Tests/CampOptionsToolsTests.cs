@@ -39,17 +39,9 @@ namespace DND5E.Tests
             Console.SetOut(TextWriter.Synchronized(log));
             Environment.SetEnvironmentVariable("SESSION_SYNC_URL", $"http://127.0.0.1:{port}/");
             new Thread(() => SessionServer.Program.Main(new[] { port.ToString() })) { IsBackground = true }.Start();
-            waitFor(() => log.ToString().Contains("session server on"));
+            TestApp.WaitFor(() => log.ToString().Contains("session server on"));
             return log;
         });
-
-        /// <summary>Runs the app's UI work until the condition holds (network replies come back on their own time).</summary>
-        private static void waitFor(Func<bool> condition)
-        {
-            for (var i = 0; i < 200 && !condition(); i++)
-                Device.RunPending();
-            Assert.True(condition());
-        }
 
         private static void addPlayer(TestApp app, string name)
         {
@@ -138,7 +130,7 @@ namespace DND5E.Tests
                 var toasts = Device.Toasts.Count;
                 options.GameSyncSessionName = "table-" + Guid.NewGuid().ToString("N");
                 app.Tap(options.CreateSessionCommand);
-                waitFor(() => Device.Toasts.Count > toasts);
+                TestApp.WaitFor(() => Device.Toasts.Count > toasts);
                 Assert.Equal("Session Created Sucessfully!", app.LastToast);
                 Assert.Equal("Active Session = " + options.GameSyncSessionName, options.ActiveSessionName);
                 app.Tap(options.CreateSessionCommand);
@@ -150,7 +142,7 @@ namespace DND5E.Tests
                 var battle = app.Screen<BattleViewModel>();
                 app.Tap(battle.Next);
                 Assert.Equal("Orc", battle.CurrentCombatant.Name);
-                waitFor(() => server.ToString().Contains("<CurrentCombatant><![CDATA[Orc]]></CurrentCombatant>"));
+                TestApp.WaitFor(() => server.ToString().Contains("<CurrentCombatant><![CDATA[Orc]]></CurrentCombatant>"));
                 Assert.Contains("/Data/Update name=" + options.GameSyncSessionName + " -> Success", server.ToString());
 
                 app.Tap(battle.EndCombat);
@@ -159,7 +151,7 @@ namespace DND5E.Tests
                 toasts = Device.Toasts.Count;
                 var name = options.GameSyncSessionName;
                 app.Tap(app.Tab<OptionsViewModel>("Options").RemoveSessionCommand);
-                waitFor(() => Device.Toasts.Count > toasts);
+                TestApp.WaitFor(() => Device.Toasts.Count > toasts);
                 Assert.Equal("Session Deleted Sucessfully!", app.LastToast);
                 Assert.Contains("/Data/Delete name=" + name + " -> Success", server.ToString());
                 Assert.Equal("", options.ActiveSessionName);

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Input;
 using Android.App;
 using DND5E.Core.ViewModels.Adventures;
@@ -29,6 +30,9 @@ namespace DND5E.Tests
             Environment.SetEnvironmentVariable("DROPBOX_STANDIN_DIR", Path.Combine(Home, "cloud"));
             // Work the app hands to other threads (dialogs, the cloud) may be busy a while on a loaded machine.
             Device.QuietPeriod = TimeSpan.FromMilliseconds(100);
+            // Each dialog's answer is awaited on a blocked pool thread; dialogs a test leaves open
+            // keep theirs, so the pool gets room to start the next wait at once.
+            ThreadPool.SetMinThreads(64, 64);
             Device.Launch(Assembly.Load("DND5E.Droid"));
         }
 
@@ -56,6 +60,8 @@ namespace DND5E.Tests
         public void Answer(string button)
         {
             Device.Answer(button);
+            // An awaited answer reaches the UI thread from a pool thread, which may start late.
+            Device.WaitForPosted(TimeSpan.FromSeconds(1));
             Run();
         }
 
@@ -91,6 +97,14 @@ namespace DND5E.Tests
             }
             Back();
             return monsters;
+        }
+
+        /// <summary>Runs the app's UI work until the condition holds (work on other threads comes back on its own time).</summary>
+        public static void WaitFor(Func<bool> condition)
+        {
+            for (var i = 0; i < 200 && !condition(); i++)
+                Run();
+            Assert.True(condition());
         }
 
         public string File(string name) => System.IO.File.ReadAllText(Path.Combine(Home, "Adventures", name));
