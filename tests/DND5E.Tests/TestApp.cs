@@ -24,15 +24,19 @@ namespace DND5E.Tests
     {
         public string Home { get; } = Directory.CreateTempSubdirectory("app-test-").FullName;
 
+        static TestApp()
+        {
+            // Each dialog's answer is awaited on a blocked pool thread; dialogs a test leaves open
+            // keep theirs, so the pool gets room to start the next wait at once.
+            ThreadPool.SetMinThreads(64, 64);
+        }
+
         public TestApp()
         {
             Environment.SetEnvironmentVariable("HOME", Home);
             Environment.SetEnvironmentVariable("DROPBOX_STANDIN_DIR", Path.Combine(Home, "cloud"));
             // Work the app hands to other threads (dialogs, the cloud) may be busy a while on a loaded machine.
             Device.QuietPeriod = TimeSpan.FromMilliseconds(100);
-            // Each dialog's answer is awaited on a blocked pool thread; dialogs a test leaves open
-            // keep theirs, so the pool gets room to start the next wait at once.
-            ThreadPool.SetMinThreads(64, 64);
             Device.Launch(Assembly.Load("DND5E.Droid"));
         }
 
