@@ -683,6 +683,27 @@ namespace Android.App
             Foreground?.OnBackPressed();
         }
 
+        /// <summary>What a drag started by View.StartDrag carries until it is dropped, or null.</summary>
+        public static ClipData Dragging { get; internal set; }
+
+        /// <summary>
+        /// Ends the drag over the views under the finger, deepest first: the first that takes the
+        /// drag's Entered event gets its Drop. Returns whether one took it.
+        /// </summary>
+        public static bool Drop(params View[] under)
+        {
+            var data = Dragging;
+            Dragging = null;
+            var target = data == null ? null : under.FirstOrDefault(v => v != null && v.DispatchDragEvent(new DragEvent(DragAction.Entered, data)));
+            return target != null && target.DispatchDragEvent(new DragEvent(DragAction.Drop, data));
+        }
+
+        /// <summary>The user leaves the app (the home key): the foreground activity pauses.</summary>
+        public static void Leave()
+        {
+            Foreground?.PerformPause();
+        }
+
         /// <summary>Presses a button of the open dialog by its text.</summary>
         public static void Answer(string buttonText)
         {

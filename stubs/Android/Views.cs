@@ -159,10 +159,11 @@ namespace Android.Views
             return args.Handled;
         }
 
-        /// <summary>There is no touch screen to drag over, so no drag starts (false, as Android answers then).</summary>
+        /// <summary>The drag carries DATA until the device drops it (Device.Drop).</summary>
         public bool StartDrag(ClipData data, DragShadowBuilder shadowBuilder, object myLocalState, int flags)
         {
-            return false;
+            Device.Dragging = data;
+            return true;
         }
 
         public View FindViewById(int id)
@@ -477,7 +478,7 @@ namespace Android.Widget
         }
 
         /// <summary>Raised when a row is long-pressed; returns whether a listener handled it.</summary>
-        protected bool PerformItemLongClick(View view, int position, long id)
+        public bool PerformItemLongClick(View view, int position, long id)
         {
             var args = new ItemLongClickEventArgs(true, this, view, position, id);
             ItemLongClick?.Invoke(this, args);

@@ -73,16 +73,8 @@ namespace DND5E.Tests
 
         private static Combatant ayla(TestApp app) => app.Tab<PlayersViewModel>("Players").Players[0];
 
-        /// <summary>
-        /// Types a total into the roll field. The view calls SetManualRoll on each text change:
-        /// first when the opening roll is written into the field, then for the typing.
-        /// </summary>
-        private static void type(ActionResolutionViewModel attack, int total)
-        {
-            attack.SetManualRoll();
-            attack.ActionPanel.RollValue = total.ToString();
-            attack.SetManualRoll();
-        }
+        /// <summary>Types a total into the roll field.</summary>
+        private static void type(TestApp app, int total) => app.Do("set ActionPanel.RollValue " + total);
 
         private static T open<T>(TestApp app, Combatant actor, string action, params Combatant[] targets) where T : class
         {
@@ -99,6 +91,10 @@ namespace DND5E.Tests
             app.Tap(pick(app.Screen<CombatOptionsListViewModel>()));
             return app.Screen<T>();
         }
+
+        /// <summary>Long-presses the condition in the grid and drops it on the target's row.</summary>
+        private static void drop(TestApp app, CombatConditionsViewModel screen, string condition, Combatant target) =>
+            app.Do($"drag Conditions[{screen.Conditions.IndexOf(screen.Conditions.Single(c => c.Name == condition))}] Combatants[{screen.Combatants.IndexOf(target)}]");
 
         private static Combatant one(BattleViewModel battle, string name) => battle.Combatants.First(c => c.Name == name);
 
@@ -166,7 +162,7 @@ namespace DND5E.Tests
                 Assert.Equal((1, battle.Combatants[2]), (battle.Round, battle.CurrentCombatant));
                 Assert.Single(battle.Combatants, c => c.IsTurnToGo);
                 var moved = battle.Combatants[2];
-                battle.MoveToPosition(2, moved.NameWithCombatLabel, 0, "Ayla");
+                app.Do("drag list[2] list[0]");
                 Assert.Same(moved, battle.Combatants[0]);
                 Assert.Equal($"{moved.Name} moved before Ayla.", last(battle));
             }
@@ -179,19 +175,19 @@ namespace DND5E.Tests
             {
                 var battle = start(app, null, "Orc");
                 var ayla = battle.Combatants[0];
-                battle.SelectedCombatant = battle.Combatants[1];
+                app.Do("click list[1]");
                 var attack = open<ActionResolutionViewModel>(app, battle.SelectedCombatant, "Greataxe", ayla);
                 Assert.Same(battle.SelectedCombatant, battle.Battle.AttackingCombatant);
-                type(attack, 14);
+                type(app, 14);
                 Assert.Equal("Miss", ayla.HitStatus);
-                type(attack, 15);
+                type(app, 15);
                 Assert.Equal("Hit", ayla.HitStatus);
                 var damage = attack.DamageRolls.Single().RollTotalValue;
                 app.Tap(attack.Apply);
                 Assert.Equal(20 - damage, ayla.CurrentHp);
                 Assert.Equal($"Ayla takes {damage} slashing damage from Orc's Greataxe. ", last(battle));
                 attack = open<ActionResolutionViewModel>(app, one(battle, "Orc"), "Greataxe", ayla);
-                type(attack, 14);
+                type(app, 14);
                 app.Tap(attack.Apply);
                 Assert.Equal(20 - damage, ayla.CurrentHp);
                 Assert.Equal("Orc misses Ayla with Greataxe.", last(battle));
@@ -211,10 +207,10 @@ namespace DND5E.Tests
                 var attack = open<ActionResolutionViewModel>(app, one(battle, "Orc"), "Greataxe");
                 foreach (var (total, criticalRows) in new[] { (25, 1), (25, 1), (24, 0), (20, 0) })
                 {
-                    type(attack, total);
+                    type(app, total);
                     Assert.Equal(criticalRows, attack.DamageRolls.Count(d => d.IsCritical));
                 }
-                type(attack, 10);
+                type(app, 10);
                 for (var i = 0; i < 60; i++)
                 {
                     attack.RollDisadvantage.Execute();
@@ -247,7 +243,7 @@ namespace DND5E.Tests
                 {
                     wolf.LastSaveRoll = saveRoll;
                     var bite = open<ActionResolutionViewModel>(app, wolf, "Bite", wolf);
-                    type(bite, 30);
+                    type(app, 30);
                     app.Tap(bite.Apply);
                     Assert.True(wolf.IsSelectedForDamage);
                     app.Tap(app.Screen<ActionResolutionSaveViewModel>().Apply);
@@ -321,21 +317,21 @@ namespace DND5E.Tests
                 var screen = option<CombatConditionsViewModel>(app, battle, o => o.OnConditions);
                 screen.Duration = 2;
                 foreach (var target in new[] { ayla, orc, gargoyle })
-                    screen.AddCondition(screen.Conditions.Single(c => c.Name == "Poison"), target);
+                    drop(app, screen, "Poison", target);
                 Assert.NotSame(ayla.Conditions.Single(), orc.Conditions.Single());
                 Assert.Empty(gargoyle.Conditions);
                 Assert.Equal(2, logged(battle, "now has the Poison condition."));
                 app.Back();
                 app.Back();
-                battle.ShowConditionDetail(ayla.Conditions[0], true);
+                app.Do("click currentCombatantConditions[0]");
                 app.Answer("Remove");
                 Assert.Empty(ayla.Conditions);
                 Assert.Equal(2, orc.Conditions.Single().DurationInRounds);
                 screen = option<CombatConditionsViewModel>(app, battle, o => o.OnConditions);
                 screen.Duration = 0;
-                screen.AddCondition(screen.Conditions.Single(c => c.Name == "Prone"), ayla);
+                drop(app, screen, "Prone", ayla);
                 (screen.Duration, screen.SaveAtEnd) = (2, true);
-                screen.AddCondition(screen.Conditions.Single(c => c.Name == "Stunned"), ayla);
+                drop(app, screen, "Stunned", ayla);
                 var stunned = ayla.Conditions[1];
                 app.Back();
                 app.Back();
@@ -385,8 +381,8 @@ namespace DND5E.Tests
                 var battle = start(app, null, "Orc", "Dire Wolf");
                 var orc = one(battle, "Orc");
                 var screen = option<CombatConfigureCombatantsViewModel>(app, battle, o => o.OnConfigureCombatants);
-                screen.SelectedCombatant = orc;
-                screen.SelectedCombatant.IncludeInBattle = false;
+                app.Do($"click Combatants[{screen.Combatants.IndexOf(orc)}]");
+                app.Do("set SelectedCombatant.IncludeInBattle false");
                 app.Tap(screen.Close);
                 app.Back();
                 for (var i = 0; i < 4; i++)
@@ -417,12 +413,12 @@ namespace DND5E.Tests
                 }, "Gargoyle", "Orc");
                 var (gargoyle, orc) = (one(battle, "Gargoyle"), one(battle, "Orc"));
                 var attack = open<ActionResolutionViewModel>(app, battle.Combatants[0], "Blade", gargoyle);
-                type(attack, 24);
+                type(app, 24);
                 (attack.DamageRolls[0].SelectedDamageType, attack.DamageRolls[1].SelectedDamageType) = ("slashing", "fire");
                 app.Tap(attack.Apply);
                 Assert.Equal(53 - attack.DamageRolls[0].RollTotalValue / 2 - attack.DamageRolls[1].RollTotalValue, gargoyle.CurrentHp);
                 attack = open<ActionResolutionViewModel>(app, battle.Combatants[0], "Cut", orc);
-                type(attack, 24);
+                type(app, 24);
                 app.Tap(attack.Apply);
                 var halves = battle.Combatants.Where(c => c.Name == "Orc").ToList();
                 Assert.Equal(2, halves.Count);

@@ -3,11 +3,9 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Threading;
 using Android.App;
-using Android.Widget;
 using DND5E.Core.Models;
 using DND5E.Core.Services;
 using DND5E.Core.ViewModels.Adventures;
@@ -62,14 +60,11 @@ namespace DND5E.Tests
                 var camp = app.Tab<CampViewModel>("Camp");
                 Assert.Equal(new[] { "Ana", "Bo" }, camp.Players.Select(p => p.Name));
 
-                var list = Device.ForegroundScreen.FindViewById<AdapterView>(DND5E.Droid.Resource.Id.list);
-                list.SetSelection(0);
-                list.SetSelection(1);
-                Device.RunPending();
+                app.Do("select Players[0]");
+                app.Do("select Players[1]");
                 Assert.Equal(new[] { false, true }, camp.Players.Select(p => p.IsSelected));
 
-                typeof(AdapterView).GetMethod("PerformItemLongClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(list, new object[] { null, 0, 0L });
-                Device.RunPending();
+                app.Do("longpress Players[0]");
                 Assert.Equal("Ana", app.Screen<CombatantCardViewModel>().Combatant.Name);
             }
         }

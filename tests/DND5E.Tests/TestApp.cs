@@ -61,6 +61,13 @@ namespace DND5E.Tests
             Run();
         }
 
+        /// <summary>A line of the user's input to the device host (a gesture, typing into a field), as the start command reads it.</summary>
+        public void Do(string line)
+        {
+            Program.Do(line);
+            Run();
+        }
+
         public void Answer(string button)
         {
             Device.Answer(button);
