@@ -31,8 +31,6 @@ namespace Android.App
         public ScreenOrientation ScreenOrientation { get; set; }
 
         public string Theme { get; set; }
-
-        public bool NoHistory { get; set; }
     }
 
     public class Application : Context
@@ -61,11 +59,6 @@ namespace Android.App
         public Activity Parent { get; internal set; }
 
         public bool IsFinishing { get; private set; }
-
-        public bool IsDestroyed => _state == State.Destroyed;
-
-        /// <summary>Stand-in: whether the activity is between OnResume and OnPause.</summary>
-        public bool IsResumed => _state == State.Resumed;
 
         /// <summary>Stand-in: the root of the view tree set by SetContentView, or null.</summary>
         public View ContentView { get; private set; }
@@ -430,11 +423,6 @@ namespace Android.App
                 return setButton(-2, text, handler);
             }
 
-            public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler)
-            {
-                return setButton(-3, text, handler);
-            }
-
             public AlertDialog Create()
             {
                 return _dialog;
@@ -588,8 +576,6 @@ namespace Android.App
         public static event Action<Toast> ToastShown;
 
         public static event Action<AlertDialog> DialogShown;
-
-        public static bool IsUiThread => Looper != null && Looper.Thread == Thread.CurrentThread;
 
         /// <summary>
         /// Starts the app as the launcher does: the calling thread becomes its UI thread, and the

@@ -1,5 +1,5 @@
 // Stand-in for the review-prompt library AuditApp.Android (not served here): the prompt's settings
-// and Run, which counts the app's uses and shows nothing.
+// and Run, which shows nothing.
 using System;
 using Android.App;
 
@@ -19,11 +19,8 @@ namespace AuditApp.Android
 
         public TimeSpan RemindLaterTimeToWait { get; set; }
 
-        public int UsesCount { get; private set; }
-
         public void Run(Activity activity)
         {
-            UsesCount++;
         }
     }
 }

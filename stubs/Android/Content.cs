@@ -49,17 +49,6 @@ namespace Android.Content
         public Type ActivityType { get; }
 
         public Bundle Extras { get; } = new Bundle();
-
-        public Intent PutExtra(string name, string value)
-        {
-            Extras.PutString(name, value);
-            return this;
-        }
-
-        public string GetStringExtra(string name)
-        {
-            return Extras.GetString(name);
-        }
     }
 
     public class DialogClickEventArgs : EventArgs
@@ -95,8 +84,6 @@ namespace Android.Content
 
         public ClipDescription Description { get; }
 
-        public int ItemCount => _items.Count;
-
         public static ClipData NewPlainText(string label, string text)
         {
             return new ClipData(new ClipDescription(label), new Item(text));
@@ -123,19 +110,13 @@ namespace Android.Content
         ISharedPreferencesEditor Edit();
 
         string GetString(string key, string defValue);
-
-        bool Contains(string key);
     }
 
     public interface ISharedPreferencesEditor
     {
         ISharedPreferencesEditor PutString(string key, string value);
 
-        ISharedPreferencesEditor Remove(string key);
-
         bool Commit();
-
-        void Apply();
     }
 
     /// <summary>
@@ -160,11 +141,6 @@ namespace Android.Content
         {
             string value;
             return read().TryGetValue(key, out value) ? value : defValue;
-        }
-
-        public bool Contains(string key)
-        {
-            return read().ContainsKey(key);
         }
 
         private Dictionary<string, string> read()
@@ -197,11 +173,6 @@ namespace Android.Content
                 return this;
             }
 
-            public ISharedPreferencesEditor Remove(string key)
-            {
-                return PutString(key, null);
-            }
-
             public bool Commit()
             {
                 var values = _owner.read();
@@ -215,11 +186,6 @@ namespace Android.Content
                 _changes.Clear();
                 _owner.write(values);
                 return true;
-            }
-
-            public void Apply()
-            {
-                Commit();
             }
         }
     }
@@ -294,12 +260,6 @@ namespace Android.Content.Res
             if (!File.Exists(path))
                 throw new Java.IO.FileNotFoundException(fileName);
             return File.OpenRead(path);
-        }
-
-        public string[] List(string path)
-        {
-            var folder = Path.Combine(_folder, path);
-            return Directory.Exists(folder) ? Directory.GetFileSystemEntries(folder).Select(Path.GetFileName).ToArray() : new string[0];
         }
     }
 }

@@ -25,7 +25,6 @@ using MvvmCross.Core.Views;
 using MvvmCross.Droid.Platform;
 using MvvmCross.Droid.Views;
 using MvvmCross.Platform;
-using MvvmCross.Platform.Core;
 using MvvmCross.Platform.Droid;
 using MvvmCross.Platform.Platform;
 
@@ -33,8 +32,6 @@ namespace MvvmCross.Platform.Droid
 {
     public interface IMvxAndroidGlobals
     {
-        string ExecutableNamespace { get; }
-
         Assembly ExecutableAssembly { get; }
 
         Context ApplicationContext { get; }
@@ -43,9 +40,9 @@ namespace MvvmCross.Platform.Droid
 
 namespace MvvmCross.Platform.Core
 {
+    /// <summary>MainView names the namespace; the app calls none of its members.</summary>
     public interface IMvxMainThreadDispatcher
     {
-        bool RequestMainThreadAction(Action action);
     }
 }
 
@@ -64,8 +61,6 @@ namespace MvvmCross.Binding.Bindings.Target.Construction
     public interface IMvxTargetBindingFactoryRegistry
     {
         void RegisterCustomBindingFactory<TView>(string customName, Func<TView, IMvxTargetBinding> creator) where TView : class;
-
-        bool TryCreateBinding(object target, string targetName, out IMvxTargetBinding binding);
     }
 
     /// <summary>Records custom target bindings by view type and name; builds one on request.</summary>
@@ -73,18 +68,9 @@ namespace MvvmCross.Binding.Bindings.Target.Construction
     {
         private readonly List<Tuple<Type, string, Func<object, IMvxTargetBinding>>> _factories = new List<Tuple<Type, string, Func<object, IMvxTargetBinding>>>();
 
-        public IEnumerable<KeyValuePair<Type, string>> Registrations => _factories.Select(f => new KeyValuePair<Type, string>(f.Item1, f.Item2));
-
         public void RegisterCustomBindingFactory<TView>(string customName, Func<TView, IMvxTargetBinding> creator) where TView : class
         {
             _factories.Add(Tuple.Create(typeof(TView), customName, (Func<object, IMvxTargetBinding>)(view => creator((TView)view))));
-        }
-
-        public bool TryCreateBinding(object target, string targetName, out IMvxTargetBinding binding)
-        {
-            var factory = _factories.LastOrDefault(f => f.Item2 == targetName && f.Item1.IsInstanceOfType(target));
-            binding = factory?.Item3(target);
-            return binding != null;
         }
     }
 }
@@ -250,8 +236,6 @@ namespace MvvmCross.Droid.Platform
 
         public virtual Assembly ExecutableAssembly => GetType().Assembly;
 
-        public virtual string ExecutableNamespace => GetType().Namespace;
-
         /// <summary>The core setup, then the target-binding registry handed to FillTargetFactories.</summary>
         public override void Initialize()
         {
@@ -264,7 +248,6 @@ namespace MvvmCross.Droid.Platform
         protected override void InitializePlatformServices()
         {
             Mvx.RegisterSingleton<IMvxAndroidGlobals>(this);
-            Mvx.RegisterSingleton<IMvxMainThreadDispatcher>(new MvxAndroidMainThreadDispatcher());
             Mvx.RegisterSingleton(CreateViewPresenter());
         }
 
@@ -457,18 +440,6 @@ namespace MvvmCross.Droid.Views
                 return;
             }
             activity.Finish();
-        }
-    }
-
-    public class MvxAndroidMainThreadDispatcher : IMvxMainThreadDispatcher
-    {
-        public bool RequestMainThreadAction(Action action)
-        {
-            if (Device.IsUiThread)
-                action();
-            else
-                Device.Post(action);
-            return true;
         }
     }
 }

@@ -11,8 +11,6 @@ namespace Android.Runtime
     [AttributeUsage(AttributeTargets.All)]
     public sealed class PreserveAttribute : Attribute
     {
-        public bool AllMembers;
-        public bool Conditional;
     }
 
     public static class ResourceIdManager
@@ -190,11 +188,6 @@ namespace Android.Graphics
 
         public byte A { get; set; }
 
-        public int ToArgb()
-        {
-            return (A << 24) | (R << 16) | (G << 8) | B;
-        }
-
         public override string ToString()
         {
             return string.Format("#{0:X2}{1:X2}{2:X2}{3:X2}", A, R, G, B);
@@ -218,16 +211,9 @@ namespace Android.Text
 
 namespace Android.Text.Format
 {
+    /// <summary>Setup names the namespace; the app calls none of its members.</summary>
     public static class DateUtils
     {
-        /// <summary>"MM:SS", or "H:MM:SS" from an hour on, as Android formats elapsed time.</summary>
-        public static string FormatElapsedTime(long elapsedSeconds)
-        {
-            var hours = elapsedSeconds / 3600;
-            var minutes = elapsedSeconds / 60 % 60;
-            var seconds = elapsedSeconds % 60;
-            return hours > 0 ? string.Format("{0}:{1:00}:{2:00}", hours, minutes, seconds) : string.Format("{0:00}:{1:00}", minutes, seconds);
-        }
     }
 }
 

@@ -310,14 +310,6 @@ namespace Android.Views
             public MarginLayoutParams(int width, int height) : base(width, height)
             {
             }
-
-            public int LeftMargin { get; set; }
-
-            public int TopMargin { get; set; }
-
-            public int RightMargin { get; set; }
-
-            public int BottomMargin { get; set; }
         }
 
         public class ChildViewAddedEventArgs : EventArgs
@@ -634,10 +626,6 @@ namespace Android.Widget
 
         private int _current = -1;
 
-        public string CurrentTabTag => _current >= 0 ? _tabs[_current].Tag : null;
-
-        public View CurrentTabView => TabWidget?.GetChildTabViewAt(_current);
-
         public event EventHandler<TabChangeEventArgs> TabChanged;
 
         /// <summary>Finds the TabWidget (@android:id/tabs) and the content frame (@android:id/tabcontent).</summary>
@@ -672,13 +660,6 @@ namespace Android.Widget
             _activities.Create(tabSpec.Tag, tabSpec.Content);
             if (_current == -1)
                 SetCurrentTab(0);
-        }
-
-        public void SetCurrentTabByTag(string tag)
-        {
-            var index = _tabs.FindIndex(t => t.Tag == tag);
-            if (index >= 0)
-                SetCurrentTab(index);
         }
 
         /// <summary>Shows the tab's activity in the content frame; the previous one pauses, this one resumes.</summary>

@@ -114,11 +114,6 @@ namespace MvvmCross.Platform
             return (T)Container.Resolve(typeof(T));
         }
 
-        public static bool CanResolve<T>() where T : class
-        {
-            return Container.CanResolve(typeof(T));
-        }
-
         public static bool CanResolve(Type type)
         {
             return Container.CanResolve(type);

@@ -150,10 +150,6 @@ namespace MvvmCross.Core.ViewModels
     public interface IMvxCommand : ICommand
     {
         void Execute();
-
-        bool CanExecute();
-
-        void RaiseCanExecuteChanged();
     }
 
     public class MvxCommand<T> : IMvxCommand
@@ -174,11 +170,6 @@ namespace MvvmCross.Core.ViewModels
             return _canExecute == null || _canExecute(parameter is T ? (T)parameter : default(T));
         }
 
-        public bool CanExecute()
-        {
-            return CanExecute(null);
-        }
-
         public void Execute(object parameter)
         {
             if (CanExecute(parameter))
@@ -188,11 +179,6 @@ namespace MvvmCross.Core.ViewModels
         public void Execute()
         {
             Execute(null);
-        }
-
-        public void RaiseCanExecuteChanged()
-        {
-            CanExecuteChanged?.Invoke(this, EventArgs.Empty);
         }
     }
 
