@@ -162,6 +162,18 @@ namespace DND5E.Tests
         }
 
         [Fact]
+        public void AnEncounterWithAnEmptyNameIsNotSaved()
+        {
+            using (var app = new TestApp())
+            {
+                adventureWith(app, "Keep");
+                var tab = encounterWith(app, "");
+                Assert.Equal("Encounter Name cannot be empty.", app.Screen<EncounterMaintenanceViewModel>().ErrorMessage);
+                Assert.Empty(tab.Encounters);
+            }
+        }
+
+        [Fact]
         public void MonstersAddedAndRemovedSetQuantityAndXp()
         {
             using (var app = new TestApp())

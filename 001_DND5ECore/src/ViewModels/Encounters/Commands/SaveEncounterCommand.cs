@@ -54,8 +54,7 @@ namespace DND5E.Core.ViewModels.Encounters.Commands
         private bool isValid()
         {
 
-            // Only null is rejected; an empty or blank name passes this check.
-            if (Model.Name == null)
+            if (String.IsNullOrEmpty(Model.Name))
             {
                 Model.ErrorMessage = "Encounter Name cannot be empty.";
                 return false;
