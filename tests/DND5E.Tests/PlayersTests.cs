@@ -174,6 +174,18 @@ namespace DND5E.Tests
             }
         }
 
+        /// <summary>The Gargoyle (Strength 15, Dexterity 11, proficiency 0) shoots with Dexterity.</summary>
+        [Fact]
+        public void ARangedWeaponTakesDexterityEvenWithABonusOfZero()
+        {
+            using (var app = new TestApp())
+            {
+                app.CreateAdventure("Keep");
+                var action = addWeapon(app, app.AddMonsters("Gargoyle").Monsters[0], "Shortbow");
+                Assert.Equal((0, "1d6+0"), (action.ToHit, action.Damage));
+            }
+        }
+
         [Fact]
         public void TraitsAreAddedEditedInPlaceMovedAndDeleted()
         {

@@ -163,8 +163,8 @@ namespace DND5E.Core.Models
             var props = string.IsNullOrEmpty(Properties) ? new string[0] : Properties.Split(',');
 
 
-            var yourBonus = 0;
-            var monBonus = 0;
+            var yourBonus = int.MinValue;
+            var monBonus = int.MinValue;
             var modifer = 0;
 
             // For ranged attacks, Dexterity plus proficiency is compared with Strength plus
