@@ -228,6 +228,18 @@ namespace DND5E.Tests
             }
         }
 
+        [Fact]
+        public void ACriticalRowTakesTheDamageTypeOfItsRow()
+        {
+            using (var app = new TestApp())
+            {
+                var battle = start(app, a => give(a, ayla(a), null, m => (m.Title, m.ToHit, m.Damage, m.DamageType) = ("Flame Blade", 5, "1d6+2,1d4", "slashing,fire")), "Orc");
+                var attack = open<ActionResolutionViewModel>(app, battle.Combatants[0], "Flame Blade");
+                type(attack, 25);
+                Assert.Equal(new[] { "slashing", "fire" }, attack.DamageRolls.Where(d => d.IsCritical).Select(d => d.SelectedDamageType));
+            }
+        }
+
         /// <summary>Cold Breath: DC 12, half on a success. Bite: DC 13 or prone.</summary>
         [Fact]
         public void ASaveHalvesOnSuccessAndAFailedSaveAppliesTheScriptsConditionOnce()

@@ -801,7 +801,7 @@ namespace DND5E.Core.ViewModels.Combat
 				// A critical adds one roll per existing damage roll, keeping only the text before
 				// the first '+'. So "2d6+3" adds a critical roll of "2d6" and the flat modifier is
 				// counted once.
-				critRolls.Add(new DamageViewModel(damageVm.DamageExpression.Split('+')[0], damageVm.DamageTypes) {IsCritical = true});
+				critRolls.Add(new DamageViewModel(damageVm.DamageExpression.Split('+')[0], damageVm.DamageTypes) {IsCritical = true, SelectedDamageType = damageVm.SelectedDamageType});
 			}
 			foreach (var damageVm in critRolls)
 			{
