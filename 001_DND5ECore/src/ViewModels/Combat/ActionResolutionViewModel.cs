@@ -680,6 +680,11 @@ namespace DND5E.Core.ViewModels.Combat
 						combatant.HitStatus = string.Empty;
 						ShowViewModel<ActionResolutionSaveViewModel>();
 					}
+					else
+					{
+						combatant.IsSelectedForDamage = false;
+						combatant.HitStatus = string.Empty;
+					}
 
 					return;
 				}
