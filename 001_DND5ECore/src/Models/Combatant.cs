@@ -431,7 +431,10 @@ namespace DND5E.Core.Models
                     var controller = AdventureController.GetInstance();
                     var copy = CloneMonster(false);
                     if (Type == CombatantType.Monster)
-                        controller.AddMonster(copy);
+                    {
+                        if (controller.CurrentAdventure.Monsters.All(x => x.Name != Name))
+                            controller.AddMonster(copy);
+                    }
                     else
                         controller.AddPlayer(copy);
                     controller.SaveCurrentAdventure();
