@@ -149,6 +149,20 @@ namespace DND5E.Tests
         }
 
         [Fact]
+        public void DeletingTheOpenAdventureHidesItsTabsUntilAnotherOpens()
+        {
+            using (var app = new TestApp())
+            {
+                var adventures = app.CreateAdventure("Keep");
+                app.Tap(adventures.Adventures.Single().DeleteCommand);
+                app.Answer("Yes");
+                Assert.Equal(new[] { "Adventures", "Tools" }, Device.Tabs.Where(t => t.Item2).Select(t => t.Item1));
+                app.CreateAdventure("Cave");
+                Assert.All(Device.Tabs, t => Assert.True(t.Item2));
+            }
+        }
+
+        [Fact]
         public void LeavingTheMainScreenSavesTheOpenAdventure()
         {
             using (var app = new TestApp())

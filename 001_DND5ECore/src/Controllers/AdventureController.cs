@@ -92,8 +92,10 @@ namespace DND5E.Core.Controllers {
 
             _adventuresViewModel.Adventures.Remove(adventure);
             // The open adventure is closed too, or the next autosave writes it back.
-            if (CurrentAdventure != null && string.Equals(CurrentAdventure.Title, name, StringComparison.OrdinalIgnoreCase))
+            if (CurrentAdventure != null && string.Equals(CurrentAdventure.Title, name, StringComparison.OrdinalIgnoreCase)) {
                 CurrentAdventure = null;
+                _mainViewModel.HideTabs();
+            }
 
             // Upper-cased as Save writes the file name.
             var fileName = adventure.Title.ToUpperInvariant() + ".5EA";

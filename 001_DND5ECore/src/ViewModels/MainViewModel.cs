@@ -55,6 +55,15 @@ namespace DND5E.Core.ViewModels
                 handler(this, null);
         }
 
+        public event ShowTabsEventEventHandler HideTabsEvent;
+
+        public void HideTabs()
+        {
+            var handler = HideTabsEvent;
+            if (handler != null)
+                handler(this, null);
+        }
+
 
 	    private string _currentAdventure;
 	    public string CurrentAdventure

@@ -180,11 +180,12 @@ namespace DND5E.Droid.Views
                     }
                 }
 
-                // Lets showTabs run its work only once.
+                // Lets showTabs run its work only while the tabs are hidden.
                 _tabsVisible = false;
 
                 //Handle Tab Showing
                 MainViewModel.ShowTabsEvent += showTabs;
+                MainViewModel.HideTabsEvent += hideTabs;
             }
             catch (Exception ex)
             {
@@ -267,6 +268,23 @@ namespace DND5E.Droid.Views
             tabs.TabWidget.GetChildTabViewAt(6).Visibility = ViewStates.Visible;
 
             _tabsVisible = true;
+        }
+
+        /// <summary>
+        /// Hides tabs 1 to 6 again, as before any adventure was open.
+        /// </summary>
+        private void hideTabs(object source, EventArgs args)
+        {
+            var tabs = FindViewById<TabHost>(Android.Resource.Id.TabHost);
+
+            tabs.TabWidget.GetChildTabViewAt(1).Visibility = ViewStates.Gone;
+            tabs.TabWidget.GetChildTabViewAt(2).Visibility = ViewStates.Gone;
+            tabs.TabWidget.GetChildTabViewAt(3).Visibility = ViewStates.Gone;
+            tabs.TabWidget.GetChildTabViewAt(4).Visibility = ViewStates.Gone;
+            tabs.TabWidget.GetChildTabViewAt(5).Visibility = ViewStates.Gone;
+            tabs.TabWidget.GetChildTabViewAt(6).Visibility = ViewStates.Gone;
+
+            _tabsVisible = false;
         }
 
         /// <summary>
