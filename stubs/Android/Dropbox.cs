@@ -186,6 +186,8 @@ namespace Dropbox.CoreApi.Android
         {
             ensureLinked();
             var folder = local(path);
+            if (folder == Root && !Directory.Exists(folder))
+                return new List<Entry>();
             if (!Directory.Exists(folder))
                 throw new DropboxServerException(404, "Path not found: " + path);
             var words = (query ?? string.Empty).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
