@@ -378,7 +378,7 @@ namespace DND5E.Tests
         }
 
         [Fact]
-        public void AnExcludedCombatantIsSkippedAndACloneShowsItsCardAndTraits()
+        public void AnExcludedCombatantIsSkippedAndACloneShowsItsCard()
         {
             using (var app = new TestApp())
             {
@@ -396,9 +396,6 @@ namespace DND5E.Tests
                 }
                 app.Tap(orc.PreviewCombatantCommand);
                 Assert.Same(orc, app.Screen<CombatantCardViewModel>().Combatant);
-                app.Back();
-                app.Tap(orc.ShowTraitsCommand);
-                Assert.Same(orc.Traits, app.Screen<TraitsListViewModel>().Traits);
             }
         }
 

@@ -45,11 +45,9 @@ namespace DND5E.Core.ViewModels.Monsters
         public void Init(Guid id)
         {
             var controller = AdventureController.GetInstance();
-            // Players are searched before monsters, so a player wins if both share an id; a
-            // monster's copy in the running battle (the battle card) is found last.
+            // Players are searched before monsters, so a player wins if both share an id.
             Combatant c = controller.CurrentAdventure.Players.FirstOrDefault(x => x.Id == id) ??
-                controller.CurrentAdventure.Monsters.FirstOrDefault(x => x.Id == id) ??
-                controller.CurrentAdventure.ActiveBattle?.Combatants.FirstOrDefault(x => x.Id == id);
+                controller.CurrentAdventure.Monsters.FirstOrDefault(x => x.Id == id);
             // With an unknown id the combatant stays null, and reading Title then throws.
             if (c == null)
                 return;
