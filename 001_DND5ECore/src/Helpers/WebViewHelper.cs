@@ -13,7 +13,7 @@ namespace DND5E.Core.Helpers
     class WebViewHelper
     {
         // A setting, so runs can point it at a server on this machine.
-        private static string BASE_URL => Environment.GetEnvironmentVariable("SESSION_SYNC_URL") ?? "http://www.sessionsync.example/";
+        private static readonly string BASE_URL = Environment.GetEnvironmentVariable("SESSION_SYNC_URL") ?? "http://www.sessionsync.example/";
 
         public async Task<WebViewHelperResult> CreateSession(string sessionName)
         {

@@ -220,7 +220,7 @@ namespace DND5E.Core.ViewModels
         public void SaveCurrentAdventure()
         {
             // Without a current adventure there is nothing to save, so the call is skipped.
-            if (AdventureController.GetInstance()?.CurrentAdventure != null)
+            if (AdventureController.GetInstance().CurrentAdventure != null)
                 AdventureController.GetInstance().SaveCurrentAdventure();
         }
     }
