@@ -1,5 +1,10 @@
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
 using Android.App;
 using DND5E.Core.Controllers;
 using DND5E.Core.Models;
@@ -178,10 +183,10 @@ namespace DND5E.Tests
                 app.Tap(adventures.ShowAdventureDownloadCommand);
                 var download = app.Screen<AdventureDownloadViewModel>();
                 TestApp.WaitFor(() => download.Files?.Count > 0);
-                download.SelectedFile = download.Files.Single(f => f.Filename == "KEEP.5EA");
+                var kept = download.SelectedFile = download.Files.Single(f => f.Filename == "KEEP.5EA");
                 app.Tap(download.Download);
                 TestApp.WaitFor(() => app.LastToast == "Adventure Downloaded Successfully!");
-                download.SelectedFile = new DropboxFile { Filename = "GONE.5EA", DropboxFilePath = "/DMMinion/GONE.5EA" };
+                download.SelectedFile = new DropboxFile { Filename = "GONE.5EA", DropboxFilePath = kept.DropboxFilePath.Replace("KEEP", "GONE") };
                 app.Tap(download.Download);
                 TestApp.WaitFor(() => app.LastToast == "ERROR: Dropbox File Failed to Download.");
                 app.Tap(download.Close);
@@ -192,6 +197,52 @@ namespace DND5E.Tests
                 Assert.Equal("LOGIN", adventures.DropboxAuthenticationButtonText);
                 Assert.True(string.IsNullOrEmpty(ApplicationSettings.GetAppSettingsFile("dropboxAccessToken")));
             }
+        }
+
+        /// <summary>An adventure whose file is gone fails to load; "Send Report" mails the error to the mail server.</summary>
+        [Fact]
+        public void SendReportMailsTheReportedError()
+        {
+            var server = new TcpListener(IPAddress.Loopback, 0);
+            server.Start();
+            System.Environment.SetEnvironmentVariable("SMTP_HOST", "127.0.0.1");
+            System.Environment.SetEnvironmentVariable("SMTP_PORT", ((IPEndPoint)server.LocalEndpoint).Port.ToString());
+            var mail = Task.Run(() =>
+            {
+                using (var client = server.AcceptTcpClient())
+                using (var reader = new StreamReader(client.GetStream()))
+                using (var writer = new StreamWriter(client.GetStream()) { AutoFlush = true, NewLine = "\r\n" })
+                {
+                    // The app leaves its mail client open, so no QUIT follows: the message is all.
+                    writer.WriteLine("220 ready");
+                    while (reader.ReadLine() != "DATA")
+                        writer.WriteLine("250 ok");
+                    writer.WriteLine("354 go on");
+                    // Undone: the doubled leading dot, then quoted-printable (a line ending in "=" goes on; =XX is a byte).
+                    var data = new StringBuilder();
+                    for (var line = reader.ReadLine(); line != "."; line = reader.ReadLine())
+                    {
+                        line = line.StartsWith(".") ? line.Substring(1) : line;
+                        data.Append(line.EndsWith("=") ? line[..^1] : line + "\r\n");
+                    }
+                    writer.WriteLine("250 ok");
+                    return Regex.Replace(data.ToString(), "=([0-9A-F]{2})", m => ((char)System.Convert.ToByte(m.Groups[1].Value, 16)).ToString());
+                }
+            });
+            using (var app = new TestApp())
+            {
+                var adventures = app.CreateAdventure("Keep");
+                app.CreateAdventure("Cave");
+                File.Delete(Path.Combine(app.Home, "Adventures", "KEEP.5EA"));
+                // Not app.Tap, which fails a test on the Error dialog.
+                adventures.Adventures.Single(a => a.Title == "KEEP").LoadCommand.Execute(null);
+                Assert.Equal("Error", Device.OpenDialog.Title);
+                var report = Device.OpenDialog.Message;
+                app.Answer("Send Report");
+                Assert.True(mail.Wait(10000));
+                Assert.Contains(report, mail.Result);
+            }
+            server.Stop();
         }
     }
 }

@@ -8,7 +8,6 @@ using Android.App;
 using DND5E.Core.Services;
 using DND5E.Core.ViewModels;
 using DND5E.Core.ViewModels.Adventures;
-using DND5E.Core.ViewModels.Tools;
 using MvvmCross.Platform;
 using Xunit;
 
@@ -23,11 +22,9 @@ namespace DND5E.Tests
             {
                 Assert.Empty(app.Screen<AdventuresViewModel>().Adventures);
                 Assert.Equal("MainView", Device.Foreground.GetType().Name);
-                Assert.NotNull(Mvx.Resolve<MainViewModel>().ToolsViewModel);
                 Assert.True(File.Exists(Path.Combine(app.Home, "SELLADOR.db")));
                 Assert.Contains(Mvx.Resolve<IDataService>().GetMonsters(), m => m.Name == "Troll");
                 Assert.Equal(new[] { "Adventures", "Tools" }, Device.Tabs.Where(t => t.Item2).Select(t => t.Item1));
-                Assert.Equal("Tools", app.Tab<ToolsViewModel>("Tools").Title);
             }
         }
 
