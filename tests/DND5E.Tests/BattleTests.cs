@@ -231,7 +231,7 @@ namespace DND5E.Tests
             {
                 var battle = start(app, a => give(a, ayla(a), null, m => (m.Title, m.ToHit, m.Damage, m.DamageType) = ("Flame Blade", 5, "1d6+2,1d4", "slashing,fire")), "Orc");
                 var attack = open<ActionResolutionViewModel>(app, battle.Combatants[0], "Flame Blade");
-                type(attack, 25);
+                type(app, 25);
                 Assert.Equal(new[] { "slashing", "fire" }, attack.DamageRolls.Where(d => d.IsCritical).Select(d => d.SelectedDamageType));
             }
         }
