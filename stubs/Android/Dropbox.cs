@@ -255,22 +255,18 @@ namespace Dropbox.CoreApi.Android
         private static Entry entry(string localPath)
         {
             var relative = Path.GetRelativePath(Root, localPath).Replace(Path.DirectorySeparatorChar, '/');
-            var isDir = Directory.Exists(localPath);
-            return new Entry("/" + relative, isDir, isDir ? 0 : new FileInfo(localPath).Length);
+            return new Entry("/" + relative, Directory.Exists(localPath) ? 0 : new FileInfo(localPath).Length);
         }
 
         public class Entry
         {
-            public Entry(string path, bool isDir, long bytes)
+            public Entry(string path, long bytes)
             {
                 Path = path;
-                IsDir = isDir;
                 Bytes = bytes;
             }
 
             public string Path { get; }
-
-            public bool IsDir { get; }
 
             public long Bytes { get; }
 
