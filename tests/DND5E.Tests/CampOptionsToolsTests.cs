@@ -35,7 +35,7 @@ namespace DND5E.Tests
             Console.SetOut(TextWriter.Synchronized(log));
             Environment.SetEnvironmentVariable("SESSION_SYNC_URL", $"http://127.0.0.1:{port}/");
             new Thread(() => SessionServer.Program.Main(new[] { port.ToString() })) { IsBackground = true }.Start();
-            TestApp.WaitFor(() => log.ToString().Contains("session server on"));
+            Assert.True(SpinWait.SpinUntil(() => log.ToString().Contains("session server on"), TimeSpan.FromSeconds(10)));
             return log;
         });
 
