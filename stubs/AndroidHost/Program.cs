@@ -107,7 +107,7 @@ public static class Program
     private static void tap(string path)
     {
         var bound = boundTo(path, (view, target) => target == "Click") ?? throw new ArgumentException(path + " is bound to no button on the screen");
-        var command = value(bound.Item1.Context, bound.Item2) as ICommand ?? throw new ArgumentException(path + " is not a command");
+        var command = value(bound.Item1.Context, bound.Item2.Value) as ICommand ?? throw new ArgumentException(path + " is not a command");
         if (command.CanExecute(null)) command.Execute(null);
         else Console.WriteLine("(" + path + " is disabled)");
     }
@@ -118,14 +118,14 @@ public static class Program
         var bound = boundTo(path, (view, target) => target == "Checked" || target == "SelectedItem" || target == "Text" && view is EditText)
                     ?? throw new ArgumentException(path + " is bound to no field, check box or list that takes input on the screen");
         var node = bound.Item1;
-        if (node.View.Bindings.Any(b => b.Key == "SelectedItem" && b.Value == bound.Item2))
+        if (bound.Item2.Key == "SelectedItem")
         {
             var items = rowItems(node);
             var index = items.IndexOf(resolve(steps(text)));
             pick(node, index >= 0 ? index : throw new ArgumentException(text + " is not an item of that list"));
             return;
         }
-        var property = setter(node.Context, bound.Item2);
+        var property = setter(node.Context, bound.Item2.Value);
         property.Item2.SetValue(property.Item1, convert(text, property.Item2.PropertyType));
         var edit = node.View as EditText;
         if (edit != null)
@@ -292,11 +292,11 @@ public static class Program
         }
     }
 
-    /// <summary>The view on screen (or in a row) that binds PATH with a target that ACCEPTS, and the binding's source; null if none does.</summary>
-    private static Tuple<Node, string> boundTo(string path, Func<View, string, bool> accepts)
+    /// <summary>The view on screen (or in a row) that binds PATH with a target that ACCEPTS, and that binding; null if none does.</summary>
+    private static Tuple<Node, KeyValuePair<string, string>> boundTo(string path, Func<View, string, bool> accepts)
     {
         return nodes().SelectMany(n => n.View.Bindings.Where(b => accepts(n.View, b.Key) && string.Equals(n.Prefix + b.Value, path, StringComparison.OrdinalIgnoreCase))
-                                                      .Select(b => Tuple.Create(n, b.Value))).FirstOrDefault();
+                                                      .Select(b => Tuple.Create(n, b))).FirstOrDefault();
     }
 
     /// <summary>

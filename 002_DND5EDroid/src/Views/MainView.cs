@@ -277,12 +277,8 @@ namespace DND5E.Droid.Views
         {
             var tabs = FindViewById<TabHost>(Android.Resource.Id.TabHost);
 
-            tabs.TabWidget.GetChildTabViewAt(1).Visibility = ViewStates.Gone;
-            tabs.TabWidget.GetChildTabViewAt(2).Visibility = ViewStates.Gone;
-            tabs.TabWidget.GetChildTabViewAt(3).Visibility = ViewStates.Gone;
-            tabs.TabWidget.GetChildTabViewAt(4).Visibility = ViewStates.Gone;
-            tabs.TabWidget.GetChildTabViewAt(5).Visibility = ViewStates.Gone;
-            tabs.TabWidget.GetChildTabViewAt(6).Visibility = ViewStates.Gone;
+            for (int i = 1; i <= 6; i++)
+                tabs.TabWidget.GetChildTabViewAt(i).Visibility = ViewStates.Gone;
 
             _tabsVisible = false;
         }
