@@ -30,7 +30,6 @@ namespace Android.App
 
         public ScreenOrientation ScreenOrientation { get; set; }
 
-        public string Theme { get; set; }
     }
 
     public class Application : Context
@@ -51,7 +50,6 @@ namespace Android.App
         }
 
         private State _state;
-        private readonly List<WindowFeatures> _features = new List<WindowFeatures>();
 
         public Intent Intent { get; set; }
 
@@ -65,30 +63,19 @@ namespace Android.App
 
         public string Title => GetType().GetCustomAttribute<ActivityAttribute>()?.Label ?? GetType().Name;
 
-        /// <summary>Stand-in: the window features requested.</summary>
-        public IReadOnlyList<WindowFeatures> RequestedWindowFeatures => _features;
-
+        /// <summary>Nothing is drawn, so a feature changes nothing; asked after the content is set, it fails as on Android.</summary>
         public bool RequestWindowFeature(WindowFeatures featureId)
         {
             if (ContentView != null)
                 throw new AndroidRuntimeException("requestFeature() must be called before adding content");
-            if (!_features.Contains(featureId))
-                _features.Add(featureId);
             return true;
         }
 
         /// <summary>Inflates the layout resource (Resources/layout/NAME.axml) as the activity's content.</summary>
         public virtual void SetContentView(int layoutResID)
         {
-            LayoutName = LayoutInflater.LayoutNameOf(this, layoutResID);
             SetContentView(LayoutInflater.From(this).Inflate(layoutResID, null));
         }
-
-        /// <summary>Stand-in: the name of the layout resource last set as content, or null.</summary>
-        public string LayoutName { get; private set; }
-
-        /// <summary>Stand-in: whether that layout had no file, so the content is an empty tree.</summary>
-        public bool LayoutMissing => LayoutName != null && Device.MissingLayouts.Contains(LayoutName);
 
         public virtual void SetContentView(View view)
         {
@@ -194,8 +181,6 @@ namespace Android.App
 
         public Activity CurrentActivity { get; private set; }
 
-        public string CurrentId { get; private set; }
-
         internal IEnumerable<Activity> Activities => _activities.Select(p => p.Value);
 
         public Activity GetActivity(string id)
@@ -225,7 +210,6 @@ namespace Android.App
             {
                 CurrentActivity?.PerformPause();
                 CurrentActivity = activity;
-                CurrentId = id;
                 if (_resumed)
                     activity.PerformResume();
             }
@@ -520,14 +504,13 @@ namespace Android.App
     /// <summary>
     /// The device the app runs on, for a host to play: it launches the app, runs the main looper,
     /// keeps the activity stack, presses back, and shows toasts and dialogs (to the events below,
-    /// and in the lists Toasts and Dialogs).
+    /// and in the list Toasts).
     /// </summary>
     public static class Device
     {
         private static readonly List<Activity> _activities = new List<Activity>();
         private static readonly List<AlertDialog> _dialogs = new List<AlertDialog>();
         private static readonly List<string> _toasts = new List<string>();
-        private static readonly List<string> _missingLayouts = new List<string>();
 
         /// <summary>The screen: 1280 x 800 px at 160 dpi, a large (10") tablet.</summary>
         public static DisplayMetrics DisplayMetrics { get; } = new DisplayMetrics { WidthPixels = 1280, HeightPixels = 800, Density = 1f };
@@ -565,13 +548,8 @@ namespace Android.App
         /// <summary>Every toast shown since the launch, oldest first.</summary>
         public static IReadOnlyList<string> Toasts => _toasts;
 
-        /// <summary>The dialogs showing, the top one last.</summary>
-        public static IReadOnlyList<AlertDialog> Dialogs => _dialogs;
-
+        /// <summary>The dialog on top, or null.</summary>
         public static AlertDialog OpenDialog => _dialogs.LastOrDefault();
-
-        /// <summary>Layouts that SetContentView asked for and found no file for (the view tree was left empty).</summary>
-        public static IReadOnlyList<string> MissingLayouts => _missingLayouts;
 
         public static event Action<Toast> ToastShown;
 
@@ -590,7 +568,6 @@ namespace Android.App
             _activities.Clear();
             _dialogs.Clear();
             _toasts.Clear();
-            _missingLayouts.Clear();
             AppAssembly = app;
             // The app's files folder (SpecialFolder.Personal) is $HOME here: .NET would answer
             // $HOME/Documents, so XDG_DOCUMENTS_DIR is pointed at $HOME unless the caller set it.
@@ -753,12 +730,6 @@ namespace Android.App
         internal static void DismissDialog(AlertDialog dialog)
         {
             _dialogs.Remove(dialog);
-        }
-
-        internal static void NoteMissingLayout(string name)
-        {
-            if (!_missingLayouts.Contains(name))
-                _missingLayouts.Add(name);
         }
 
         private static void start(Intent intent)

@@ -1,7 +1,7 @@
 // Stand-in for Mono.Android's layout inflater (not available without the Android workload): it
 // reads the app's Resources/layout/NAME.axml from the app's output folder and builds the view tree
-// of the element types, with ids from the app's Resource.Id class. A layout file that is missing
-// gives an empty tree (noted in Device.MissingLayouts); a malformed one is an InflateException.
+// of the element types, with ids from the app's Resource.Id class. A missing or malformed layout
+// file is an InflateException.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -37,13 +37,6 @@ namespace Android.Views
             return new LayoutInflater(context);
         }
 
-        internal static string LayoutNameOf(Context context, int resource)
-        {
-            string name;
-            var table = From(context)._resources;
-            return table != null && table.LayoutNames.TryGetValue(resource, out name) ? name : null;
-        }
-
         public View Inflate(int resource, ViewGroup root)
         {
             return Inflate(resource, root, root != null);
@@ -68,10 +61,7 @@ namespace Android.Views
         {
             var file = layoutFile(name);
             if (file == null)
-            {
-                Device.NoteMissingLayout(name);
-                return new FrameLayout(_context) { LayoutParameters = new ViewGroup.MarginLayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent) };
-            }
+                throw new InflateException("No layout file for " + name);
             XDocument document;
             try
             {
@@ -291,18 +281,6 @@ namespace Android.Views
             public XmlAttributeSet(XElement element)
             {
                 _attributes = element.Attributes().Where(a => !a.IsNamespaceDeclaration).ToList();
-            }
-
-            public int AttributeCount => _attributes.Count;
-
-            public string GetAttributeName(int index)
-            {
-                return _attributes[index].Name.LocalName;
-            }
-
-            public string GetAttributeValue(int index)
-            {
-                return _attributes[index].Value;
             }
 
             public string GetAttributeValue(string namespaceUri, string name)

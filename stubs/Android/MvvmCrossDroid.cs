@@ -172,13 +172,10 @@ namespace MvvmCross.Binding.Droid.Views
     {
         public MvxListItemView(Context context, int templateId, object source) : base(context)
         {
-            TemplateId = templateId;
             DataContext = source;
             if (templateId != 0)
                 LayoutInflater.From(context).Inflate(templateId, this, true);
         }
-
-        public int TemplateId { get; }
 
         public object DataContext { get; set; }
     }

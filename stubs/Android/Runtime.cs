@@ -146,12 +146,6 @@ namespace Android.Util
     /// <summary>The attributes of a layout element, handed to a view's constructor.</summary>
     public interface IAttributeSet
     {
-        int AttributeCount { get; }
-
-        string GetAttributeName(int index);
-
-        string GetAttributeValue(int index);
-
         /// <summary>The value of the attribute NAME in the namespace URI, or null.</summary>
         string GetAttributeValue(string namespaceUri, string name);
     }

@@ -125,17 +125,15 @@ namespace Android.Views
 
         public object Tag { get; set; }
 
-        public Android.Graphics.Color? BackgroundColor { get; private set; }
-
         public event EventHandler Click;
 
         public event EventHandler<LongClickEventArgs> LongClick;
 
         public event EventHandler<DragEventArgs> Drag;
 
+        /// <summary>Nothing is drawn.</summary>
         public void SetBackgroundColor(Android.Graphics.Color color)
         {
-            BackgroundColor = color;
         }
 
         public bool PerformClick()
@@ -237,8 +235,6 @@ namespace Android.Views
 
         public event EventHandler<ChildViewAddedEventArgs> ChildViewAdded;
 
-        public event EventHandler<ChildViewRemovedEventArgs> ChildViewRemoved;
-
         public View GetChildAt(int index)
         {
             return index >= 0 && index < _children.Count ? _children[index] : null;
@@ -266,7 +262,6 @@ namespace Android.Views
             if (!_children.Remove(child))
                 return;
             child.Parent = null;
-            ChildViewRemoved?.Invoke(this, new ChildViewRemovedEventArgs(this, child));
         }
 
         public virtual void RemoveAllViews()
@@ -290,7 +285,6 @@ namespace Android.Views
 
         public class LayoutParams
         {
-            public const int FillParent = -1;
             public const int MatchParent = -1;
             public const int WrapContent = -2;
 
@@ -315,19 +309,6 @@ namespace Android.Views
         public class ChildViewAddedEventArgs : EventArgs
         {
             public ChildViewAddedEventArgs(View parent, View child)
-            {
-                Parent = parent;
-                Child = child;
-            }
-
-            public View Parent { get; }
-
-            public View Child { get; }
-        }
-
-        public class ChildViewRemovedEventArgs : EventArgs
-        {
-            public ChildViewRemovedEventArgs(View parent, View child)
             {
                 Parent = parent;
                 Child = child;
@@ -626,8 +607,6 @@ namespace Android.Widget
 
         private int _current = -1;
 
-        public event EventHandler<TabChangeEventArgs> TabChanged;
-
         /// <summary>Finds the TabWidget (@android:id/tabs) and the content frame (@android:id/tabcontent).</summary>
         public void Setup(LocalActivityManager activityGroup)
         {
@@ -672,7 +651,6 @@ namespace Android.Widget
             TabContentView.RemoveAllViews();
             if (content != null && content.Parent == null)
                 TabContentView.AddView(content);
-            TabChanged?.Invoke(this, new TabChangeEventArgs(_tabs[index].Tag));
         }
 
         public class TabSpec
@@ -699,16 +677,6 @@ namespace Android.Widget
                 Content = intent;
                 return this;
             }
-        }
-
-        public class TabChangeEventArgs : EventArgs
-        {
-            public TabChangeEventArgs(string tabId)
-            {
-                TabId = tabId;
-            }
-
-            public string TabId { get; }
         }
     }
 
@@ -754,8 +722,6 @@ namespace Android.Support.V4.View
 
         public event EventHandler<PageScrolledEventArgs> PageScrolled;
 
-        public event EventHandler<PageSelectedEventArgs> PageSelected;
-
         public int CurrentItem
         {
             get { return _currentItem; }
@@ -769,7 +735,6 @@ namespace Android.Support.V4.View
             if (item < 0 || item == _currentItem)
                 return;
             _currentItem = item;
-            PageSelected?.Invoke(this, new PageSelectedEventArgs(item));
             PageScrolled?.Invoke(this, new PageScrolledEventArgs(item, 0f, 0));
         }
 
@@ -787,16 +752,6 @@ namespace Android.Support.V4.View
             public float PositionOffset { get; }
 
             public int PositionOffsetPixels { get; }
-        }
-
-        public class PageSelectedEventArgs : EventArgs
-        {
-            public PageSelectedEventArgs(int position)
-            {
-                Position = position;
-            }
-
-            public int Position { get; }
         }
     }
 }

@@ -347,8 +347,7 @@ public static class Program
     private static void printScreen(Activity activity, string indent)
     {
         var viewModel = (activity as IMvxAndroidView)?.ViewModel;
-        Console.WriteLine(indent + "screen: " + activity.GetType().Name + (viewModel == null ? "" : " (" + viewModel.GetType().Name + ")")
-                          + (activity.LayoutMissing ? " [layout " + activity.LayoutName + " has no file: nothing on screen]" : ""));
+        Console.WriteLine(indent + "screen: " + activity.GetType().Name + (viewModel == null ? "" : " (" + viewModel.GetType().Name + ")"));
         if (viewModel == null)
             return;
         var bound = new Dictionary<string, string>();
