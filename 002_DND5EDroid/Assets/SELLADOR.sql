@@ -102,13 +102,13 @@ INSERT INTO "MonsterTrait" ("Id","Name","Description","SpecialValue") VALUES
 (4,'Snow Camouflage','It has advantage on Stealth checks made to hide in snowy terrain.',''),
 (5,'Regeneration','At the start of its turn it regains 10 hit points, unless it took acid or fire damage since its last turn.','10|acid,fire');
 
--- The link class has MonsterId as its primary key, so each monster links to one trait.
+-- One row per trait of a monster.
 CREATE TABLE "MonsterTraits" (
-  "MonsterId" integer primary key autoincrement not null,
+  "MonsterId" integer,
   "TraitId" integer
 );
 
-INSERT INTO "MonsterTraits" ("MonsterId","TraitId") VALUES (1,1),(2,2),(3,3),(4,4),(5,5);
+INSERT INTO "MonsterTraits" ("MonsterId","TraitId") VALUES (1,1),(2,2),(3,3),(4,4),(4,2),(5,5);
 
 CREATE TABLE "MonsterClass" (
   "Id" integer primary key autoincrement not null,

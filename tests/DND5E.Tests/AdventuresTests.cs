@@ -110,6 +110,12 @@ namespace DND5E.Tests
 
                 var note = AdventureController.GetInstance().CurrentAdventure.Notes.Single();
                 Assert.Equal(new[] { "Salt & pepper", "a < b" }, new[] { note.Title, note.Body });
+
+                // A torn file stays broken once fixed, and is reported. Not app.Tap, which fails a test on the Error dialog.
+                File.WriteAllText(Path.Combine(app.Home, "Adventures", "TORN.5EA"), "<Adventure><Name>Salt & pepper");
+                adventures.LoadAdventures();
+                adventures.Adventures.First(a => a.Title == "TORN").LoadCommand.Execute(null);
+                Assert.StartsWith("There was an error loading this file.", Device.OpenDialog.Message);
             }
         }
 

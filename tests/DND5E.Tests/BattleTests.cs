@@ -236,13 +236,13 @@ namespace DND5E.Tests
             }
         }
 
-        /// <summary>Cold Breath: DC 12, half on a success. Bite: DC 13 or prone.</summary>
+        /// <summary>Cold Breath: DC 12, half on a success. Bite: DC 13 or prone; each target bitten at once takes it.</summary>
         [Fact]
         public void ASaveHalvesOnSuccessAndAFailedSaveAppliesTheScriptsConditionOnce()
         {
             using (var app = new TestApp())
             {
-                var battle = start(app, a => options(a).UseAverageHitPointsForMonsters = true, "Orc", "Winter Wolf", "Dire Wolf");
+                var battle = start(app, a => options(a).UseAverageHitPointsForMonsters = true, "Orc", "Winter Wolf", "Dire Wolf", "Dire Wolf");
                 var (ayla, orc, wolf) = (battle.Combatants[0], one(battle, "Orc"), one(battle, "Dire Wolf"));
                 (ayla.LastSaveRoll, orc.LastSaveRoll) = (11, 12);
                 var save = open<ActionResolutionSaveViewModel>(app, one(battle, "Winter Wolf"), "Cold Breath", ayla, orc);
@@ -263,6 +263,14 @@ namespace DND5E.Tests
                     Assert.True(wolf.HasCondition("Prone"));
                 }
                 Assert.Equal(1, logged(battle, "has the following condition: Prone"));
+
+                var pair = new[] { one(battle, "Winter Wolf"), battle.Combatants.Last(c => c.Name == "Dire Wolf") };
+                var hp = pair.Select(c => c.CurrentHp).ToArray();
+                var both = open<ActionResolutionViewModel>(app, wolf, "Bite", pair);
+                type(app, 20);
+                app.Tap(both.Apply);
+                Assert.All(pair, c => Assert.True(c.IsSelectedForDamage));
+                Assert.Equal(hp.Select(h => h - both.DamageRolls.Single().RollTotalValue), pair.Select(c => c.CurrentHp));
             }
         }
 
@@ -271,7 +279,12 @@ namespace DND5E.Tests
         {
             using (var app = new TestApp())
             {
-                var battle = start(app, a => { give(a, ayla(a), "Magic Missile"); give(a, ayla(a), "Cure Wounds"); }, "Winter Wolf");
+                var battle = start(app, a =>
+                {
+                    give(a, ayla(a), "Magic Missile");
+                    give(a, ayla(a), "Cure Wounds");
+                    give(a, ayla(a), null, m => (m.Title, m.DamageType, m.Script) = ("Lay On Hands", "healing", "heal:1d4+10+MOD"));
+                }, "Winter Wolf");
                 var (ayla1, wolf) = (battle.Combatants[0], one(battle, "Winter Wolf"));
                 var before = wolf.CurrentHp;
                 var auto = open<ActionResolutionAutoHitViewModel>(app, ayla1, "Magic Missile", wolf);
@@ -283,6 +296,9 @@ namespace DND5E.Tests
                 app.Tap(open<ActionResolutionSimpleViewModel>(app, ayla1, "Cure Wounds", ayla1).Apply);
                 Assert.InRange(ayla1.CurrentHp, 6, 13);
                 Assert.StartsWith($"Ayla heals {ayla1.CurrentHp - 5} hit points from Cure Wounds", last(battle));
+                ayla1.CurrentHp = 5;
+                app.Tap(open<ActionResolutionSimpleViewModel>(app, ayla1, "Lay On Hands", ayla1).Apply);
+                Assert.InRange(ayla1.CurrentHp, 16, 19);
             }
         }
 

@@ -54,6 +54,7 @@ namespace DND5E.Tests
                 Assert.Equal(new[] { "Greataxe", "Javelin" }, orc.Actions.Select(a => a.Title));
                 Assert.All(orc.Actions, a => Assert.Equal(orc.Id, a.CombatantId));
                 Assert.NotEmpty(orc.Traits);
+                Assert.Equal(new[] { "Snow Camouflage", "Pack Tactics" }, app.AddMonsters("Winter Wolf").Monsters[1].Traits.Select(t => t.Name));
             }
         }
 
@@ -161,13 +162,15 @@ namespace DND5E.Tests
             }
         }
 
-        [Fact]
-        public void AnEncounterWithAnEmptyNameIsNotSaved()
+        [Theory]
+        [InlineData("")]
+        [InlineData("  ")]
+        public void AnEncounterWithAnEmptyNameIsNotSaved(string name)
         {
             using (var app = new TestApp())
             {
                 adventureWith(app, "Keep");
-                var tab = encounterWith(app, "");
+                var tab = encounterWith(app, name);
                 Assert.Equal("Encounter Name cannot be empty.", app.Screen<EncounterMaintenanceViewModel>().ErrorMessage);
                 Assert.Empty(tab.Encounters);
             }

@@ -187,13 +187,21 @@ namespace DND5E.Core.Controllers {
                 return LoadFromXml(file, adventure, false);
             }
             catch (XmlException) {
-                //Fix File of invalid characters
-                var fixer = Mvx.Resolve<IFileFixerService>();
-                var fixedFile = fixer.FixAdventureFile(file);
-                // If the first parse failed partway through, adventure is already set to
-                // CurrentAdventure. ExtractDataFromXml reassigns every field and collection, so
-                // values from the failed parse do not survive.
-                return LoadFromXml(fixedFile, adventure, true);
+                try {
+                    //Fix File of invalid characters
+                    var fixer = Mvx.Resolve<IFileFixerService>();
+                    var fixedFile = fixer.FixAdventureFile(file);
+                    // If the first parse failed partway through, adventure is already set to
+                    // CurrentAdventure. ExtractDataFromXml reassigns every field and collection, so
+                    // values from the failed parse do not survive.
+                    return LoadFromXml(fixedFile, adventure, true);
+                }
+                catch (Exception e) {
+                    // A file the fixer cannot repair is reported like any other load error.
+                    var service = Mvx.Resolve<IAlertService>();
+                    var message = string.Format("There was an error loading this file. Please email your file and this error message to bugs@adventure-tracker.example for assistance. \r\n\r\n {0}", e.Message);
+                    service.ReportError(message, e.StackTrace);
+                }
             }
             catch (Exception e) {
                 var service = Mvx.Resolve<IAlertService>();

@@ -47,8 +47,7 @@ namespace DND5E.Core.Data
                                            where a.Name == this.Name
                                            select a).FirstOrDefault();
                     // Only the name is matched. When a monster with the same name is already in
-                    // the adventure nothing is added, but the toast below still reports it as
-                    // added.
+                    // the adventure nothing is added, and the toast below says so.
                     if (existingMonster == null)
                     {
                         // Actions and Traits are loaded before ToCombatant runs, because
@@ -59,7 +58,7 @@ namespace DND5E.Core.Data
                         adventureController.AddMonster(this.ToCombatant());
                     }
                     var messageService = Mvx.Resolve<IAlertService>();
-                    messageService.ShowToast(string.Format("Monster {0} Added!", this.Name));
+                    messageService.ShowToast(existingMonster == null ? string.Format("Monster {0} Added!", this.Name) : "ERROR: Monster with the name already exists.");
                 });
             }
         }

@@ -6,10 +6,8 @@ namespace DND5E.Core.Data
     public class MonsterTraits
     {
         /// <summary>
-        /// MonsterId is the auto-increment primary key, so each monster can hold only one row here.
+        /// A monster holds one row here per trait.
         /// </summary>
-        [SQLite.AutoIncrement]
-        [SQLite.PrimaryKey]
         public int MonsterId { get; set; }
 
         public int TraitId { get; set; }

@@ -67,21 +67,18 @@ namespace DND5E.Core.Data
             builder.Append("\r\nGemstones:\r\n");
             foreach (var gem in RolledGemsstones)
             {
-                // No line break is written between entries, so several gems run together on one
-                // line.
-                builder.AppendFormat("   {0} ({1})", gem.Description, gem.Worth);
+                builder.AppendFormat("   {0} ({1})\r\n", gem.Description, gem.Worth);
             }
 
             builder.Append("\r\n\r\nArtwork:\r\n");
             foreach (var art in RolledArt)
             {
-                builder.AppendFormat("   {0} ({1})", art.Description, art.Worth);
+                builder.AppendFormat("   {0} ({1})\r\n", art.Description, art.Worth);
             }
 
             builder.Append("\r\n\r\nItems:\r\n");
             foreach (var item in RolledItems)
             {
-                // Unlike gems and art, each item ends with its own line break.
                 builder.AppendFormat("   {0}\r\n", item.Item);
             }
 

@@ -124,8 +124,8 @@ namespace DND5E.Core.Models
                 for (int i = 0; i < ToolProfs.Count; i++)
                 {
                     var item = ToolProfs[i];
-                    // Items containing "Any" are skipped. If the last item is skipped, the text
-                    // keeps a trailing ", ".
+                    // Items containing "Any" are skipped; a trailing ", " left by a skipped last
+                    // item is trimmed.
                     if (item.IndexOf("Any") > -1)
                         continue;
 
@@ -134,7 +134,7 @@ namespace DND5E.Core.Models
                     else
                         sb += ToolProfs[i] + ", ";
                 }
-                return sb;
+                return sb.TrimEnd(',', ' ');
             }
         }
     }

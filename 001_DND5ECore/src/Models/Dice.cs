@@ -60,7 +60,7 @@ namespace DND5E.Core.Models
             int sides = 0;
             int count = 0;
             // A flat term with no 'd' leaves sides at 0, which falls to the default branch and
-            // rolls zero dice, giving 0.
+            // rolls zero dice, giving the modifier alone.
             if (roll.IndexOf("d", StringComparison.Ordinal) != -1)
             {
                 count = int.Parse(roll.Split('d')[0]);
@@ -89,7 +89,7 @@ namespace DND5E.Core.Models
                     avgRoll = count * 10.5;
                     break;
                 default:
-                    return Roll(sides, count);
+                    return new DiceResult(exp, Roll(sides, count).Roll + (int)modifier);
             }
 
             // Rounds halves away from zero, so "1d4+0" (2.5) gives 3. Convert.ToInt16 throws
@@ -210,8 +210,10 @@ namespace DND5E.Core.Models
             var yeae = new List<int>();
             foreach (var roll in individualRolls)
             {
+                // A "0" term keeps its place, so each sign stays on its own term.
                 if (roll == "0")
                 {
+                    yeae.Add(0);
                     continue;
                 }
 
@@ -229,7 +231,8 @@ namespace DND5E.Core.Models
                     typeOfDice = 1;
                 }
 
-                yeae.Add(numberOfDice * typeOfDice);
+                // A subtracted term is at its least, a one on each die.
+                yeae.Add(yeae.Count > 0 && opAPS[yeae.Count - 1] == "-" ? numberOfDice : numberOfDice * typeOfDice);
             }
 
             for (int i = 0; i < yeae.Count; i++)

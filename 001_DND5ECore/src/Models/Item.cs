@@ -76,8 +76,7 @@ namespace DND5E.Core.Models
         }
 
         /// <summary>
-        /// Copies the item as one unequipped unit; BonusArmorClass, DamageType and Cost...
-        /// DamageType and BonusArmorClass are not copied.
+        /// Copies the item as one unequipped unit.
         /// </summary>
         public Item Clone()
         {
@@ -89,11 +88,13 @@ namespace DND5E.Core.Models
                 AttackType = this.AttackType,
                 Cost = this.Cost,
                 Damage = this.Damage,
+                DamageType = this.DamageType,
                 Properties = this.Properties,
                 Weight = this.Weight,
                 Proficiencies = this.Proficiencies,
                 Quantity = 1,
                 ArmorClass = this.ArmorClass,
+                BonusArmorClass = this.BonusArmorClass,
                 MaxDex = this.MaxDex,
                 Equiped = false,
                 AttackBonus = this.AttackBonus,
@@ -105,8 +106,8 @@ namespace DND5E.Core.Models
         }
 
         /// <summary>
-        /// Makes one action per attack type, plus a two-handed action for each "Versatile"
-        /// property. Only the exact string "Melee,Ranged" is split.
+        /// Makes one action per attack type, plus a two-handed action for each
+        /// "Versatile|<dice>" property. Only the exact string "Melee,Ranged" is split.
         /// </summary>
         public List<Action> BuildActions(Combatant c)
         {
@@ -134,11 +135,10 @@ namespace DND5E.Core.Models
             }
 
             var properties = Properties.Split(',');
-            // Matches "Versatile" exactly, while buildAttackFromItem reads the damage after a '|'
-            // in that same property, so the versatile damage is taken from the fixed string
-            // "Versatile".
+            // A "Versatile|1d10" property gives the two-handed damage after the '|'; a plain
+            // "Versatile" names none, so it builds no two-handed action.
             actions.AddRange(from prop in properties
-                             where prop == "Versatile"
+                             where prop.StartsWith("Versatile|")
                              select buildAttackFromItem(c, true));
             return actions;
         }
@@ -220,7 +220,7 @@ namespace DND5E.Core.Models
                 string versatile = "";
                 foreach (string prop in props)
                 {
-                    if (prop == "Versatile")
+                    if (prop.StartsWith("Versatile|"))
                     {
                         versatile = prop;
 

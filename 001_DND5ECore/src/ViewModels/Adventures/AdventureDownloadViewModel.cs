@@ -1,3 +1,4 @@
+using System;
 using System.Collections.ObjectModel;
 using System.Windows.Input;
 using DND5E.Core.Controllers;
@@ -42,8 +43,7 @@ namespace DND5E.Core.ViewModels.Adventures
 			// first.
 			ProgressBarVisible = true;
 			ProgressMessage = FETCHING;
-			// Not awaited. Any exception from Search escapes the async void method uncaught and
-			// the progress bar stays visible.
+			// Not awaited; a failed search is reported and hides the progress bar.
 			onSearch();
 		}
 
@@ -70,10 +70,17 @@ namespace DND5E.Core.ViewModels.Adventures
 
 		private async void onSearch()
 		{
-			var files = await _dropboxService.Search();
-			// Replaces the collection as a whole, so the setter's change notification refreshes
-			// the bound list.
-			Files = new ObservableCollection<DropboxFile>(files);
+			try
+			{
+				var files = await _dropboxService.Search();
+				// Replaces the collection as a whole, so the setter's change notification refreshes
+				// the bound list.
+				Files = new ObservableCollection<DropboxFile>(files);
+			}
+			catch (Exception e)
+			{
+				_alertService.ReportError(e.Message, e.StackTrace);
+			}
 			ProgressBarVisible = false;
 		}
 

@@ -204,7 +204,7 @@ namespace DND5E.Core.ViewModels.Combat
                                                 _action,
                                                 dmgRoll.SelectedDamageType, _ignoreImmunities, _ignoreResistances, true);
                                         }
-                                        else if (cbt.LastSaveRoll > _action.SaveDc &&
+                                        else if (cbt.LastSaveRoll >= _action.SaveDc &&
                                                  _action.SaveSuccess.ToUpperInvariant() != "HALF")
                                         {
                                             combatAction.Miss(cbt,

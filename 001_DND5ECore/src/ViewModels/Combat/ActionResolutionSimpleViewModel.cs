@@ -96,9 +96,9 @@ namespace DND5E.Core.ViewModels.Combat
                     if (_action.ActionResolutionType.ToUpperInvariant() == "HEAL" && !string.IsNullOrEmpty(_action.Script))
                     {
                         // format of script is heal:1d4+1+MOD
-                        var type = _action.Script.Split(':')[1]; // should be 1d4+MOD
-                        // For a script like "heal:1d4+MOD" this yields "1d4".
-                        var diceExpression = type.Split('+')[0];
+                        var type = _action.Script.Split(':')[1]; // should be 1d4+1+MOD
+                        // For a script like "heal:1d4+1+MOD" this yields "1d4+1".
+                        var diceExpression = type.Replace("+MOD", "");
                         int mod = 0;
                         var modSetting = ac.CurrentAdventure.ActiveBattle.AttackingCombatant.SpellAttribute;
                         // Checks the whole script for '+', so a script with no '+' keeps mod at 0.
@@ -106,9 +106,9 @@ namespace DND5E.Core.ViewModels.Combat
                         if (hasMod)
                         {
                             var modSettingExpression = _action.Script.Split(':')[1];
-                            var modExpressionSign = modSettingExpression.Split('+')[1];
-                            // Only the literal token "MOD" after the first '+' adds a bonus;
-                            // anything else, such as "1d4+1", adds nothing.
+                            var modExpressionSign = modSettingExpression.Split('+').Last();
+                            // Only the literal token "MOD" after the last '+' adds a bonus;
+                            // anything else, such as "1d4+1", adds nothing more.
                             if (modExpressionSign != "MOD")
                             {
                                 mod = 0;

@@ -594,6 +594,7 @@ namespace DND5E.Core.ViewModels.Combat
 		{
 			var combatAction = BattleController.GetInstance().CombatAction;
 			var adventureController = AdventureController.GetInstance();
+			var anyHit = false;
 			
 			for (var i = 0; i < _combatants.Count; ++i)
 			{
@@ -666,19 +667,12 @@ namespace DND5E.Core.ViewModels.Combat
 						}
 					}
 
-					// BOTH_NORMAL closes and returns after the first selected combatant, so later
-					// selected combatants are not processed and their selection is not cleared
-					// here.
-					base.Close(this);
-
+					// Every selected combatant is processed; those hit stay selected for the save.
 					if (hit)
 					{
 						BattleController.GetInstance().LastActionHit = true;
-						// After a hit, the action is switched to BOTH_SAVE and handed to the save
-						// view model, which reads it from BattleController.
-						_action.ActionResolutionType = "BOTH_SAVE";
+						anyHit = true;
 						combatant.HitStatus = string.Empty;
-						ShowViewModel<ActionResolutionSaveViewModel>();
 					}
 					else
 					{
@@ -686,7 +680,7 @@ namespace DND5E.Core.ViewModels.Combat
 						combatant.HitStatus = string.Empty;
 					}
 
-					return;
+					continue;
 				}
 
 				combatant.IsSelectedForDamage = false;
@@ -694,6 +688,13 @@ namespace DND5E.Core.ViewModels.Combat
 			}
 
 			onClose();
+			if (anyHit)
+			{
+				// After a hit, the action is switched to BOTH_SAVE and handed to the save view
+				// model, which reads it from BattleController.
+				_action.ActionResolutionType = "BOTH_SAVE";
+				ShowViewModel<ActionResolutionSaveViewModel>();
+			}
 		}
 
 		public void SetManualRoll()

@@ -72,9 +72,11 @@ namespace DND5E.Core.ViewModels.Combat
 
 
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                AlertService.ReportError(e.Message, e.StackTrace);
+                // A roster that could not be built is reported by startCombat, and combat does
+                // not start.
+                throw;
             }
         }
 
@@ -102,7 +104,7 @@ namespace DND5E.Core.ViewModels.Combat
                         {
                             // A regeneration trait's SpecialValue is split on '|', with the first
                             // part as an integer value and the second as text; a value without '|'
-                            // or with a non-number first part throws and is reported below.
+                            // or with a non-number first part throws, and combat does not start.
                             if (trait.Name.ToLower() == "regeneration")
                             {
                                 var condition = new Condition("Regeneration", trait.Description)
@@ -193,9 +195,9 @@ namespace DND5E.Core.ViewModels.Combat
                 }
 
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                AlertService.ReportError(e.Message, e.StackTrace);
+                throw;
             }
         }
         

@@ -39,11 +39,11 @@ namespace DND5E.Core.ViewModels.Encounters
 			AdventureController controller = AdventureController.GetInstance();
 			// An unknown id gives a fresh, unsaved encounter, which the save command then adds as
 			// new.
-			CurrentEncounter = controller.CurrentAdventure.Encounters.FirstOrDefault(x => x.Id == id) ?? new Encounter(Mvx.Resolve<EncountersViewModel>());
+			var stored = controller.CurrentAdventure.Encounters.FirstOrDefault(x => x.Id == id);
+			CurrentEncounter = stored ?? new Encounter(Mvx.Resolve<EncountersViewModel>());
 			CurrentEncounter.Parent = this;
-			// Editing mode depends on the stored encounter having a name, not on whether the id
-			// was found.
-			if (!string.IsNullOrEmpty(CurrentEncounter.Name))
+			// Editing mode follows whether the id was found, so a stored encounter is updated.
+			if (stored != null)
 			{
 				IsEditing = true;
 				Name = CurrentEncounter.Name;

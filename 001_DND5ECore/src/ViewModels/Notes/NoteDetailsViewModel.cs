@@ -34,8 +34,8 @@ namespace DND5E.Core.ViewModels.Notes
 
         public bool IsImage
         {
-            // Every type other than Note.TEXT, including an empty one, is displayed as an image.
-            get { return _note.Type == Note.TEXT ? false : true; }
+            // A note without a type is text, as the maintenance screen shows it.
+            get { return !string.IsNullOrEmpty(_note.Type) && _note.Type != Note.TEXT; }
         }
     }
 }

@@ -54,7 +54,7 @@ namespace DND5E.Core.ViewModels.Encounters.Commands
         private bool isValid()
         {
 
-            if (String.IsNullOrEmpty(Model.Name))
+            if (String.IsNullOrWhiteSpace(Model.Name))
             {
                 Model.ErrorMessage = "Encounter Name cannot be empty.";
                 return false;
