@@ -28,6 +28,19 @@ namespace DND5E.Tests
             }
         }
 
+        /// <summary>A larger database left from an earlier run is replaced by the whole starter database, with nothing of it left over.</summary>
+        [Fact]
+        public void TheStarterDatabaseReplacesALargerOneLeftFromAnEarlierRun()
+        {
+            using (var app = new TestApp())
+            {
+                var database = Path.Combine(app.Home, "SELLADOR.db");
+                File.WriteAllBytes(database, new byte[2 * new FileInfo(database).Length]);
+                Device.Launch(Assembly.Load("DND5E.Droid"));
+                Assert.Equal(File.ReadAllBytes(Path.Combine(Device.AppFolder, "Assets", "SELLADOR.db")), File.ReadAllBytes(database));
+            }
+        }
+
         /// <summary>
         /// Every binding source in the layouts names a property or command of the screen's view
         /// model, or, in a list row, of the list's item type.

@@ -93,7 +93,7 @@ namespace DND5E.Droid.Views
                     var path = System.IO.Path.Combine(personalFolder, "SELLADOR.db");
                     
                     var data = Assets.Open("SELLADOR.db");
-                    System.IO.Stream outputStream = new FileStream(path, FileMode.OpenOrCreate, FileAccess.ReadWrite);
+                    System.IO.Stream outputStream = new FileStream(path, FileMode.Create, FileAccess.ReadWrite);
                     ReadWriteStream(data, outputStream);
 
                     //Open New Connection
