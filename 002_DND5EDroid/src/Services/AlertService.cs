@@ -108,10 +108,10 @@ namespace DND5E.Droid.Services
 		#endregion
 
 		/// <summary>
-		/// Mails the last error plus the whole log; the send runs synchronously inside the click
-		/// handler.
+		/// Mails the last error plus the whole log; the send runs without holding up the UI, and a
+		/// failed send is told in a toast.
 		/// </summary>
-		void onSendReport (object sender, DialogClickEventArgs e)
+		async void onSendReport (object sender, DialogClickEventArgs e)
 		{
 			//build the log information:
 			MailMessage mail = new MailMessage ();
@@ -125,7 +125,11 @@ namespace DND5E.Droid.Services
 			client.Host = Environment.GetEnvironmentVariable ("SMTP_HOST") ?? "smtp.reports.example";
 			client.Port = int.Parse (Environment.GetEnvironmentVariable ("SMTP_PORT") ?? "25");
 			client.Credentials = new NetworkCredential ("reporter@reports.example", "YOUR_SMTP_PASSWORD");
-			client.Send (mail);
+			try {
+				await client.SendMailAsync (mail);
+			} catch (Exception) {
+				ShowToast ("ERROR: Report Failed to Send.");
+			}
 		}
 
 		/// <summary>
