@@ -113,6 +113,23 @@ namespace DND5E.Tests
             }
         }
 
+        /// <summary>The same, in a file whose lines an editor has indented.</summary>
+        [Fact]
+        public void AnIndentedFileWithCharactersXmlRejectsIsFixedWhenLoaded()
+        {
+            using (var app = new TestApp())
+            {
+                var adventures = app.CreateAdventure("Keep");
+                File.WriteAllText(Path.Combine(app.Home, "Adventures", "OLD.5EA"), app.File("KEEP.5EA").Replace("<Name><![CDATA[Keep]]></Name>", "<Name>Old</Name>")
+                    .Replace("<Notes>\r\n", "<Notes>\r\n<Note>\r\n<Title>Salt & pepper</Title>\r\n</Note>\r\n").Replace("\r\n", "\r\n  "));
+                adventures.LoadAdventures();
+
+                app.Tap(adventures.Adventures.First(a => a.Title == "OLD").LoadCommand);
+
+                Assert.Equal("Salt & pepper", AdventureController.GetInstance().CurrentAdventure.Notes.Single().Title);
+            }
+        }
+
         [Fact]
         public void SavingFromAnyRowWritesTheOpenAdventureUnderItsOwnName()
         {

@@ -52,9 +52,9 @@ namespace DND5E.Droid.Services
 					//find out if there is more closing tags at the end of the line:
 					var lastEndIndex = line.LastIndexOf ('<');
 
-					// A line whose only tag starts at index 0 is a bare opening or closing tag and
-					// is left unchanged.
-					if (lastEndIndex != 0) {
+					// A line whose only tag is its first one (after any indentation) is a bare
+					// opening or closing tag and is left unchanged.
+					if (lastEndIndex != indexOfStart) {
 						string value = getData (attributeName, line);
 
 						//wrap the value in the cdata tags
@@ -84,8 +84,9 @@ namespace DND5E.Droid.Services
 			int endPosition = line.IndexOf (endTag, StringComparison.Ordinal);
 
 			// The value runs from just after the start tag to the first "</", e.g.
-			// "<Name>Bob</Name>" gives "Bob".
-			return line.Substring (startTag.Length, endPosition - startTag.Length);
+			// "  <Name>Bob</Name>" gives "Bob".
+			int startPosition = line.IndexOf (startTag, StringComparison.Ordinal) + startTag.Length;
+			return line.Substring (startPosition, endPosition - startPosition);
 		}
 
 		string xmlStart(string str){
