@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Windows.Input;
+using Android.App;
 using DND5E.Core.Controllers;
 using DND5E.Core.Models;
 using DND5E.Core.ViewModels.Actions;
@@ -117,6 +118,25 @@ namespace DND5E.Tests
                 Assert.Equal(battle.Combatants.OrderByDescending(c => c.Initiative), battle.Combatants);
                 Assert.True(battle.CurrentCombatant.IsTurnToGo && battle.CurrentCombatant.Name == "Ayla");
                 Assert.Equal(new[] { "2: Start of Aylas Turn.", "1: Combat Started" }, battle.Logs);
+            }
+        }
+
+        /// <summary>On a screen of density 2 the turn order keeps its 200 dp (400 px); each card takes half of the rest.</summary>
+        [Fact]
+        public void OnADenserScreenEachCardTakesHalfOfWhatTheTurnOrderLeaves()
+        {
+            Device.DisplayMetrics.Density = 2f;
+            try
+            {
+                using (var app = new TestApp())
+                {
+                    start(app, null, "Orc");
+                    Assert.Equal((1280 - 400) / 2, Device.ForegroundScreen.FindViewById(DND5E.Droid.Resource.Id.currentCombatant).LayoutParameters.Width);
+                }
+            }
+            finally
+            {
+                Device.DisplayMetrics.Density = 1f;
             }
         }
 

@@ -69,8 +69,8 @@ namespace DND5E.Droid.Views
 
                 _list = FindViewById<MvxListView>(Resource.Id.list);
                 _list.ChildViewAdded += listChildAdded;
-                // Example: a 1280 px screen with 200 reserved gives (1280 - 200) / 2 = 540 px for
-                // each card.
+                // Example: a 1280 px screen at density 1, with 200 dp (200 px) reserved, gives
+                // (1280 - 200) / 2 = 540 px for each card.
                 _cardWidth = (App.ScreenWidthInPx - extraBitsScreenWidth)/2;
 
                 _currentCombatant = FindViewById<LinearLayout>(Resource.Id.currentCombatant);
@@ -270,7 +270,7 @@ namespace DND5E.Droid.Views
 
         int getPixelsFromDp(int i)
         {
-            return convertPixelsToDp(i);
+            return (int) (i*Resources.DisplayMetrics.Density);
         }
 
         int convertPixelsToDp(float pixelValue)

@@ -40,9 +40,9 @@ namespace DND5E.Droid.Views
                 // Only image notes resize the button spacer; other notes keep the layout's height.
                 if (NoteDetailsViewModel.IsImage)
                 {
-                    // Divides by density, so on a density 2 screen this gives 25 pixels, and on
-                    // density 3 it truncates 16.67 to 16.
-                    int px = (int)(50 / Resources.DisplayMetrics.Density);
+                    // 50 dp: multiplies by density, so on a density 2 screen this gives 100 pixels,
+                    // and on density 1.5 it gives 75.
+                    int px = (int)(50 * Resources.DisplayMetrics.Density);
                     var button = FindViewById<TextView>(Resource.Id.NoteDetailsImageButtonSpace);
                     var buttonParms = button.LayoutParameters;
                     buttonParms.Height = px;
