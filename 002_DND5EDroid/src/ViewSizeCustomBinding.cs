@@ -23,10 +23,13 @@ namespace DND5E.Droid
 		{
 			var view = target as View;
 
-			if (target == null)
+			if (view == null)
 				return;
 
 			var scaling = value as Scaling;
+
+			if (scaling == null)
+				return;
 
 			var currentParams = view.LayoutParameters;
 		
