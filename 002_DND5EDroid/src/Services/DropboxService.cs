@@ -152,6 +152,7 @@ namespace DND5E.Droid.Services
 
 		private bool download(string path, string fileName)
 		{
+		    string fullPath = null;
 		    try
 		    {
 
@@ -160,7 +161,7 @@ namespace DND5E.Droid.Services
 
                 // Local names are upper-cased, so remote names that differ only in case map to the
                 // same local file.
-                string fullPath = _fileStore.PathCombine("Adventures", fileName.ToUpperInvariant());
+                fullPath = _fileStore.PathCombine("Adventures", fileName.ToUpperInvariant());
 
 		        using (Stream writestream = _fileStore.OpenWrite(fullPath))
 		        {
@@ -171,6 +172,9 @@ namespace DND5E.Droid.Services
 		    }
 		    catch (System.Exception ex)
 		    {
+		        // A download that fails partway leaves no empty or cut file behind.
+		        if (fullPath != null)
+		            _fileStore.DeleteFile(fullPath);
 		        return false;
 		    }
 		}
