@@ -44,7 +44,7 @@ namespace DND5E.Droid.Views
             }
             catch (Exception exception)
             {
-                _alertService.ReportError(exception.Message, exception.StackTrace);
+                Mvx.Resolve<IAlertService>().ReportError(exception.Message, exception.StackTrace);
             }
         }
     }

@@ -56,8 +56,7 @@ namespace DND5E.Droid.Views
             }
             catch (Exception ex)
             {
-                // If the failure happens before Resolve, _alertService is still null here.
-                _alertService.ReportError(ex.Message, ex.StackTrace);
+                Mvx.Resolve<IAlertService>().ReportError(ex.Message, ex.StackTrace);
             }
         }
 

@@ -44,7 +44,7 @@ namespace DND5E.Droid.Views
         MvxListView _selectedCombatantConditions;
 
         /// <summary>
-        /// Resolved in OnCreate and used by every catch block in this view to report errors.
+        /// Resolved in OnCreate and used by the catch blocks of combatant taps to report errors.
         /// </summary>
         IAlertService _alertService; 
 
@@ -120,7 +120,7 @@ namespace DND5E.Droid.Views
             }
             catch (Exception exception)
             {
-                _alertService.ReportError(exception.Message, exception.StackTrace);
+                Mvx.Resolve<IAlertService>().ReportError(exception.Message, exception.StackTrace);
             }
         }
 

@@ -36,7 +36,7 @@ namespace DND5E.Droid.Views
             }
             catch (Exception e)
             {
-                _alertService.ReportError(e.Message, e.StackTrace);
+                Mvx.Resolve<IAlertService>().ReportError(e.Message, e.StackTrace);
             }
         }
     }

@@ -32,7 +32,7 @@ namespace DND5E.Droid.Views
             }
             catch (Exception ex)
             {
-                _alertService.ReportError(ex.Message, ex.StackTrace);
+                Mvx.Resolve<IAlertService>().ReportError(ex.Message, ex.StackTrace);
             }
         }
     }
