@@ -119,6 +119,23 @@ namespace DND5E.Tests
             }
         }
 
+        /// <summary>The same, in a file whose lines an editor has indented.</summary>
+        [Fact]
+        public void AnIndentedFileWithCharactersXmlRejectsIsFixedWhenLoaded()
+        {
+            using (var app = new TestApp())
+            {
+                var adventures = app.CreateAdventure("Keep");
+                File.WriteAllText(Path.Combine(app.Home, "Adventures", "OLD.5EA"), app.File("KEEP.5EA").Replace("<Name><![CDATA[Keep]]></Name>", "<Name>Old</Name>")
+                    .Replace("<Notes>\r\n", "<Notes>\r\n<Note>\r\n<Title>Salt & pepper</Title>\r\n</Note>\r\n").Replace("\r\n", "\r\n  "));
+                adventures.LoadAdventures();
+
+                app.Tap(adventures.Adventures.First(a => a.Title == "OLD").LoadCommand);
+
+                Assert.Equal("Salt & pepper", AdventureController.GetInstance().CurrentAdventure.Notes.Single().Title);
+            }
+        }
+
         [Fact]
         public void SavingFromAnyRowWritesTheOpenAdventureUnderItsOwnName()
         {
@@ -263,6 +280,26 @@ namespace DND5E.Tests
                 Assert.Contains(report, mail.Result);
             }
             server.Stop();
+        }
+
+        /// <summary>"Send Report" with no mail server listening says so, and the app goes on.</summary>
+        [Fact]
+        public void SendReportWithNoMailServerSaysItFailed()
+        {
+            var closed = new TcpListener(IPAddress.Loopback, 0);
+            closed.Start();
+            System.Environment.SetEnvironmentVariable("SMTP_HOST", "127.0.0.1");
+            System.Environment.SetEnvironmentVariable("SMTP_PORT", ((IPEndPoint)closed.LocalEndpoint).Port.ToString());
+            closed.Stop();
+            using (var app = new TestApp())
+            {
+                var adventures = app.CreateAdventure("Keep");
+                app.CreateAdventure("Cave");
+                File.Delete(Path.Combine(app.Home, "Adventures", "KEEP.5EA"));
+                adventures.Adventures.Single(a => a.Title == "KEEP").LoadCommand.Execute(null);
+                app.Answer("Send Report");
+                TestApp.WaitFor(() => app.LastToast == "ERROR: Report Failed to Send.");
+            }
         }
     }
 }
