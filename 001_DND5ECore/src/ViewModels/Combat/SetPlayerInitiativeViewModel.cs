@@ -103,9 +103,10 @@ namespace DND5E.Core.ViewModels.Combat
                         foreach (var trait in monster2Add.Traits)
                         {
                             // A regeneration trait's SpecialValue is split on '|', with the first
-                            // part as an integer value and the second as text; a value without '|'
-                            // or with a non-number first part throws, and combat does not start.
-                            if (trait.Name.ToLower() == "regeneration")
+                            // part as an integer value and the second as text; one typed by hand has
+                            // no such value and regenerates nothing. A non-number first part
+                            // throws, and combat does not start.
+                            if (trait.Name.ToLower() == "regeneration" && trait.SpecialValue?.Contains('|') == true)
                             {
                                 var condition = new Condition("Regeneration", trait.Description)
                                 {
