@@ -278,24 +278,9 @@ namespace DND5E.Tests
                 app.Answer("Send Report");
                 Assert.True(mail.Wait(10000));
                 Assert.Contains(report, mail.Result);
-            }
-            server.Stop();
-        }
 
-        /// <summary>"Send Report" with no mail server listening says so, and the app goes on.</summary>
-        [Fact]
-        public void SendReportWithNoMailServerSaysItFailed()
-        {
-            var closed = new TcpListener(IPAddress.Loopback, 0);
-            closed.Start();
-            System.Environment.SetEnvironmentVariable("SMTP_HOST", "127.0.0.1");
-            System.Environment.SetEnvironmentVariable("SMTP_PORT", ((IPEndPoint)closed.LocalEndpoint).Port.ToString());
-            closed.Stop();
-            using (var app = new TestApp())
-            {
-                var adventures = app.CreateAdventure("Keep");
-                app.CreateAdventure("Cave");
-                File.Delete(Path.Combine(app.Home, "Adventures", "KEEP.5EA"));
+                // With no mail server listening, a toast says the send failed, and the app goes on.
+                server.Stop();
                 adventures.Adventures.Single(a => a.Title == "KEEP").LoadCommand.Execute(null);
                 app.Answer("Send Report");
                 TestApp.WaitFor(() => app.LastToast == "ERROR: Report Failed to Send.");
