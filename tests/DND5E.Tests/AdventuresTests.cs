@@ -101,38 +101,26 @@ namespace DND5E.Tests
             using (var app = new TestApp())
             {
                 var adventures = app.CreateAdventure("Keep");
-                var file = Path.Combine(app.Home, "Adventures", "OLD.5EA");
-                File.WriteAllText(file, app.File("KEEP.5EA").Replace("<Name><![CDATA[Keep]]></Name>", "<Name>Old</Name>")
-                    .Replace("<Notes>\r\n", "<Notes>\r\n<Note><Title>Salt & pepper</Title><Type>Text</Type><Body>a < b</Body></Note>\r\n"));
+                var old = app.File("KEEP.5EA").Replace("<Name><![CDATA[Keep]]></Name>", "<Name>Old</Name>")
+                    .Replace("<Notes>\r\n", "<Notes>\r\n<Note><Title>Salt & pepper</Title><Type>Text</Type><Body>a < b</Body></Note>\r\n");
+                File.WriteAllText(Path.Combine(app.Home, "Adventures", "OLD.5EA"), old);
+                // The same, with the lines indented as an editor leaves them.
+                File.WriteAllText(Path.Combine(app.Home, "Adventures", "INDENTED.5EA"), old.Replace("\r\n", "\r\n  "));
                 adventures.LoadAdventures();
 
-                app.Tap(adventures.Adventures.First(a => a.Title == "OLD").LoadCommand);
+                foreach (var title in new[] { "OLD", "INDENTED" })
+                {
+                    app.Tap(adventures.Adventures.First(a => a.Title == title).LoadCommand);
 
-                var note = AdventureController.GetInstance().CurrentAdventure.Notes.Single();
-                Assert.Equal(new[] { "Salt & pepper", "a < b" }, new[] { note.Title, note.Body });
+                    var note = AdventureController.GetInstance().CurrentAdventure.Notes.Single();
+                    Assert.Equal(new[] { "Salt & pepper", "a < b" }, new[] { note.Title, note.Body });
+                }
 
                 // A torn file stays broken once fixed, and is reported. Not app.Tap, which fails a test on the Error dialog.
                 File.WriteAllText(Path.Combine(app.Home, "Adventures", "TORN.5EA"), "<Adventure><Name>Salt & pepper");
                 adventures.LoadAdventures();
                 adventures.Adventures.First(a => a.Title == "TORN").LoadCommand.Execute(null);
                 Assert.StartsWith("There was an error loading this file.", Device.OpenDialog.Message);
-            }
-        }
-
-        /// <summary>The same, in a file whose lines an editor has indented.</summary>
-        [Fact]
-        public void AnIndentedFileWithCharactersXmlRejectsIsFixedWhenLoaded()
-        {
-            using (var app = new TestApp())
-            {
-                var adventures = app.CreateAdventure("Keep");
-                File.WriteAllText(Path.Combine(app.Home, "Adventures", "OLD.5EA"), app.File("KEEP.5EA").Replace("<Name><![CDATA[Keep]]></Name>", "<Name>Old</Name>")
-                    .Replace("<Notes>\r\n", "<Notes>\r\n<Note>\r\n<Title>Salt & pepper</Title>\r\n</Note>\r\n").Replace("\r\n", "\r\n  "));
-                adventures.LoadAdventures();
-
-                app.Tap(adventures.Adventures.First(a => a.Title == "OLD").LoadCommand);
-
-                Assert.Equal("Salt & pepper", AdventureController.GetInstance().CurrentAdventure.Notes.Single().Title);
             }
         }
 
