@@ -54,14 +54,14 @@ namespace DND5E.Core.Controllers {
             set { _mainViewModel = value; }
         }
 
-        public bool AdventureExists(string s) {
+        public bool AdventureExists(string fileName) {
 
             // GetFilesIn is called without first checking FolderExists, unlike GetAdventures. The
             // name is compared with its extension and ignoring case, so callers should pass names
             // such as "X.5EA".
             var files = _fileStore.GetFilesIn("Adventures");
             // The comparison uses the current culture, while Load uses ToLower. Both ignore case.
-            return files.Any(file => string.Equals(Path.GetFileName(file), s, StringComparison.CurrentCultureIgnoreCase));
+            return files.Any(file => string.Equals(Path.GetFileName(file), fileName, StringComparison.CurrentCultureIgnoreCase));
         }
 
         public ObservableCollection<AdventureListItem> GetAdventures() {
@@ -150,8 +150,7 @@ namespace DND5E.Core.Controllers {
 
                 var xml = XDocument.Load(file);
 
-                var adventure = new Adventure();
-                return ExtractDataFromXml(xml, adventure);
+                return ExtractDataFromXml(xml, new Adventure());
             }
             catch (Exception e) {
                 var service = Mvx.Resolve<IAlertService>();
@@ -634,9 +633,9 @@ namespace DND5E.Core.Controllers {
             return toSave;
         }
 
-        private string BuildSimpleXml(IEnumerable<string> resists) {
+        private string BuildSimpleXml(IEnumerable<string> values) {
             var toSave = "";
-            foreach (var item in resists) {
+            foreach (var item in values) {
                 toSave = toSave + "<Value>\r\n";
                 toSave = toSave + "<Name>" + item.ToXmlSafe() + "</Name>\r\n";
                 toSave = toSave + "</Value>\r\n";
@@ -688,12 +687,12 @@ namespace DND5E.Core.Controllers {
 
         private string BuildTraits(IEnumerable<BasicInformation> traits) {
             var toSave = "";
-            foreach (var action in traits) {
+            foreach (var trait in traits) {
                 toSave = toSave + "<Trait>\r\n";
-                toSave = toSave + "<Id>" + action.Id + "</Id>\r\n";
-                toSave = toSave + "<Name>" + action.Name.ToXmlSafe() + "</Name>\r\n";
-                toSave = toSave + "<Description>" + action.Description.ToXmlSafe() + "</Description>\r\n";
-                toSave = toSave + "<SpecialValue>" + action.SpecialValue.ToXmlSafe() + "</SpecialValue>\r\n";
+                toSave = toSave + "<Id>" + trait.Id + "</Id>\r\n";
+                toSave = toSave + "<Name>" + trait.Name.ToXmlSafe() + "</Name>\r\n";
+                toSave = toSave + "<Description>" + trait.Description.ToXmlSafe() + "</Description>\r\n";
+                toSave = toSave + "<SpecialValue>" + trait.SpecialValue.ToXmlSafe() + "</SpecialValue>\r\n";
                 toSave = toSave + "</Trait>\r\n";
             }
             return toSave;
@@ -879,7 +878,7 @@ namespace DND5E.Core.Controllers {
 
                 // Trackers and Traits are optional in the file. Both extractors return an empty
                 // list when the element is missing, unlike the other sections.
-                player.Trackers = extraxtTrackers(xml.Element("Trackers"));
+                player.Trackers = extractTrackers(xml.Element("Trackers"));
 
                 players.Add(player);
             }
@@ -936,7 +935,7 @@ namespace DND5E.Core.Controllers {
                 monster.Languages = extractStringArray(xml.Element("Languages"));
                 // Qty is missing from older files and then reads as 0.
                 monster.Qty = tryGetXmlIntValue(xml.Element("Qty"));
-                monster.Trackers = extraxtTrackers(xml.Element("Trackers"));
+                monster.Trackers = extractTrackers(xml.Element("Trackers"));
 
                 monsters.Add(monster);
             }
@@ -1088,7 +1087,7 @@ namespace DND5E.Core.Controllers {
 
         }
 
-        private ObservableCollection<BasicInformation> extraxtTrackers(XElement xml) {
+        private ObservableCollection<BasicInformation> extractTrackers(XElement xml) {
             var values = new ObservableCollection<BasicInformation>();
 
             if (xml == null)
@@ -1136,10 +1135,10 @@ namespace DND5E.Core.Controllers {
 
             //Combatants
             toSave += "<Combatants>\r\n";
-            foreach (var monster in CurrentAdventure.ActiveBattle.Combatants) {
+            foreach (var combatant in CurrentAdventure.ActiveBattle.Combatants) {
                 //Only show those the player wants to show
-                if (monster.SendToProjector)
-                    toSave += buildCombatantXmlForProjector(monster);
+                if (combatant.SendToProjector)
+                    toSave += buildCombatantXmlForProjector(combatant);
             }
             toSave += "</Combatants>\r\n";
 
@@ -1199,8 +1198,8 @@ namespace DND5E.Core.Controllers {
                 var result =
                     await service.UpdateSession(CurrentAdventure.ProjectedSessionName, BuildXmlForProjector());
                 if (!result.Succeeded) {
-                    var _alertService = Mvx.Resolve<IAlertService>();
-                    _alertService.ShowToast(result.Message);
+                    var alertService = Mvx.Resolve<IAlertService>();
+                    alertService.ShowToast(result.Message);
                 }
 
             }

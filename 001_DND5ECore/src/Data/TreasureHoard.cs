@@ -34,7 +34,7 @@ namespace DND5E.Core.Data
         /// <summary>
         /// Initialised here so ToString can enumerate them even when nothing was rolled.
         /// </summary>
-        public List<TreasureGemstones> RolledGemsstones = new List<TreasureGemstones>();
+        public List<TreasureGemstones> RolledGemstones = new List<TreasureGemstones>();
 
         public List<TreasureArt> RolledArt = new List<TreasureArt>();
 
@@ -65,7 +65,7 @@ namespace DND5E.Core.Data
                 builder.AppendFormat("   PP: {0}\r\n", RolledPP);
 
             builder.Append("\r\nGemstones:\r\n");
-            foreach (var gem in RolledGemsstones)
+            foreach (var gem in RolledGemstones)
             {
                 builder.AppendFormat("   {0} ({1})\r\n", gem.Description, gem.Worth);
             }

@@ -10,14 +10,14 @@ namespace DND5E.Core.Helpers
         public static List<int> AttributeValues
         {
             get {
-                List<int> attribute = new List<int>(); ;
+                List<int> values = new List<int>();
                 // Yields every value from 1 to 40 inclusive, built fresh on each read, so callers
                 // may change the list they get.
                 for(int i = 1; i < 41; i++)
                 {
-                    attribute.Add(i);
+                    values.Add(i);
                 }
-                return attribute;
+                return values;
             }
         }
 

@@ -112,11 +112,11 @@ namespace DND5E.Core.Helpers
                     webSessionDeleteClient.Timeout = new TimeSpan(0, 0, 30);
 
                     var content = new FormUrlEncodedContent(values);
-                    var webSessionCreateResponse = await webSessionDeleteClient.PostAsync(BASE_URL + "Data/Delete", content);
-                    var retValue = await webSessionCreateResponse.Content.ReadAsStringAsync();
+                    var webSessionDeleteResponse = await webSessionDeleteClient.PostAsync(BASE_URL + "Data/Delete", content);
+                    var retValue = await webSessionDeleteResponse.Content.ReadAsStringAsync();
 
 
-                    if (webSessionCreateResponse.StatusCode == System.Net.HttpStatusCode.OK && retValue == "Success")
+                    if (webSessionDeleteResponse.StatusCode == System.Net.HttpStatusCode.OK && retValue == "Success")
                         return new WebViewHelperResult() { Succeeded = true, Message = "Session Deleted Sucessfully!"};
 
                     // This exact body is checked whatever the status code.

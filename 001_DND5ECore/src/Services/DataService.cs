@@ -86,9 +86,9 @@ namespace DND5E.Core.Services
 		{
 			lock (_locker)
 			{
-				var mActions = _connection.Table<MonsterAction>().Where(x => x.MonsterId == monsterId).ToList();
+				var monsterActions = _connection.Table<MonsterAction>().Where(x => x.MonsterId == monsterId).ToList();
 
-				return mActions.Select(x => x.ConvertToAction()).ToList();
+				return monsterActions.Select(x => x.ConvertToAction()).ToList();
 			}
 		}
 
@@ -185,9 +185,9 @@ namespace DND5E.Core.Services
 				{
 					List<string> names = new List<string>();
 
-					var mClass = _connection.Table<MonsterClass>().OrderBy(x => x.Name);
+					var monsterClasses = _connection.Table<MonsterClass>().OrderBy(x => x.Name);
 
-					foreach (MonsterClass cl in mClass)
+					foreach (MonsterClass cl in monsterClasses)
 					{
 						names.Add(cl.Name);
 					}
@@ -255,25 +255,24 @@ namespace DND5E.Core.Services
 				result.Roll = roll;
 			}
 
-			List<TreasureCoinRoll> coinRoll = new List<TreasureCoinRoll>();
+			List<TreasureCoinRoll> coinRolls = new List<TreasureCoinRoll>();
 
 			// A cell equal to "0" means no coins of that kind, so its Rolled field keeps its
 			// default.
 			if (result.CP != "0")
-				coinRoll.Add(new TreasureCoinRoll { CoinType = "CP", Expression = result.CP });
+				coinRolls.Add(new TreasureCoinRoll { CoinType = "CP", Expression = result.CP });
 			if (result.SP != "0")
-				coinRoll.Add(new TreasureCoinRoll { CoinType = "SP", Expression = result.SP });
+				coinRolls.Add(new TreasureCoinRoll { CoinType = "SP", Expression = result.SP });
 			if (result.EP != "0")
-				coinRoll.Add(new TreasureCoinRoll { CoinType = "EP", Expression = result.EP });
+				coinRolls.Add(new TreasureCoinRoll { CoinType = "EP", Expression = result.EP });
 			if (result.GP != "0")
-				coinRoll.Add(new TreasureCoinRoll { CoinType = "GP", Expression = result.GP });
+				coinRolls.Add(new TreasureCoinRoll { CoinType = "GP", Expression = result.GP });
 			if (result.PP != "0")
-				coinRoll.Add(new TreasureCoinRoll { CoinType = "PP", Expression = result.PP });
+				coinRolls.Add(new TreasureCoinRoll { CoinType = "PP", Expression = result.PP });
 
-			foreach(TreasureCoinRoll coin in coinRoll)
+			foreach(TreasureCoinRoll coin in coinRolls)
 			{
 				string coinType = coin.CoinType;
-				string expression = coin.Expression;
 				// Coin cells hold a dice expression with an optional "x" multiplier, e.g.
 				// "4d6x100": rolling 14 on 4d6 gives 14 * 100 = 1400 coins. A cell with no "x"
 				// uses multiplier 1.
@@ -325,20 +324,20 @@ namespace DND5E.Core.Services
 				coinage = _connection.Table<TreasureCoin>().FirstOrDefault(x => x.Challenge == challengeLevel && x.MinRoll <= roll && x.MaxRoll >= roll);
 			}
 
-			List<TreasureCoinRoll> coinRoll = new List<TreasureCoinRoll>();
+			List<TreasureCoinRoll> coinRolls = new List<TreasureCoinRoll>();
 
 			if (coinage.CP != "0")
-				coinRoll.Add(new TreasureCoinRoll { CoinType = "CP", Expression = coinage.CP });
+				coinRolls.Add(new TreasureCoinRoll { CoinType = "CP", Expression = coinage.CP });
 			if (coinage.SP != "0")
-				coinRoll.Add(new TreasureCoinRoll { CoinType = "SP", Expression = coinage.SP });
+				coinRolls.Add(new TreasureCoinRoll { CoinType = "SP", Expression = coinage.SP });
 			if (coinage.EP != "0")
-				coinRoll.Add(new TreasureCoinRoll { CoinType = "EP", Expression = coinage.EP });
+				coinRolls.Add(new TreasureCoinRoll { CoinType = "EP", Expression = coinage.EP });
 			if (coinage.GP != "0")
-				coinRoll.Add(new TreasureCoinRoll { CoinType = "GP", Expression = coinage.GP });
+				coinRolls.Add(new TreasureCoinRoll { CoinType = "GP", Expression = coinage.GP });
 			if (coinage.PP != "0")
-				coinRoll.Add(new TreasureCoinRoll { CoinType = "PP", Expression = coinage.PP });
+				coinRolls.Add(new TreasureCoinRoll { CoinType = "PP", Expression = coinage.PP });
 
-			foreach (TreasureCoinRoll coin in coinRoll)
+			foreach (TreasureCoinRoll coin in coinRolls)
 			{
 				if (coin.CoinType == "CP")
 					hoard.RolledCP = CalculateCoins(coin.Expression);
@@ -389,11 +388,11 @@ namespace DND5E.Core.Services
 
 				for (int i = 0; i < numberToRoll; i++)
 				{
-					var roll1 = Dice.Roll(gemRollSize, 1).Roll;
+					var gemRoll = Dice.Roll(gemRollSize, 1).Roll;
 
 					// Single requires exactly one gem row per die face at that worth; a missing or
 					// duplicated face throws.
-					hoard.RolledGemsstones.Add(gemList.Single(x => x.Roll == roll1));
+					hoard.RolledGemstones.Add(gemList.Single(x => x.Roll == gemRoll));
 				}
 
 			}
@@ -417,9 +416,9 @@ namespace DND5E.Core.Services
 
 				for (int i = 0; i < numberToRoll; i++)
 				{
-					var roll1 = Dice.Roll(artRollSize, 1).Roll;
+					var artRoll = Dice.Roll(artRollSize, 1).Roll;
 
-					hoard.RolledArt.Add(artList.Single(x => x.Roll == roll1));
+					hoard.RolledArt.Add(artList.Single(x => x.Roll == artRoll));
 				}
 			}
 
@@ -442,9 +441,9 @@ namespace DND5E.Core.Services
 
 				for (int i = 0; i < numberToRoll; i++)
 				{
-					var roll1 = Dice.Roll(100, 1).Roll;
+					var itemRoll = Dice.Roll(100, 1).Roll;
 
-					hoard.RolledItems.Add(itemList.Single(x => x.MinRoll <= roll1 && x.MaxRoll >= roll1));
+					hoard.RolledItems.Add(itemList.Single(x => x.MinRoll <= itemRoll && x.MaxRoll >= itemRoll));
 				}
 			}
 			return hoard;
@@ -465,8 +464,7 @@ namespace DND5E.Core.Services
 
 			int amount = Dice.RollDiceExpression(chunks[0]).Total;
 
-			int value = amount * multiplier;
-			return value;
+			return amount * multiplier;
 		}
 	}
 }
