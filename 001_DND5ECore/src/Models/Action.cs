@@ -79,7 +79,7 @@ namespace DND5E.Core.Models
         /// </summary>
         private void requestDeleteAction()
         {
-            var currentChar = PlayerController.GetInstance().CurrentPlayer ?? (Combatant)MonsterController.GetInstance().CurrentMonster;
+            var currentChar = PlayerController.GetInstance().CurrentPlayer ?? MonsterController.GetInstance().CurrentMonster;
             currentChar.Actions.Remove(this);
         }
 
@@ -90,7 +90,7 @@ namespace DND5E.Core.Models
 
         private void moveUpCommand()
         {
-            var currentChar = PlayerController.GetInstance().CurrentPlayer ?? (Combatant)MonsterController.GetInstance().CurrentMonster;
+            var currentChar = PlayerController.GetInstance().CurrentPlayer ?? MonsterController.GetInstance().CurrentMonster;
 
             var currentPos = currentChar.Actions.IndexOf(this);
             // Index 0 is already the top of the list, so there is nothing to do.
@@ -108,18 +108,18 @@ namespace DND5E.Core.Models
 
         private void moveDownCommand()
         {
-            var currentChar = PlayerController.GetInstance().CurrentPlayer ?? (Combatant)MonsterController.GetInstance().CurrentMonster;
+            var currentChar = PlayerController.GetInstance().CurrentPlayer ?? MonsterController.GetInstance().CurrentMonster;
 
-            var c = currentChar.Actions;
-            var currentPos = c.IndexOf(this);
+            var actions = currentChar.Actions;
+            var currentPos = actions.IndexOf(this);
 
             // The last index can't move further down. If the action is not in the list, IndexOf
             // gives -1 and the move is not skipped.
-            if (currentPos == c.Count - 1)
+            if (currentPos == actions.Count - 1)
                 return;
 
             var newPos = currentPos + 1;
-            c.Move(currentPos, newPos);
+            actions.Move(currentPos, newPos);
         }
 
         public IMvxCommand RollActionCommand
@@ -136,11 +136,11 @@ namespace DND5E.Core.Models
             ActionResolutionType = getActionResolutionType();
 
             // First throws when no combatant in the active battle has this action's combatant id.
-            var combatent = AdventureController.GetInstance().CurrentAdventure.ActiveBattle.Combatants.First(x => x.Id == _combatantId);
+            var combatant = AdventureController.GetInstance().CurrentAdventure.ActiveBattle.Combatants.First(x => x.Id == _combatantId);
 
             // The attacker is set before the recharge check, so it stays set even when the
             // charging action is refused.
-            AdventureController.GetInstance().CurrentAdventure.ActiveBattle.AttackingCombatant = combatent;
+            AdventureController.GetInstance().CurrentAdventure.ActiveBattle.AttackingCombatant = combatant;
 
             //A special check for a monster action that is charging
             if (Recharge > 0 && !Charged)
@@ -302,9 +302,9 @@ namespace DND5E.Core.Models
         {
             if (Script != "null" && Script != null)
             {
-                string[] tempArr = Script.Split(':');
-                string[] tempArr2 = tempArr[1].Split('+');
-                return tempArr2[0];
+                string[] scriptParts = Script.Split(':');
+                string[] healingTerms = scriptParts[1].Split('+');
+                return healingTerms[0];
             }
             return "";
         }

@@ -59,7 +59,7 @@ namespace DND5E.Core.Models
         /// </summary>
         private void deleteTrait()
         {
-            var currentChar = PlayerController.GetInstance().CurrentPlayer ?? (Combatant)MonsterController.GetInstance().CurrentMonster;
+            var currentChar = PlayerController.GetInstance().CurrentPlayer ?? MonsterController.GetInstance().CurrentMonster;
             currentChar.Traits.Remove(this);
         }
 
@@ -84,7 +84,7 @@ namespace DND5E.Core.Models
         /// </summary>
         private void deleteTracker()
         {
-            var currentChar = PlayerController.GetInstance().CurrentPlayer ?? (Combatant)MonsterController.GetInstance().CurrentMonster;
+            var currentChar = PlayerController.GetInstance().CurrentPlayer ?? MonsterController.GetInstance().CurrentMonster;
             currentChar.Trackers.Remove(this);
         }
 
@@ -95,7 +95,7 @@ namespace DND5E.Core.Models
 
         private void moveTraitUp()
         {
-            var currentChar = PlayerController.GetInstance().CurrentPlayer ?? (Combatant)MonsterController.GetInstance().CurrentMonster;
+            var currentChar = PlayerController.GetInstance().CurrentPlayer ?? MonsterController.GetInstance().CurrentMonster;
 
             var currentPos = currentChar.Traits.IndexOf(this);
             // Position 0 is the top, so there is nothing to do.
@@ -113,7 +113,7 @@ namespace DND5E.Core.Models
 
         private void moveTraitDown()
         {
-            var currentChar = PlayerController.GetInstance().CurrentPlayer ?? (Combatant)MonsterController.GetInstance().CurrentMonster;
+            var currentChar = PlayerController.GetInstance().CurrentPlayer ?? MonsterController.GetInstance().CurrentMonster;
 
             var currentPos = currentChar.Traits.IndexOf(this);
 

@@ -41,7 +41,7 @@ namespace DND5E.Core.Models
             if (actor == null)
                 actor = combatant;
 
-            var idsToClear = new List<Condition>();
+            var conditionsToClear = new List<Condition>();
 
             // Healing a dead or unconscious combatant starts from 0, so any negative hp does not
             // reduce the amount healed.
@@ -67,7 +67,7 @@ namespace DND5E.Core.Models
             {
                 combatant.RemoveCondition("Unconscious", false);
                 combatant.RemoveCondition("dead", false);
-                combatant.IsStabalized = true;
+                combatant.IsStabilized = true;
             }
 
             if (this.Battle != null)
@@ -75,8 +75,8 @@ namespace DND5E.Core.Models
                     $"{combatant.NameWithCombatLabel} heals {healValue} hit points from {action.Name} ( {actor.Name} )." :
                     $"{combatant.NameWithCombatLabel} heals {healValue} hit points.");
 
-            foreach (var id in idsToClear)
-                combatant.Conditions.Remove(id);
+            foreach (var condition in conditionsToClear)
+                combatant.Conditions.Remove(condition);
         }
 
         public void AddTempHp(Combatant combatant, int value, Combatant actor, Action action)
@@ -153,19 +153,19 @@ namespace DND5E.Core.Models
                 combatant.CurrentTempHp -= newValue;
 
                 // temp hp ran out, use remaining value from total damage.
-                var oldValue = 0;
+                var remainingDamage = 0;
                 // A negative temp hp value is the overflow still owed to CurrentHp. It has to be
                 // read before temp hp is clamped to 0 below.
                 if (combatant.CurrentTempHp <= 0)
-                    oldValue = Math.Abs(combatant.CurrentTempHp);
+                    remainingDamage = Math.Abs(combatant.CurrentTempHp);
 
                 if (combatant.CurrentTempHp <= 0)
                     combatant.CurrentTempHp = 0;
 
                 if (this.Battle != null)
-                    this.Battle.LogMessage($"{combatant.NameWithCombatLabel} absorbed {newValue - oldValue} damage with temporary hitpoints!");
+                    this.Battle.LogMessage($"{combatant.NameWithCombatLabel} absorbed {newValue - remainingDamage} damage with temporary hitpoints!");
 
-                newValue = oldValue;
+                newValue = remainingDamage;
             }
 
             if (newValue > 0)
@@ -221,7 +221,7 @@ namespace DND5E.Core.Models
                                 if (this.Battle != null)
                                     this.Battle.LogMessage($"{combatant.NameWithCombatLabel} falls unconscious and is prone.");
                             }
-                            combatant.IsStabalized = false;
+                            combatant.IsStabilized = false;
                         }
                     }
                 }
@@ -257,10 +257,10 @@ namespace DND5E.Core.Models
             }
 
             // if we still have enough hp and have a split action, split into two smaller copies
-            foreach (var action1 in combatant.Actions)
+            foreach (var combatantAction in combatant.Actions)
             {
                 // The 10 hp threshold is checked against hp after this hit has been applied.
-                if (combatant.CurrentHp >= 10 && action1.Title == "Split")
+                if (combatant.CurrentHp >= 10 && combatantAction.Title == "Split")
                 {
                     if (damageType == "lightning" || damageType == "slashing")
                     {

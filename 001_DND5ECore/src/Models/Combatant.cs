@@ -155,7 +155,7 @@ namespace DND5E.Core.Models
         public int ArmorClass { get; set; }
         public int ArmorClassOverride { get; set; }
         public int HitPointDamage { get; set; }
-        public bool IsStabalized { get; set; }
+        public bool IsStabilized { get; set; }
 
         public List<AbilityScore> Scores { get; set; }
         public ObservableCollection<Action> Actions { get; set; }

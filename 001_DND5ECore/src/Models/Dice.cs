@@ -19,7 +19,7 @@ namespace DND5E.Core.Models
         /// Splitting on this drops the signs, so callers recover them in order from
         /// getOperandFromExpression; sign N applies to term N+1.
         /// </summary>
-        private const string RollPatern = @"\+|-";
+        private const string RollPattern = @"\+|-";
 
         /// <summary>
         /// Sums count rolls of 1..sides; a count of zero or less yields 0. Random.Next(sides) gives
@@ -44,7 +44,7 @@ namespace DND5E.Core.Models
         public static DiceResult GetAverageHp(string exp)
         {
             // Only the first two pieces are read, so any terms after the modifier are ignored.
-            string[] splitPlusMinus = Regex.Split(exp, RollPatern);
+            string[] splitPlusMinus = Regex.Split(exp, RollPattern);
             string roll = splitPlusMinus[0];
             double modifier = 0;
             if (splitPlusMinus.Length > 1)
@@ -116,8 +116,8 @@ namespace DND5E.Core.Models
                 var results = new List<DiceResult>();
                 var diceResults = new DiceResults() { Expression = exp };
 
-                string[] individualRolls = Regex.Split(exp, RollPatern);
-                var opAPS = getOperandFromExpression(exp);
+                string[] individualRolls = Regex.Split(exp, RollPattern);
+                var operands = getOperandFromExpression(exp);
                 foreach (var roll in individualRolls)
                 {
                     // A "0" term shows no die but keeps its place, so each sign stays on its own term.
@@ -153,10 +153,10 @@ namespace DND5E.Core.Models
                     // Each die is kept separately so ResultString can show every face rolled.
                     for (int i = 0; i < numberOfDice; i++)
                     {
-                        var rolNum = Roll(typeOfDice, 1).Roll;
-                        var rT = new DiceResult($"1d{typeOfDice}", rolNum);
-                        rT.Operand = "+";
-                        diceResult.IndividualResults.Add(rT);
+                        var dieRoll = Roll(typeOfDice, 1).Roll;
+                        var dieResult = new DiceResult($"1d{typeOfDice}", dieRoll);
+                        dieResult.Operand = "+";
+                        diceResult.IndividualResults.Add(dieResult);
                     }
                     diceResult.Roll = diceResult.IndividualResults.Sum(x => x.Roll);
                     results.Add(diceResult);
@@ -175,7 +175,7 @@ namespace DND5E.Core.Models
                     }
 
                     // Term i takes sign i-1, so "1d20-2+1d4" subtracts the 2 and adds the d4.
-                    if (opAPS[curResultPosition - 1] == "-")
+                    if (operands[curResultPosition - 1] == "-")
                     {
                         diceResults.Total -= result.Roll;
                         result.Operand = "-";
@@ -205,21 +205,21 @@ namespace DND5E.Core.Models
         public static DiceResult GetMaxRollFromDiceExpression(string exp)
         {
             int result = 0;
-            string[] individualRolls = Regex.Split(exp, RollPatern);
-            var opAPS = getOperandFromExpression(exp);
-            var yeae = new List<int>();
+            string[] individualRolls = Regex.Split(exp, RollPattern);
+            var operands = getOperandFromExpression(exp);
+            var termValues = new List<int>();
             foreach (var roll in individualRolls)
             {
                 // A "0" term keeps its place, so each sign stays on its own term.
                 if (roll == "0")
                 {
-                    yeae.Add(0);
+                    termValues.Add(0);
                     continue;
                 }
 
                 if (roll.IndexOf('d') == -1)
                 {
-                    yeae.Add(int.Parse(roll));
+                    termValues.Add(int.Parse(roll));
                     continue;
                 }
 
@@ -232,22 +232,22 @@ namespace DND5E.Core.Models
                 }
 
                 // A subtracted term is at its least, a one on each die.
-                yeae.Add(yeae.Count > 0 && opAPS[yeae.Count - 1] == "-" ? numberOfDice : numberOfDice * typeOfDice);
+                termValues.Add(termValues.Count > 0 && operands[termValues.Count - 1] == "-" ? numberOfDice : numberOfDice * typeOfDice);
             }
 
-            for (int i = 0; i < yeae.Count; i++)
+            for (int i = 0; i < termValues.Count; i++)
             {
                 if (i == 0)
                 {
-                    result = yeae[i];
+                    result = termValues[i];
                 }
-                else if (opAPS[i - 1] == "-")
+                else if (operands[i - 1] == "-")
                 {
-                    result -= yeae[i];
+                    result -= termValues[i];
                 }
                 else
                 {
-                    result += yeae[i];
+                    result += termValues[i];
                 }
             }
 
@@ -260,15 +260,15 @@ namespace DND5E.Core.Models
         /// </summary>
         private static List<string> getOperandFromExpression(string value)
         {
-            var operandPositions = new List<string>();
+            var operands = new List<string>();
             for (int index = 0; index < value.Length; index++)
             {
                 if (value[index] == '+' || value[index] == '-')
                 {
-                    operandPositions.Add(value.Substring(index, 1));
+                    operands.Add(value.Substring(index, 1));
                 }
             }
-            return operandPositions;
+            return operands;
         }
 
         public class RollArgs

@@ -24,10 +24,10 @@ namespace DND5E.Core.Models
         private ObservableCollection<Combatant> _monsters;
         public string Notes;
         public string Treasure;
-        private IMvxCommand _canRun;
+        private IMvxCommand _startEncounterCommand;
         private IMvxCommand _deleteEncounterCommand;
 
-        public IMvxCommand StartEncounterCommand => _canRun ?? (_canRun = new MvxCommand(canEncounterRun));
+        public IMvxCommand StartEncounterCommand => _startEncounterCommand ?? (_startEncounterCommand = new MvxCommand(canEncounterRun));
 
         /// <summary>
         /// Starts a battle, unless the encounter has no monsters or its highest monster level
@@ -71,8 +71,8 @@ namespace DND5E.Core.Models
         /// </summary>
         private async void deleteEncounter()
         {
-            bool deleteDialog = await AlertService.ShowMessageAsync("Delete?", "Are you sure you want to delete this encounter?", "No", "Yes");
-            if (deleteDialog)
+            bool confirmed = await AlertService.ShowMessageAsync("Delete?", "Are you sure you want to delete this encounter?", "No", "Yes");
+            if (confirmed)
             {
                 AdventureController.GetInstance().CurrentAdventure.Encounters.Remove(this);
                 AlertService.ShowToast($"Encounter {Name} Deleted!");

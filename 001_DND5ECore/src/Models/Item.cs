@@ -47,7 +47,7 @@ namespace DND5E.Core.Models
         {
             // Only the current player's actions are used when one is set; otherwise the current
             // monster's.
-            var combatant = PlayerController.GetInstance().CurrentPlayer ?? MonsterController.GetInstance().CurrentMonster as Combatant;
+            var combatant = PlayerController.GetInstance().CurrentPlayer ?? MonsterController.GetInstance().CurrentMonster;
             if (combatant == null)
             {
                 return;
@@ -80,7 +80,7 @@ namespace DND5E.Core.Models
         /// </summary>
         public Item Clone()
         {
-            var clone = new Item(this.Name, this.Type, 1)
+            return new Item(this.Name, this.Type, 1)
             {
                 Id = this.Id,
                 Name = this.Name,
@@ -101,8 +101,6 @@ namespace DND5E.Core.Models
                 Range = this.Range,
                 IsMagic = this.IsMagic
             };
-
-            return clone;
         }
 
         /// <summary>
@@ -114,9 +112,9 @@ namespace DND5E.Core.Models
             var actions = new List<Action>();
             if (AttackType == "Melee,Ranged")
             {
-                string[] AttackTypes = AttackType.Split(',');
+                string[] attackTypes = AttackType.Split(',');
                 string origAttackType = AttackType;
-                foreach (var att in AttackTypes)
+                foreach (var att in attackTypes)
                 {
                     // buildAttackFromItem reads AttackType, so it is changed for each call and
                     // then restored.
@@ -163,22 +161,22 @@ namespace DND5E.Core.Models
             var props = string.IsNullOrEmpty(Properties) ? new string[0] : Properties.Split(',');
 
 
-            var yourBonus = int.MinValue;
-            var monBonus = int.MinValue;
-            var modifer = 0;
+            var dexAttackBonus = int.MinValue;
+            var strAttackBonus = int.MinValue;
+            var modifier = 0;
 
             // For ranged attacks, Dexterity plus proficiency is compared with Strength plus
             // proficiency for thrown weapons.
             if (AttackType == "Ranged")
             {
                 action.Range = Range;
-                yourBonus = AbilityScore.GetBonusForScore(c.Dexterity) + c.ProficiencyBonus;
-                modifer = AbilityScore.GetBonusForScore(c.Dexterity);
+                dexAttackBonus = AbilityScore.GetBonusForScore(c.Dexterity) + c.ProficiencyBonus;
+                modifier = AbilityScore.GetBonusForScore(c.Dexterity);
                 foreach (string prop in props)
                 {
                     if (prop.ToLower() == "thrown")
                     {
-                        monBonus = AbilityScore.GetBonusForScore(c.Strength) + c.ProficiencyBonus;
+                        strAttackBonus = AbilityScore.GetBonusForScore(c.Strength) + c.ProficiencyBonus;
                     }
                 }
             }
@@ -189,30 +187,30 @@ namespace DND5E.Core.Models
                 {
                     if (prop.ToLower() == "finesse")
                     {
-                        yourBonus = AbilityScore.GetBonusForScore(c.Dexterity) + c.ProficiencyBonus;
+                        dexAttackBonus = AbilityScore.GetBonusForScore(c.Dexterity) + c.ProficiencyBonus;
                     }
                     else
                     {
-                        monBonus = AbilityScore.GetBonusForScore(c.Strength) + c.ProficiencyBonus;
+                        strAttackBonus = AbilityScore.GetBonusForScore(c.Strength) + c.ProficiencyBonus;
                     }
                 }
 
                 if (props.Length == 0)
                 {
-                    monBonus = AbilityScore.GetBonusForScore(c.Strength) + c.ProficiencyBonus;
-                    modifer = AbilityScore.GetBonusForScore(c.Strength);
+                    strAttackBonus = AbilityScore.GetBonusForScore(c.Strength) + c.ProficiencyBonus;
+                    modifier = AbilityScore.GetBonusForScore(c.Strength);
                 }
             }
 
-            if (yourBonus > monBonus)
+            if (dexAttackBonus > strAttackBonus)
             {
-                action.ToHit = yourBonus;
-                modifer = AbilityScore.GetBonusForScore(c.Dexterity);
+                action.ToHit = dexAttackBonus;
+                modifier = AbilityScore.GetBonusForScore(c.Dexterity);
             }
             else
             {
-                action.ToHit = monBonus;
-                modifer = AbilityScore.GetBonusForScore(c.Strength);
+                action.ToHit = strAttackBonus;
+                modifier = AbilityScore.GetBonusForScore(c.Strength);
             }
 
             if (isVersatile)
@@ -227,11 +225,11 @@ namespace DND5E.Core.Models
                     }
                 }
                 action.SubTitle += ", Two Handed";
-                action.Damage = $"{versatile.Split('|')[1]}{modifer:+0;-0}";
+                action.Damage = $"{versatile.Split('|')[1]}{modifier:+0;-0}";
             }
             else
             {
-                action.Damage = $"{Damage}{modifer:+0;-0}";
+                action.Damage = $"{Damage}{modifier:+0;-0}";
             }
 
             // Monk unarmed damage rises by class level: 1d4 up to 4, 1d6 up to 10, 1d8 up to 16,
@@ -239,29 +237,29 @@ namespace DND5E.Core.Models
             // item.
             if (action.Title == "Fist")
             {
-                foreach (var item in c.Classes)
+                foreach (var characterClass in c.Classes)
                 {
-                    if (item.Name == Class.MONK)
+                    if (characterClass.Name == Class.MONK)
                     {
-                        if (item.Level <= 4)
+                        if (characterClass.Level <= 4)
                         {
                             Damage = "1d4";
                         }
-                        if (item.Level >= 5 && item.Level <= 10)
+                        if (characterClass.Level >= 5 && characterClass.Level <= 10)
                         {
                             Damage = "1d6";
                         }
-                        if (item.Level >= 11 && item.Level <= 16)
+                        if (characterClass.Level >= 11 && characterClass.Level <= 16)
                         {
                             Damage = "1d8";
                         }
-                        if (item.Level >= 17 && item.Level <= 20)
+                        if (characterClass.Level >= 17 && characterClass.Level <= 20)
                         {
                             Damage = "1d10";
                         }
                     }
                 }
-                action.Damage = $"{Damage}{modifer:+0;-0}";
+                action.Damage = $"{Damage}{modifier:+0;-0}";
             }
             AttackBonus = AttackBonus ?? "0";
             // int.Parse throws on a non-numeric AttackBonus.

@@ -25,7 +25,7 @@ namespace DND5E.Core.Models
         {
             // The current player takes priority. A monster is used only when no player is
             // selected, and when neither is selected the method does nothing.
-            var combatant = PlayerController.GetInstance().CurrentPlayer ?? MonsterController.GetInstance().CurrentMonster as Combatant;
+            var combatant = PlayerController.GetInstance().CurrentPlayer ?? MonsterController.GetInstance().CurrentMonster;
             if (combatant == null)
                 return;
 
