@@ -26,7 +26,7 @@ namespace DND5E.Core.ViewModels.Combat
 
         public ICommand Close
         {
-            get { return new MvxCommand(gg); }
+            get { return new MvxCommand(close); }
         }
 
         public MvxCommand Apply
@@ -235,7 +235,7 @@ namespace DND5E.Core.ViewModels.Combat
                 _damageRolls.Add(new DamageViewModel(damage, damageTypes));
         }
 
-        private void gg()
+        private void close()
         {
             base.Close(this);
         }

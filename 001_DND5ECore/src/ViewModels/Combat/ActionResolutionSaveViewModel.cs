@@ -258,9 +258,9 @@ namespace DND5E.Core.ViewModels.Combat
 
         private void rollDamage()
         {
-            foreach (var rolls in DamageRolls)
+            foreach (var damageRoll in DamageRolls)
             {
-                rolls.Roll();
+                damageRoll.Roll();
             }
         }
 
@@ -272,28 +272,28 @@ namespace DND5E.Core.ViewModels.Combat
         private void createDamageRolls()
         {
             if (_action.SaveFail == null) return;
-            var s = _action.SaveFail.Split(',');
+            var entries = _action.SaveFail.Split(',');
 
-            if (string.IsNullOrEmpty(s[0]))
+            if (string.IsNullOrEmpty(entries[0]))
                 return;
 
-            foreach (var dmgTypeStr in s)
+            foreach (var entry in entries)
             {
-                var damageType = dmgTypeStr.Split(' ');
+                var parts = entry.Split(' ');
 
-                if (damageType.Length == 1)
+                if (parts.Length == 1)
                     break;
 
-                var type = damageType[0];
+                var expression = parts[0];
 
-                if (type == string.Empty)
+                if (expression == string.Empty)
                     break;
 
-                // damageType[1] has no spaces left to split on, so each roll gets exactly one
+                // parts[1] has no spaces left to split on, so each roll gets exactly one
                 // damage type and words after the second one are dropped.
-                var types = damageType[1].Split(' ');
+                var types = parts[1].Split(' ');
                 
-                DamageRolls.Add(new DamageViewModel(type, types));
+                DamageRolls.Add(new DamageViewModel(expression, types));
             }
         }
 

@@ -87,7 +87,7 @@ namespace DND5E.Core.ViewModels.Combat
             try
             {
                 var combatAction = BattleController.GetInstance().CombatAction;
-                var ac = AdventureController.GetInstance();
+                var adventureController = AdventureController.GetInstance();
                 // Only combatants marked as selected are affected, and each one is unmarked
                 // afterwards.
                 foreach (var combatant in _combatants.Where(x => x.IsSelectedForDamage))
@@ -96,11 +96,11 @@ namespace DND5E.Core.ViewModels.Combat
                     if (_action.ActionResolutionType.ToUpperInvariant() == "HEAL" && !string.IsNullOrEmpty(_action.Script))
                     {
                         // format of script is heal:1d4+1+MOD
-                        var type = _action.Script.Split(':')[1]; // should be 1d4+1+MOD
+                        var healExpression = _action.Script.Split(':')[1]; // should be 1d4+1+MOD
                         // For a script like "heal:1d4+1+MOD" this yields "1d4+1".
-                        var diceExpression = type.Replace("+MOD", "");
+                        var diceExpression = healExpression.Replace("+MOD", "");
                         int mod = 0;
-                        var modSetting = ac.CurrentAdventure.ActiveBattle.AttackingCombatant.SpellAttribute;
+                        var modSetting = adventureController.CurrentAdventure.ActiveBattle.AttackingCombatant.SpellAttribute;
                         // Checks the whole script for '+', so a script with no '+' keeps mod at 0.
                         bool hasMod = _action.Script.IndexOf('+') != -1;
                         if (hasMod)
@@ -117,14 +117,13 @@ namespace DND5E.Core.ViewModels.Combat
                             {
                                 // The bonus comes from the acting combatant's spell attribute, not
                                 // from the target's.
-                                mod = ac.CurrentAdventure.ActiveBattle.AttackingCombatant.GetBonusForAttribute(modSetting);
+                                mod = adventureController.CurrentAdventure.ActiveBattle.AttackingCombatant.GetBonusForAttribute(modSetting);
                             }
                         }
                         // The dice are rolled again for each target, so two targets can heal
                         // different amounts.
                         var healAmount = Dice.RollDiceExpression(diceExpression).Total;
-                        int healPlusModification = healAmount + mod;
-                        combatAction.HealDamage(combatant, healPlusModification, ac.CurrentAdventure.ActiveBattle.AttackingCombatant, _action);
+                        combatAction.HealDamage(combatant, healAmount + mod, adventureController.CurrentAdventure.ActiveBattle.AttackingCombatant, _action);
                     }
 
                     if (_action.ActionResolutionType.ToUpperInvariant() == "BUFF")
@@ -134,9 +133,9 @@ namespace DND5E.Core.ViewModels.Combat
                         {
                             combatant.AddConditionsFromScript(_action.Script);
                             // The buff is logged only while a battle is running.
-                            if (ac.CurrentAdventure.BattleRunning)
+                            if (adventureController.CurrentAdventure.BattleRunning)
                             {
-                                ac.CurrentAdventure.ActiveBattle.LogMessage(combatant.Name + " is benefiting from: " + _action.Name);
+                                adventureController.CurrentAdventure.ActiveBattle.LogMessage(combatant.Name + " is benefiting from: " + _action.Name);
                             }
                         }
                     }

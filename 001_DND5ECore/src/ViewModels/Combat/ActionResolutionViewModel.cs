@@ -165,7 +165,7 @@ namespace DND5E.Core.ViewModels.Combat
 				}
 			}
 
-			public bool RollVisibile { get; set; }
+			public bool RollVisible { get; set; }
 
 			public bool RollResultVisible { get; set; }
 
@@ -186,9 +186,9 @@ namespace DND5E.Core.ViewModels.Combat
 					crit = combatant.CriticalDice;
 				}
 
-				var checkExpresssion = string.Format("1d20+{0}", _action.ToHit);
+				var checkExpression = string.Format("1d20+{0}", _action.ToHit);
 				
-				RollResult = string.Format("Roll: {0} = {1}+{2}", checkExpresssion, result.ResultString, _action.ToHit);
+				RollResult = string.Format("Roll: {0} = {1}+{2}", checkExpression, result.ResultString, _action.ToHit);
 				ToHitRoll = result.Total;
 				// ToHitRoll keeps the natural die and ToHitValue keeps die plus bonus. Advantage
 				// and disadvantage compare against the natural die to find criticals and against
@@ -208,7 +208,7 @@ namespace DND5E.Core.ViewModels.Combat
 				}
 				else
 				{
-					var maxRoll = Dice.GetMaxRollFromDiceExpression(checkExpresssion).Roll;
+					var maxRoll = Dice.GetMaxRollFromDiceExpression(checkExpression).Roll;
 					return ((result.Total + _action.ToHit) == maxRoll);
 				}
 			}
@@ -239,11 +239,11 @@ namespace DND5E.Core.ViewModels.Combat
 			public void RollAdvantage()
 			{
 				var result1 = Dice.RollDiceExpression("1d20");
-				var checkExpresssion = string.Format("1d20+{0}", _action.ToHit);
+				var checkExpression = string.Format("1d20+{0}", _action.ToHit);
 				var total = result1.Total + _action.ToHit;
 					
 				ExtraText = "advantage";
-				ExtraRollText = string.Format("Roll: {0} = {1}+{2}", checkExpresssion, result1.ResultString, _action.ToHit);
+				ExtraRollText = string.Format("Roll: {0} = {1}+{2}", checkExpression, result1.ResultString, _action.ToHit);
 				ExtraRollTotal = total.ToString();
 				// The best of the two totals is kept, and RollValue must already hold a number
 				// from Roll or a manual entry, otherwise int.Parse throws. Either die reaching
@@ -268,11 +268,11 @@ namespace DND5E.Core.ViewModels.Combat
 			public void RollDisadvantage()
 			{
 				var result1 = Dice.RollDiceExpression("1d20");
-				var checkExpresssion = string.Format("1d20+{0}", _action.ToHit);
+				var checkExpression = string.Format("1d20+{0}", _action.ToHit);
 				var total = result1.Total + _action.ToHit;
 
 				ExtraText = "disadvantage";
-				ExtraRollText = string.Format("Roll: {0} = {1}+{2}", checkExpresssion, result1.ResultString, _action.ToHit);
+				ExtraRollText = string.Format("Roll: {0} = {1}+{2}", checkExpression, result1.ResultString, _action.ToHit);
 				ExtraRollTotal = total.ToString();
 				ToHitValue = Math.Min(total, int.Parse(RollValue));
 				

@@ -332,8 +332,7 @@ namespace DND5E.Core.ViewModels.Combat
 
                 if (nextCombatant.CurrentHp < nextCombatant.MaxHitPoints)
                 {
-                    var cs = nextCombatant.Conditions;
-                    foreach (var c in cs)
+                    foreach (var c in nextCombatant.Conditions)
                     {
                         if (c.Name.ToLowerInvariant() == "regeneration")
                         {
@@ -365,7 +364,7 @@ namespace DND5E.Core.ViewModels.Combat
         {
             try
             {
-                var dict = new System.Collections.Generic.Dictionary<string, int>();
+                var initiativeByName = new System.Collections.Generic.Dictionary<string, int>();
                 foreach (var c in combatants)
                 {
                     if (c.Type == Combatant.CombatantType.Player)
@@ -374,27 +373,24 @@ namespace DND5E.Core.ViewModels.Combat
                     }
                     else
                     {
-                        if (_adventureController.CurrentAdventure.RollSingleInitForMonster && dict.ContainsKey(c.Name))
+                        if (_adventureController.CurrentAdventure.RollSingleInitForMonster && initiativeByName.ContainsKey(c.Name))
                         {
-                            var i = 0;
-                            dict.TryGetValue(c.Name, out i);
-                            c.Initiative = i;
+                            var initiative = 0;
+                            initiativeByName.TryGetValue(c.Name, out initiative);
+                            c.Initiative = initiative;
                         }
                         else
                         {
                             c.RollInitiative.Execute(null);
-                            dict[c.Name] = c.Initiative;
+                            initiativeByName[c.Name] = c.Initiative;
                         }
                     }
                 }
                 Battle.LogMessage("Rolling Initiatives for Round " + Battle.Round);
 
-                var orderCombatants =
-                    new ObservableCollection<Combatant>(
+                return new ObservableCollection<Combatant>(
                         combatants.OrderByDescending(x => x.Initiative)
                             .ToList());
-
-                return orderCombatants;
             }
             catch (Exception ex)
             {
@@ -610,9 +606,9 @@ namespace DND5E.Core.ViewModels.Combat
         {
             try
             {
-                var textForLog =
+                var detailText =
                     $"Condition: {condition.Name}\r\n\r\nDescription: {condition.Description}\r\n\r\nLasts Until: {condition.LastsUntil}";
-                var result = await AlertService.ShowMessageAsync("Condition Detail", textForLog, "Close", "Remove");
+                var result = await AlertService.ShowMessageAsync("Condition Detail", detailText, "Close", "Remove");
 
                 if (result)
                 {

@@ -35,7 +35,7 @@ namespace DND5E.Core.ViewModels.Combat
 		    base.Close(this);
 	    }
 
-	    public void AddCondition(Condition condition, Combatant _target)
+	    public void AddCondition(Condition condition, Combatant target)
 	    {
 		    try
 		    {
@@ -45,20 +45,20 @@ namespace DND5E.Core.ViewModels.Combat
 			    // as they came, so the current Duration and SaveAtEnd are not applied.
 			    if (_endManually)
 			    {
-					_target.AddCondition(condition);
+					target.AddCondition(condition);
 			    }
 			    else
 			    {
 				    condition.TriggerSave = SaveAtEnd;
 				    condition.DurationInRounds = Duration;
-				    _target.AddCondition(condition);
+				    target.AddCondition(condition);
 			    }
 				// The log and the toast are only reached if AddCondition did not throw; a failure
 				// is reported and nothing is logged. A target that already has the condition, or is
 				// immune to it, is left as it was, and nothing is logged either.
-				if (!_target.Conditions.Contains(condition)) return;
-				_battle.LogMessage($"{_target.NameWithCombatLabel} now has the {condition.Name} condition.");
-				AlertService.ShowToast($"{_target.NameWithCombatLabel} now has the {condition.Name} condition.");
+				if (!target.Conditions.Contains(condition)) return;
+				_battle.LogMessage($"{target.NameWithCombatLabel} now has the {condition.Name} condition.");
+				AlertService.ShowToast($"{target.NameWithCombatLabel} now has the {condition.Name} condition.");
 
 			}
 		    catch (Exception e)

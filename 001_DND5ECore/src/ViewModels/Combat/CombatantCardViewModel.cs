@@ -33,9 +33,9 @@ namespace DND5E.Core.ViewModels.Combat
 
         public void Init(Guid id)
         {
-            AdventureController _control = DND5E.Core.Controllers.AdventureController.GetInstance();
-            Combatant combatant = _control.CurrentAdventure.Players.FirstOrDefault(x => x.Id == id) ?? _control.CurrentAdventure.Monsters.FirstOrDefault(x => x.Id == id)
-                ?? _control.CurrentAdventure.ActiveBattle?.Combatants.FirstOrDefault(x => x.Id == id);
+            AdventureController controller = DND5E.Core.Controllers.AdventureController.GetInstance();
+            Combatant combatant = controller.CurrentAdventure.Players.FirstOrDefault(x => x.Id == id) ?? controller.CurrentAdventure.Monsters.FirstOrDefault(x => x.Id == id)
+                ?? controller.CurrentAdventure.ActiveBattle?.Combatants.FirstOrDefault(x => x.Id == id);
 
             // When no combatant matches, the view is asked to close.
             if (combatant == null)

@@ -133,13 +133,13 @@ namespace DND5E.Core.ViewModels.Combat
                         if (combatant.Type == Combatant.CombatantType.Monster && combatant.Initiative == 0)
                         {
                             combatant.Initiative = Dice.Roll(20, 1).Roll + AbilityScore.GetBonusForScore(combatant.Dexterity);
-                            foreach (var combatant1 in _battle.Combatants)
+                            foreach (var other in _battle.Combatants)
                             {
                                 // Every monster with the same name gets the roll; a player of that
                                 // name keeps its own initiative.
-                                if (combatant1.Type == Combatant.CombatantType.Monster && combatant1.Name == combatant.Name)
+                                if (other.Type == Combatant.CombatantType.Monster && other.Name == combatant.Name)
                                 {
-                                    combatant1.Initiative = combatant.Initiative;    
+                                    other.Initiative = combatant.Initiative;    
                                 }
                                 
                             }
@@ -160,7 +160,7 @@ namespace DND5E.Core.ViewModels.Combat
                 
                 // One running counter feeds both label styles, so with both A-Z and plain numbers
                 // on, one monster uses two counter values.
-                int dc = 1;
+                int labelCounter = 1;
                 for (int i = 0; i < _battle.Combatants.Count; i++)
                 {
                     if (_battle.Combatants[i].Type == Combatant.CombatantType.Monster)
@@ -171,8 +171,8 @@ namespace DND5E.Core.ViewModels.Combat
                             // _battle; the index lines up only while both refer to the same battle
                             // and list.
                             AdventureController.GetInstance().CurrentAdventure.ActiveBattle.Combatants[i].CombatLabel =
-                                Combatant.GetAZ(dc);
-                            dc++;
+                                Combatant.GetAZ(labelCounter);
+                            labelCounter++;
                         }
                         if (AdventureController.GetInstance().CurrentAdventure.LabelN)
                         {
@@ -180,14 +180,13 @@ namespace DND5E.Core.ViewModels.Combat
                             {
                                 // Grouped numbering restarts for each monster name, for example
                                 // three goblins become 1, 2 and 3.
-                                var grN = GetMonsterCountWithName(_battle.Combatants[i].Name);
-                                _battle.Combatants[i].CombatLabel = grN;
+                                _battle.Combatants[i].CombatLabel = GetMonsterCountWithName(_battle.Combatants[i].Name);
                             }
                             else
                             {
                                 
-                                _battle.Combatants[i].CombatLabel = dc.ToString();
-                                dc++;
+                                _battle.Combatants[i].CombatLabel = labelCounter.ToString();
+                                labelCounter++;
                             }
                             
                         }
@@ -207,20 +206,20 @@ namespace DND5E.Core.ViewModels.Combat
         /// label, which is the next number in that name's group; on error it returns an empty
         /// string.
         /// </summary>
-        public string GetMonsterCountWithName(string label)
+        public string GetMonsterCountWithName(string name)
         {
             int counter;
             string retString;
             try
             {
                 counter = 1;
-                foreach (var monster in _battle.Combatants)
+                foreach (var combatant in _battle.Combatants)
                 {
-                    if (monster.Name == label)
+                    if (combatant.Name == name)
                     {
                         // A null label counts as assigned, since only the empty string is
                         // excluded.
-                        if (monster.CombatLabel != "")
+                        if (combatant.CombatLabel != "")
                         {
                             counter++;    
                         }
@@ -288,11 +287,11 @@ namespace DND5E.Core.ViewModels.Combat
                 // The highest-initiative combatant goes first; an empty roster throws here and is
                 // reported.
                 _battle.Combatants[0].IsTurnToGo = true;
-                var cTurn = _battle.Combatants[0];
-                _battle.CurrentCombatant = cTurn;
-                _battle.CurrentActor = cTurn;
+                var firstCombatant = _battle.Combatants[0];
+                _battle.CurrentCombatant = firstCombatant;
+                _battle.CurrentActor = firstCombatant;
                 _battle.LogMessage("Combat Started");
-                _battle.LogMessage("Start of " + cTurn.NameWithCombatLabel + "s Turn.");
+                _battle.LogMessage("Start of " + firstCombatant.NameWithCombatLabel + "s Turn.");
                 _adventureController.UpdateWebSession();
 
                 // On WPF the host manages the screens itself, so this view model neither closes
