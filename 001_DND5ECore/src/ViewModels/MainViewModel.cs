@@ -21,7 +21,7 @@ namespace DND5E.Core.ViewModels
     {
 		#region Event
 
-		public delegate void ShowTabsEventEventHandler(object source, EventArgs args);
+		public delegate void ShowTabsEventHandler(object source, EventArgs args);
 
 
 		#endregion
@@ -44,7 +44,7 @@ namespace DND5E.Core.ViewModels
 
 		#region Properties
 
-        public event ShowTabsEventEventHandler ShowTabsEvent;
+        public event ShowTabsEventHandler ShowTabsEvent;
 
         public void ShowTabs()
         {
@@ -55,7 +55,7 @@ namespace DND5E.Core.ViewModels
                 handler(this, null);
         }
 
-        public event ShowTabsEventEventHandler HideTabsEvent;
+        public event ShowTabsEventHandler HideTabsEvent;
 
         public void HideTabs()
         {
@@ -213,8 +213,8 @@ namespace DND5E.Core.ViewModels
 			MonstersViewModel = Mvx.Resolve<MonstersViewModel>();
 			EncountersViewModel = Mvx.Resolve<EncountersViewModel>();
 			CampViewModel = Mvx.Resolve<CampViewModel>();
-			OptionsViewModel = new OptionsViewModel();;
-		    ToolsViewModel = new ToolsViewModel();;
+			OptionsViewModel = new OptionsViewModel();
+		    ToolsViewModel = new ToolsViewModel();
 			// The zero check only matters if the id was already set; a dice roll of 100 gives a
 			// value from 1 to 100, never zero.
 			if(_id==0) _id = Dice.Roll(100, 1).Roll;

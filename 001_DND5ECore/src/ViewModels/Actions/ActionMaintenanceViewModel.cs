@@ -97,7 +97,7 @@ namespace DND5E.Core.ViewModels.Actions
 		/// </summary>
 		public void Init(Guid id)
 		{
-            var combatant = PlayerController.GetInstance().CurrentPlayer ?? (Combatant)MonsterController.GetInstance().CurrentMonster;
+            var combatant = PlayerController.GetInstance().CurrentPlayer ?? MonsterController.GetInstance().CurrentMonster;
 		    var action = combatant.Actions.FirstOrDefault(x => x.UniqueId == id);
 
 			// Unknown id means a new action: defaults are filled in, with target "one target" and

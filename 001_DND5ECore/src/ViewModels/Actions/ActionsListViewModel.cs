@@ -57,10 +57,10 @@ namespace DND5E.Core.ViewModels.Actions
 
 		public void Init(System.Guid id)
 		{
-			var adv = AdventureController.GetInstance();
+			var controller = AdventureController.GetInstance();
 
 			// Players are searched before monsters, so an id found in both resolves to the player.
-			var combatant = adv.CurrentAdventure.Players.FirstOrDefault(x => x.Id == id) ?? adv.CurrentAdventure.Monsters.FirstOrDefault(x => x.Id == id);
+			var combatant = controller.CurrentAdventure.Players.FirstOrDefault(x => x.Id == id) ?? controller.CurrentAdventure.Monsters.FirstOrDefault(x => x.Id == id);
 
 			// With an unknown id, Combatant stays null, and Title throws when read.
 			if (combatant == null)
@@ -114,9 +114,9 @@ namespace DND5E.Core.ViewModels.Actions
 		/// <summary>
 		/// Removes the action from the live collection only and does not save the adventure.
 		/// </summary>
-		public void DeleteAction(Action args)
+		public void DeleteAction(Action action)
 		{
-			Combatant.Actions.Remove(args);
+			Combatant.Actions.Remove(action);
 			AlertService.ShowToast("Action Deleted!");
 		}
 

@@ -59,9 +59,8 @@ namespace DND5E.Core.ViewModels.Monsters
             set
             {
                 _selectedAdventure = value;
-                var theAdventure = _controller.GetAdventure(_selectedAdventure);
                 // The list shown is the other adventure's own collection, not a copy.
-                Monsters = theAdventure.Monsters;
+                Monsters = _controller.GetAdventure(_selectedAdventure).Monsters;
             }
         }
     }

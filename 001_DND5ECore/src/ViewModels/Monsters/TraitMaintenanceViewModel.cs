@@ -44,8 +44,8 @@ namespace DND5E.Core.ViewModels.Monsters
             UniqueId = id;
             // A current player takes precedence over a current monster, matching the lookup in the
             // save command.
-            var m = PlayerController.GetInstance().CurrentPlayer ?? MonsterController.GetInstance().CurrentMonster;
-            var trait = m.Traits.FirstOrDefault(x => x.UniqueId == id);
+            var combatant = PlayerController.GetInstance().CurrentPlayer ?? MonsterController.GetInstance().CurrentMonster;
+            var trait = combatant.Traits.FirstOrDefault(x => x.UniqueId == id);
             // An id that matches no trait leaves IsEditing false, so saving adds a new trait
             // instead of editing one.
             if (trait!=null)

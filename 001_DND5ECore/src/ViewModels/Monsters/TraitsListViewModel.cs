@@ -46,22 +46,22 @@ namespace DND5E.Core.ViewModels.Monsters
         {
             var controller = AdventureController.GetInstance();
             // Players are searched before monsters, so a player wins if both share an id.
-            Combatant c = controller.CurrentAdventure.Players.FirstOrDefault(x => x.Id == id) ??
+            Combatant combatant = controller.CurrentAdventure.Players.FirstOrDefault(x => x.Id == id) ??
                 controller.CurrentAdventure.Monsters.FirstOrDefault(x => x.Id == id);
             // With an unknown id the combatant stays null, and reading Title then throws.
-            if (c == null)
+            if (combatant == null)
                 return;
-            Combatant = c;
+            Combatant = combatant;
 
             // The field holds the combatant's own collection, so additions made through the
             // combatant show up here.
             _traits = Combatant.Traits;
             // The player is cleared first: the back key leaves a list without Close.
             PlayerController.GetInstance().CurrentPlayer = null;
-            if (c.Type == Combatant.CombatantType.Player)
-                PlayerController.GetInstance().CurrentPlayer = c;
+            if (combatant.Type == Combatant.CombatantType.Player)
+                PlayerController.GetInstance().CurrentPlayer = combatant;
             else
-                MonsterController.GetInstance().CurrentMonster = c;
+                MonsterController.GetInstance().CurrentMonster = combatant;
         }
 
 

@@ -27,7 +27,7 @@ namespace DND5E.Core.ViewModels.Players
         {
             get
             {
-                return new MvxCommand(dl);
+                return new MvxCommand(onClose);
             }
         }
         
@@ -112,7 +112,7 @@ namespace DND5E.Core.ViewModels.Players
             }
         }
 
-        void dl()
+        void onClose()
         {
             base.Close(this);
         }

@@ -24,42 +24,42 @@ namespace DND5E.Core.ViewModels.Actions.Commands
 			}
 
 			// The player takes precedence; a monster is used only when no current player is set.
-			// If neither is set, Combatant is null and the code below throws.
-			var Combatant = PlayerController.GetInstance().CurrentPlayer ?? MonsterController.GetInstance().CurrentMonster;
+			// If neither is set, combatant is null and the code below throws.
+			var combatant = PlayerController.GetInstance().CurrentPlayer ?? MonsterController.GetInstance().CurrentMonster;
 
 			// When editing, the action is matched by UniqueId, not Id, because Id is overwritten
 			// from the model below.
-			var Action = Model.IsEditing ?
-										Combatant.Actions.FirstOrDefault(x => x.UniqueId == Model.UniqueId) :
-										new Action(Combatant.Id);
+			var action = Model.IsEditing ?
+										combatant.Actions.FirstOrDefault(x => x.UniqueId == Model.UniqueId) :
+										new Action(combatant.Id);
 
-			Action.Id = Model.Id;
-			Action.Title = Model.Title;
-			Action.SubTitle = Model.SubTitle;
-			Action.FullDescription = Model.FullDescription;
-			Action.Range = Model.Range;
-			Action.ToHit = Model.ToHit;
-			Action.Damage = Model.Damage;
-			Action.DamageType = Model.DamageType;
-			Action.IsMagic = Model.IsMagic;
-			Action.Target = Model.Target;
-			Action.Recharge = Model.Recharge;
-			Action.SaveDc = Model.SaveDc;
-			Action.SaveAttribute = Model.SaveAttribute;
-			Action.SaveSuccess = Model.SaveSuccess;
-			Action.SaveFail = Model.SaveFail;
-			Action.Script = Model.Script;
+			action.Id = Model.Id;
+			action.Title = Model.Title;
+			action.SubTitle = Model.SubTitle;
+			action.FullDescription = Model.FullDescription;
+			action.Range = Model.Range;
+			action.ToHit = Model.ToHit;
+			action.Damage = Model.Damage;
+			action.DamageType = Model.DamageType;
+			action.IsMagic = Model.IsMagic;
+			action.Target = Model.Target;
+			action.Recharge = Model.Recharge;
+			action.SaveDc = Model.SaveDc;
+			action.SaveAttribute = Model.SaveAttribute;
+			action.SaveSuccess = Model.SaveSuccess;
+			action.SaveFail = Model.SaveFail;
+			action.Script = Model.Script;
 
 			// Only new actions are added; an edited one is already in the combatant's list and was
 			// changed in place.
 			if (!Model.IsEditing)
 			{
-				AlertService.ShowToast($"Custom Action {Action.Title} added to {Combatant.Name}!");
-				Combatant.Actions.Add(Action);
+				AlertService.ShowToast($"Custom Action {action.Title} added to {combatant.Name}!");
+				combatant.Actions.Add(action);
 			}
 			else
 			{
-				AlertService.ShowToast($"Custom Action {Action.Title} updated for {Combatant.Name}!");
+				AlertService.ShowToast($"Custom Action {action.Title} updated for {combatant.Name}!");
 			}
 
 			// Persisted before closing, so the change is saved whether it was an add or an edit.

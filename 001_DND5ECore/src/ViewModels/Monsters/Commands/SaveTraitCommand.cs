@@ -26,21 +26,21 @@ namespace DND5E.Core.ViewModels.Monsters.Commands
             // cleared when editing a monster's traits.
             Combatant character = PlayerController.GetInstance().CurrentPlayer ?? MonsterController.GetInstance().CurrentMonster;
 
-            // When editing, the trait is looked up by its unique id; if none matches, newTrait is
+            // When editing, the trait is looked up by its unique id; if none matches, trait is
             // null and the assignments below throw.
-            var newTrait = Model.IsEditing ? character.Traits.FirstOrDefault(x => x.UniqueId == Model.UniqueId) : new BasicInformation(false);
-            newTrait.Name = Model.Name;
-            newTrait.Description =Model.Description;
+            var trait = Model.IsEditing ? character.Traits.FirstOrDefault(x => x.UniqueId == Model.UniqueId) : new BasicInformation(false);
+            trait.Name = Model.Name;
+            trait.Description =Model.Description;
 
             if (!Model.IsEditing)
             {
-                AlertService.ShowToast(string.Format("Trait {0} added to {1}!", newTrait.Name, character.Name));
+                AlertService.ShowToast(string.Format("Trait {0} added to {1}!", trait.Name, character.Name));
                 // Only new traits are added to the list; an edited trait is changed in place, so
                 // it is already there.
-                character.Traits.Add(newTrait);
+                character.Traits.Add(trait);
             }
             else
-                AlertService.ShowToast(string.Format("Trait {0} updated for {1}!", newTrait.Name, character.Name));
+                AlertService.ShowToast(string.Format("Trait {0} updated for {1}!", trait.Name, character.Name));
             // Saving after every change is what gives the autosave behaviour.
             AdventureController.GetInstance().SaveCurrentAdventure();
             Model.Close();
