@@ -31,8 +31,6 @@ namespace DND5E.Droid
 			if (scaling == null)
 				return;
 
-			var currentParams = view.LayoutParameters;
-		
 			view.LayoutParameters = new Android.Widget.LinearLayout.LayoutParams (scaling.Width, scaling.Height);
 		}
 	}

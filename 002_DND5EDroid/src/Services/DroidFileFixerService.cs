@@ -47,7 +47,7 @@ namespace DND5E.Droid.Services
 
 					// Everything between the first angle brackets is taken as the element name,
 					// e.g. "<Name>Bob</Name>" gives "Name".
-					string attributeName = line.Substring (indexOfStart + 1, indexOfEnd - 1 - indexOfStart);
+					string elementName = line.Substring (indexOfStart + 1, indexOfEnd - 1 - indexOfStart);
 
 					//find out if there is more closing tags at the end of the line:
 					var lastEndIndex = line.LastIndexOf ('<');
@@ -55,13 +55,13 @@ namespace DND5E.Droid.Services
 					// A line whose only tag is its first one (after any indentation) is a bare
 					// opening or closing tag and is left unchanged.
 					if (lastEndIndex != indexOfStart) {
-						string value = getData (attributeName, line);
+						string value = getData (elementName, line);
 
 						//wrap the value in the cdata tags
 						value = "<![CDATA[" + value + "]]>";
 
 						//write the new data back to the buffer
-						buffer.AppendFormat ("{0}{1}{2}", xmlStart (attributeName), value, xmlClose (attributeName));
+						buffer.AppendFormat ("{0}{1}{2}", xmlStart (elementName), value, xmlClose (elementName));
 					} else {
 						//we have a plain line, just add it back verbatim:
 						buffer.Append (line);
@@ -73,12 +73,12 @@ namespace DND5E.Droid.Services
 			return buffer.ToString ();
 		}
 
-		string getData(string attributeName, string line)
+		string getData(string elementName, string line)
 		{
 			//base start tag
-			string startTag = string.Format ("<{0}>", attributeName);
+			string startTag = string.Format ("<{0}>", elementName);
 			//base end tag
-			string endTag = string.Format ("</", attributeName);
+			string endTag = string.Format ("</", elementName);
 
 			//find the end tag position:
 			int endPosition = line.IndexOf (endTag, StringComparison.Ordinal);
@@ -89,12 +89,12 @@ namespace DND5E.Droid.Services
 			return line.Substring (startPosition, endPosition - startPosition);
 		}
 
-		string xmlStart(string str){
-			return string.Format ("<{0}>", str);
+		string xmlStart(string elementName){
+			return string.Format ("<{0}>", elementName);
 		}
 
-		string xmlClose(string str){
-			return string.Format ("</{0}>", str);
+		string xmlClose(string elementName){
+			return string.Format ("</{0}>", elementName);
 		}
 
 	}

@@ -78,7 +78,7 @@ namespace DND5E.Droid.Views
                 currentLayoutParams.Width = _cardWidth;
 
                 _currentCombatantConditions = FindViewById<MvxListView>(Resource.Id.currentCombatantConditions);
-                _currentCombatantConditions.ItemClick = OnCurrentCombatantCurrentCombatantConditionClick;
+                _currentCombatantConditions.ItemClick = OnCurrentCombatantConditionClick;
                 _actionListForCurrentCombatant = FindViewById<BindableViewPager>(Resource.Id.currentCombatantViewActionList);
                 // The pager and spinner for each card mirror one another: paging updates the
                 // spinner and picking in the spinner moves the pager.
@@ -89,7 +89,7 @@ namespace DND5E.Droid.Views
                 selectedCombatantLayoutParams.Width = _cardWidth;
 
                 _selectedCombatantConditions = FindViewById<MvxListView>(Resource.Id.selectedCombatantConditions);
-                _selectedCombatantConditions.ItemClick = OnSelectedCombatantCurrentCombatantConditionClick;
+                _selectedCombatantConditions.ItemClick = OnSelectedCombatantConditionClick;
                 _actionListForSelectedCombatant = FindViewById<BindableViewPager>(Resource.Id.selectedCombatantViewActionList);
                 _actionListForSelectedCombatant.PageScrolled += onSelectedActionListScrolled;
 
@@ -127,7 +127,7 @@ namespace DND5E.Droid.Views
         /// <summary>
         /// Created on first use and cached, so binding always receives the same command instance.
         /// </summary>
-        public ICommand OnCurrentCombatantCurrentCombatantConditionClick =>
+        public ICommand OnCurrentCombatantConditionClick =>
             _onCurrentCombatantConditionClick ?? (_onCurrentCombatantConditionClick = new MvxCommand<Condition>(onCurrentCombatantConditionClick));
 
         void onCurrentCombatantConditionClick(Condition condition)
@@ -138,7 +138,7 @@ namespace DND5E.Droid.Views
         }
 
 
-        public ICommand OnSelectedCombatantCurrentCombatantConditionClick =>
+        public ICommand OnSelectedCombatantConditionClick =>
             _onSelectedCombatantConditionClick ?? (_onSelectedCombatantConditionClick = new MvxCommand<Condition>(onSelectedCombatantConditionClick));
 
         void onSelectedCombatantConditionClick(Condition condition)
@@ -162,9 +162,9 @@ namespace DND5E.Droid.Views
         {
             var view = e.Child;
             view.Drag += handleDrag;
-            var f = e.Child.FindViewById<FrameLayout>(Resource.Id.frame);
-            f.Click += onCombatantClick;
-            f.LongClick += onLongClick;
+            var frame = e.Child.FindViewById<FrameLayout>(Resource.Id.frame);
+            frame.Click += onCombatantClick;
+            frame.LongClick += onLongClick;
         }
 
         void onCombatantClick(object sender, EventArgs e)
@@ -172,8 +172,8 @@ namespace DND5E.Droid.Views
             try
             {
                 var button = (FrameLayout)sender;
-                var combatantList = (MvxListItemView) button.Parent;
-                onSelected((Combatant) combatantList.DataContext);
+                var item = (MvxListItemView) button.Parent;
+                onSelected((Combatant) item.DataContext);
             }
             catch (Exception exception)
             {
@@ -226,20 +226,20 @@ namespace DND5E.Droid.Views
                 case DragAction.Entered:
                     e.Handled = true;
                     view = (MvxListItemView) sender;
-                    var currentPositionIndex = BattleViewModel.Combatants.IndexOf((Combatant) view.DataContext);
+                    var rowIndex = BattleViewModel.Combatants.IndexOf((Combatant) view.DataContext);
                     // The clip label holds the dragged combatant's index as text, as set by
                     // onLongClick.
-                    var tryingToMoveToPositionIndex = Int32.Parse(e.Event.ClipDescription.Label);
+                    var draggedIndex = Int32.Parse(e.Event.ClipDescription.Label);
                     // Hovering over the dragged row itself shows no marker.
-                    if (currentPositionIndex == tryingToMoveToPositionIndex)
+                    if (rowIndex == draggedIndex)
                         break;
                     line1 = view.FindViewById<LinearLayout>(Resource.Id.line1);
                     line2 = view.FindViewById<LinearLayout>(Resource.Id.line2);
                     // A move further down the order marks line1 and a move up marks line2. The
                     // first branch is the adjacent downward case, which gives the same result.
-                    if (tryingToMoveToPositionIndex - currentPositionIndex == 1)
+                    if (draggedIndex - rowIndex == 1)
                         line1.Visibility = ViewStates.Visible;
-                    else if (tryingToMoveToPositionIndex > currentPositionIndex)
+                    else if (draggedIndex > rowIndex)
                         line1.Visibility = ViewStates.Visible;
                     else
                         line2.Visibility = ViewStates.Visible;
@@ -247,19 +247,19 @@ namespace DND5E.Droid.Views
                 case DragAction.Drop:
                     e.Handled = true;
                     view = (MvxListItemView) sender;
-                    currentPositionIndex = BattleViewModel.Combatants.IndexOf((Combatant) view.DataContext);
+                    rowIndex = BattleViewModel.Combatants.IndexOf((Combatant) view.DataContext);
                     // The clip text holds the same index as the label. Both are parsed from the
                     // string that onLongClick wrote.
-                    tryingToMoveToPositionIndex = Int32.Parse(e.Event.ClipData.GetItemAt(0).Text);
-                    var targetSuit = BattleViewModel.Combatants[Int32.Parse(e.Event.ClipData.GetItemAt(0).Text)].NameWithCombatLabel;
-                    var targetDeclaration = ((Combatant) view.DataContext).NameWithCombatLabel;
+                    draggedIndex = Int32.Parse(e.Event.ClipData.GetItemAt(0).Text);
+                    var draggedName = BattleViewModel.Combatants[draggedIndex].NameWithCombatLabel;
+                    var droppedName = ((Combatant) view.DataContext).NameWithCombatLabel;
                     // Dropping a row onto itself changes nothing and leaves the indicators as they
                     // are.
-                    if (tryingToMoveToPositionIndex == currentPositionIndex)
+                    if (draggedIndex == rowIndex)
                         break;
                     // Both names are passed, presumably so the view model can describe the move,
                     // for example in the battle log.
-                    BattleViewModel.MoveToPosition(tryingToMoveToPositionIndex, targetSuit, currentPositionIndex, targetDeclaration);
+                    BattleViewModel.MoveToPosition(draggedIndex, draggedName, rowIndex, droppedName);
                     line1 = view.FindViewById<LinearLayout>(Resource.Id.line1);
                     line2 = view.FindViewById<LinearLayout>(Resource.Id.line2);
                     line2.Visibility = ViewStates.Gone;
@@ -268,15 +268,14 @@ namespace DND5E.Droid.Views
             }
         }
 
-        int getPixelsFromDp(int i)
+        int getPixelsFromDp(int dp)
         {
-            return (int) (i*Resources.DisplayMetrics.Density);
+            return (int) (dp*Resources.DisplayMetrics.Density);
         }
 
         int convertPixelsToDp(float pixelValue)
         {
-            var dp = (int) (pixelValue/Resources.DisplayMetrics.Density);
-            return dp;
+            return (int) (pixelValue/Resources.DisplayMetrics.Density);
         }
 
         void onLongClick(object sender, View.LongClickEventArgs longClickEventArgs)

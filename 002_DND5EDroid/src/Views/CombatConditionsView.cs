@@ -37,10 +37,10 @@ namespace DND5E.Droid.Views
         }
         private void onLongClick(Condition condition)
         {
-            var numPos = ConditionsViewModel.Conditions.IndexOf(condition);
+            var conditionIndex = ConditionsViewModel.Conditions.IndexOf(condition);
             // GetChildAt takes a position among the grid's visible children, so the list index is
             // shifted by FirstVisiblePosition; e.g. item 7 with 5 scrolled off is child 2.
-            var view = _conditionList.GetChildAt(numPos - _conditionList.FirstVisiblePosition);
+            var view = _conditionList.GetChildAt(conditionIndex - _conditionList.FirstVisiblePosition);
 
             // A condition that is not currently on screen has no child view, so no drag is started
             // for it.
@@ -49,7 +49,7 @@ namespace DND5E.Droid.Views
             // The clip text carries the condition's position in ConditionsViewModel.Conditions;
             // handleDrag parses it back with int.Parse to find the condition, so both sides must
             // agree on this index format.
-            var data = ClipData.NewPlainText(numPos.ToString(), numPos.ToString());
+            var data = ClipData.NewPlainText(conditionIndex.ToString(), conditionIndex.ToString());
 
             view.StartDrag(data, new View.DragShadowBuilder(view), null, 0);
         }

@@ -225,8 +225,7 @@ namespace DND5E.Droid.Views
         /// </summary>
         private int convertPixelsToDp(float pixelValue)
         {
-            var dp = (int) ((pixelValue)/Resources.DisplayMetrics.Density);
-            return dp;
+            return (int) ((pixelValue)/Resources.DisplayMetrics.Density);
         }
 
         /// <summary>

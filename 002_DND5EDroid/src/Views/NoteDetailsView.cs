@@ -44,9 +44,9 @@ namespace DND5E.Droid.Views
                     // and on density 1.5 it gives 75.
                     int px = (int)(50 * Resources.DisplayMetrics.Density);
                     var button = FindViewById<TextView>(Resource.Id.NoteDetailsImageButtonSpace);
-                    var buttonParms = button.LayoutParameters;
-                    buttonParms.Height = px;
-                    button.LayoutParameters = buttonParms;
+                    var buttonParams = button.LayoutParameters;
+                    buttonParams.Height = px;
+                    button.LayoutParameters = buttonParams;
                 }
                     
 
