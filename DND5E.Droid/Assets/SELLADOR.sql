@@ -1,7 +1,7 @@
 -- Starter database of the app. MainView copies the built SELLADOR.db into the personal folder and
 -- DataService opens it with sqlite-net. Build (from the repository root):
---   rm -f 002_DND5EDroid/Assets/SELLADOR.db
---   sqlite3 002_DND5EDroid/Assets/SELLADOR.db < 002_DND5EDroid/Assets/SELLADOR.sql
+--   rm -f DND5E.Droid/Assets/SELLADOR.db
+--   sqlite3 DND5E.Droid/Assets/SELLADOR.db < DND5E.Droid/Assets/SELLADOR.sql
 --
 -- Table and column names are the class and property names that sqlite-net maps (string ->
 -- varchar, int/bool/enum -> integer, [PrimaryKey, AutoIncrement] -> integer primary key
